@@ -81,7 +81,7 @@ public class AudioManager : MonoBehaviour
     private void Awake()
     {
         // Banks are loaded before the buses are looked up below.
-        man.fmodEventsManager.LoadFMODBanksAndSamples(-1);
+        man.fmodEventsManager.LoadFMODBanksAndSamples(-1, -1);
 
         // lerpingVoice is not reset here and keeps its field default of false.
         lerpingCaveReverb = lerpingSFXGameplay = lerpingSFX = lerpingMusic = lerpingMaster = false;

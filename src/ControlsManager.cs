@@ -107,15 +107,15 @@ public class ControlsManager : MonoBehaviour
                         man.platformManager.CallOnControllerTypeChangedEvent();
                         
 
-                        // se siamo su android e il controller è cambiato,
+                        // se siamo su PC (KEYBOARD) e il controller è cambiato,
                         // se siamo nelle opzioni, se eravamo sulla categoria controlli
                         // cambiamo gli schemi della categoria controlli
 
-                            if (((int)man.platformManager.buildPlatform).Equals((int)PlatformButtonsManager.PlatformType.ANDROID))
+                            if (((int)man.platformManager.buildPlatform).Equals((int)PlatformButtonsManager.PlatformType.KEYBOARD))
                             {
                                 if (man.menuManager.IsInOptions)
                                 {
-                                    if (((int)man.menuManager.optionsComp.GetCurrentCategory().category).Equals((int)LevelsManager.Level.OptionsController))
+                                    if (((int)man.menuManager.optionsComp.GetCurrentCategory().category).Equals((int)OptionsCategories.Control))
                                     {
                                         EnableOptionsSchemeForControllerType(controller.type);
                                     }

@@ -322,7 +322,7 @@ public class CutsceneManager : MonoBehaviour
     /// </summary>
     /// <param name="cutsceneToPlay">The cutscene to be played.</param>
     /// <param name="isInitialCuscene">If the cutscene is the initial one.</param>
-    public void PlayCutscene(Cutscene cutsceneToPlay, bool isInitialCuscene)
+    public void PlayCutscene(Cutscene cutsceneToPlay, bool isInitialCuscene = false)
     {
         // The scene setup must be present before SetPlayingCutscene sorts the cutscene into story
         // or switch.
@@ -535,7 +535,7 @@ public class CutsceneManager : MonoBehaviour
         // needs no forced lock plus Always, or OnGamePlus during game plus. A switch cutscene
         // follows switchCutsceneCanBeSkipped, which keeps its default Never here. Any other
         // cutscene cannot be skipped.
-        if (currentCutscene != null && (man.gameDataManager.gameMode != GameMode.StoryMode ||
+        if (currentCutscene != null && (man.gameDataManager.gameMode != 0 ||
             (aStoryCutsceneIsPlaying && !forceUnskipCurrentStoryCutscene && (storyCutsceneCanBeSkipped.Equals(SkipEnableMode.Always) || (!forceUnskipCurrentStoryCutscene && storyCutsceneCanBeSkipped.Equals(SkipEnableMode.OnGamePlus) && man.gameDataManager.playingGamePlus))) ||
             (aSwitchCutsceneIsPlaying && (switchCutsceneCanBeSkipped.Equals(SkipEnableMode.Always) || (switchCutsceneCanBeSkipped.Equals(SkipEnableMode.OnGamePlus) && man.gameDataManager.playingGamePlus)))))
         {

@@ -202,7 +202,7 @@ public partial class EnemyManagerNav : MonoBehaviour {
     }
 
     private void Update() {
-        this.playerIsInSameGravity = this.man.playerManager.GetGravity().Equals(this.enemyGravity);
+        this.playerIsInSameGravity = man.playerManager.GetGravity().Equals(this.enemyGravity);
         this.playerIsInDetectionZone = this.IsPlayerInDetectionZone();
         this.playerIsInDangerZone = this.IsPlayerInDangerZone();
 
@@ -214,15 +214,15 @@ public partial class EnemyManagerNav : MonoBehaviour {
         // state. isCurrentlyDisablingPlayer makes sure each enemy only releases a disable it
         // applied itself, so enemies with overlapping zones do not undo one another.
         if (this.playerIsInDetectionZone) {
-            if (!this.man.playerManager.States.isDisabledByEnemy && !this.isCurrentlyDisablingPlayer) {
-                this.man.playerManager.SetIsDisabledByEnemy(true);
+            if (!man.playerManager.States.isDisabledByEnemy && !this.isCurrentlyDisablingPlayer) {
+                man.playerManager.SetIsDisabledByEnemy(true);
                 this.isCurrentlyDisablingPlayer = true;
             }
         }
 
         if (!this.playerIsInDetectionZone) {
-            if (this.man.playerManager.States.isDisabledByEnemy && this.isCurrentlyDisablingPlayer) {
-                this.man.playerManager.SetIsDisabledByEnemy(false);
+            if (man.playerManager.States.isDisabledByEnemy && this.isCurrentlyDisablingPlayer) {
+                man.playerManager.SetIsDisabledByEnemy(false);
                 this.isCurrentlyDisablingPlayer = false;
             }
         }
@@ -424,7 +424,7 @@ public partial class EnemyManagerNav : MonoBehaviour {
         // Detection needs three things: the same surface, a slab along the gravity axis, and a
         // straight-line distance within detectionRadius. Together these form the cylinder drawn in
         // OnDrawGizmos.
-        if (this.GetEnemyGravity().Equals(this.man.playerManager.GetGravity())) {
+        if (this.GetEnemyGravity().Equals(man.playerManager.GetGravity())) {
             isInDetection = this.IsPlayerInVerticalDetection();
             if (isInDetection) {
                 if (Vector3.Distance(this.transform.position, man.player.transform.position) <= this.detectionRadius) {
@@ -445,43 +445,43 @@ public partial class EnemyManagerNav : MonoBehaviour {
         // which is treated as Y_Negative.
         switch (this.GetEnemyGravity()) {
             case EtherbornUtils.Direction.X_Positive:
-                if (this.man.playerManager.GetCenter().x > this.transform.position.x - this.detectionAboveFeetRange) {
-                    if (this.man.playerManager.GetCenter().x < this.transform.position.x + this.detectionBelowFeetRange) {
+                if (man.playerManager.GetCenter().x > this.transform.position.x - this.detectionAboveFeetRange) {
+                    if (man.playerManager.GetCenter().x < this.transform.position.x + this.detectionBelowFeetRange) {
                         isInVerticalDetection = true;
                     }
                 }
                 break;
             case EtherbornUtils.Direction.X_Negative:
-                if (this.man.playerManager.GetCenter().x < this.transform.position.x + this.detectionAboveFeetRange) {
-                    if (this.man.playerManager.GetCenter().x > this.transform.position.x - this.detectionBelowFeetRange) {
+                if (man.playerManager.GetCenter().x < this.transform.position.x + this.detectionAboveFeetRange) {
+                    if (man.playerManager.GetCenter().x > this.transform.position.x - this.detectionBelowFeetRange) {
                         isInVerticalDetection = true;
                     }
                 }
                 break;
             case EtherbornUtils.Direction.Y_Positive:
-                if (this.man.playerManager.GetCenter().y > this.transform.position.y - this.detectionAboveFeetRange) {
-                    if (this.man.playerManager.GetCenter().y < this.transform.position.y + this.detectionBelowFeetRange) {
+                if (man.playerManager.GetCenter().y > this.transform.position.y - this.detectionAboveFeetRange) {
+                    if (man.playerManager.GetCenter().y < this.transform.position.y + this.detectionBelowFeetRange) {
                         isInVerticalDetection = true;
                     }
                 }
                 break;
             default:
-                if (this.man.playerManager.GetCenter().y < this.transform.position.y + this.detectionAboveFeetRange) {
-                    if (this.man.playerManager.GetCenter().y > this.transform.position.y - this.detectionBelowFeetRange) {
+                if (man.playerManager.GetCenter().y < this.transform.position.y + this.detectionAboveFeetRange) {
+                    if (man.playerManager.GetCenter().y > this.transform.position.y - this.detectionBelowFeetRange) {
                         isInVerticalDetection = true;
                     }
                 }
                 break;
             case EtherbornUtils.Direction.Z_Positive:
-                if (this.man.playerManager.GetCenter().z > this.transform.position.z - this.detectionAboveFeetRange) {
-                    if (this.man.playerManager.GetCenter().z < this.transform.position.z + this.detectionBelowFeetRange) {
+                if (man.playerManager.GetCenter().z > this.transform.position.z - this.detectionAboveFeetRange) {
+                    if (man.playerManager.GetCenter().z < this.transform.position.z + this.detectionBelowFeetRange) {
                         isInVerticalDetection = true;
                     }
                 }
                 break;
             case EtherbornUtils.Direction.Z_Negative:
-                if (this.man.playerManager.GetCenter().z < this.transform.position.z + this.detectionAboveFeetRange) {
-                    if (this.man.playerManager.GetCenter().z > this.transform.position.z - this.detectionBelowFeetRange) {
+                if (man.playerManager.GetCenter().z < this.transform.position.z + this.detectionAboveFeetRange) {
+                    if (man.playerManager.GetCenter().z > this.transform.position.z - this.detectionBelowFeetRange) {
                         isInVerticalDetection = true;
                     }
                 }
@@ -494,7 +494,7 @@ public partial class EnemyManagerNav : MonoBehaviour {
     private bool IsPlayerInDangerZone() {
         // Squared distances avoid a square root. This test uses the player's centre with a strict
         // less-than comparison.
-        float sql = (this.man.playerManager.GetCenter() - this.transform.position).sqrMagnitude;
+        float sql = (man.playerManager.GetCenter() - this.transform.position).sqrMagnitude;
 
         if (sql < this.dangerRadius * this.dangerRadius) {
             return true;
@@ -672,7 +672,7 @@ public partial class EnemyManagerNav : MonoBehaviour {
         // The retreat goal is re-planned every 5 frames. Speed is fast while inside the danger
         // radius and slower outside it.
         if (this.count == 0) {
-            float sqlr = (this.man.playerManager.GetCenter() - this.transform.position).sqrMagnitude;
+            float sqlr = (man.playerManager.GetCenter() - this.transform.position).sqrMagnitude;
 
             if (sqlr < this.dangerRadius * this.dangerRadius) {
                 this.agent.speed = this.retreatSpeed;
@@ -685,7 +685,7 @@ public partial class EnemyManagerNav : MonoBehaviour {
             // This is the point dangerRadius away from the player on the enemy's side. With radius
             // 10 and the enemy 4 units from the player, the goal is 6 units further away from the
             // player.
-            this.retreatTarget = this.man.playerManager.GetCenter() + (this.transform.position - this.man.playerManager.GetCenter()).normalized * this.dangerRadius;
+            this.retreatTarget = man.playerManager.GetCenter() + (this.transform.position - man.playerManager.GetCenter()).normalized * this.dangerRadius;
 
             this.GoToTarget(this.retreatTarget);
         }

@@ -59,7 +59,7 @@ public static class Extensions
 
     }
 
-    public static bool ArrayContains<T>(T[] array, T toSearch)
+    public static bool ArrayContains<T>(this T[] array, T toSearch)
     {
         bool returnable = false;
 
@@ -80,7 +80,7 @@ public static class Extensions
     /// Reads 4 bytes at position and moves position forward 4. Legacy data is stored big-endian, so
     /// on a little-endian machine its bytes are reversed before conversion.
     /// </summary>
-    public static int ReadInt(byte[] buffer, ref int position, bool legacyFormat = false)
+    public static int ReadInt(this byte[] buffer, ref int position, bool legacyFormat = false)
     {
         byte[] tmpBytes = { buffer[position], buffer[position + 1], buffer[position + 2], buffer[position + 3] };
 
@@ -113,7 +113,7 @@ public static class Extensions
     /// <summary>
     /// Format: an int count followed by one byte per bool, where any non-zero byte reads as true.
     /// </summary>
-    public static List<bool> ReadBoolList(byte[] buffer, ref int position, bool legacyFormat = false)
+    public static List<bool> ReadBoolList(this byte[] buffer, ref int position, bool legacyFormat = false)
     {
         List<bool> toReturn = new List<bool>();
 
@@ -133,7 +133,7 @@ public static class Extensions
     /// empty lists. On a read error the entries parsed so far are returned, and the failure is only
     /// logged for legacy data.
     /// </summary>
-    public static List<LevelGameState> ReadLevelGamestatesList(byte[] buffer, ref int position, bool legacyFormat = false)
+    public static List<LevelGameState> ReadLevelGamestatesList(this byte[] buffer, ref int position, bool legacyFormat = false)
     {
         List<LevelGameState> toReturn = null;
         try

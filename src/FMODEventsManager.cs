@@ -1210,6 +1210,22 @@ public class FMODEventsManager : MonoBehaviour
         Voice
     }
 
+    /// <summary>
+    /// Levels that own a bank, by scene build index (the values of LevelsManager.SceneNames).
+    /// </summary>
+    public enum LevelID
+    {
+        Birth = (int)LevelsManager.SceneNames.Level01Birth,
+        TheEndlessTree = (int)LevelsManager.SceneNames.Level00TheEndlessTree,
+        ShapesOfAMemory = (int)LevelsManager.SceneNames.Level02ShapesOfAMemory,
+        DesertOfTheMind = (int)LevelsManager.SceneNames.Level03DesertOfTheMind,
+        StructuredThoughts = (int)LevelsManager.SceneNames.Level04StructuredThoughts,
+        TheLongingOfTheStones = (int)LevelsManager.SceneNames.Level05TheLongingOfTheStones,
+        TheYellowRoom = (int)LevelsManager.SceneNames.LevelXTheYellowRoom,
+        Ending = (int)LevelsManager.SceneNames.LevelXEnding,
+        Credits = (int)LevelsManager.SceneNames.LevelXCredits
+    }
+
     [Serializable]
     public struct MusicFMODEvents
     {

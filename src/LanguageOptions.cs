@@ -48,7 +48,7 @@ public class LanguageOptions : GameOption
         selectedValue = rightDirection ? (int)selectedValue + 1 : (int)selectedValue - 1;
 
         CheckLimits();
-        actionToLaunch(selectedValue);
+        actionToLaunch.Invoke(selectedValue);
         UpdateValueTextComp();
         base.ChangeValue(rightDirection);
     }

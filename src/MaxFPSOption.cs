@@ -65,7 +65,7 @@ public class MaxFPSOption : GameOption, ICancelHandler, IPointerEnterHandler, IS
         GetValues();
         selectedValue = rightDirection ? (int)selectedValue + 1 : (int)selectedValue - 1;
         CheckLimits();
-        actionToLaunch((int)selectedValue);
+        actionToLaunch.Invoke((int)selectedValue);
         UpdateValueTextComp();
         base.ChangeValue(rightDirection);
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using rewiredFacade;
 
 /// <summary>
 /// Fades each entry of messageObjects from startColor to endColor and back, one at a time, then

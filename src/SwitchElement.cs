@@ -343,7 +343,7 @@ public class SwitchElement : MonoBehaviour
                     {
                         condA = false;
 
-                        if (switchMan.GetState() == SwitchManager.SwitchState.Off)
+                        if (switchMan.GetState() == 0)
                             condB = true;
                     }
                     else
@@ -437,7 +437,7 @@ public class SwitchElement : MonoBehaviour
         {
             // Connectors light up only when the whole system is On, not just this switch. They
             // share this switch's current pulse power.
-            if (switchMan.GetState().Equals(SwitchManager.SwitchState.On) == true)
+            if (switchMan.GetState().Equals(1) == true)
                 SetConnectorsVisualProperties(colorON, emissionColor, emissionPower);
             else
                 SetConnectorsVisualProperties(colorOFF, emissionColor, 0);
@@ -579,7 +579,7 @@ public class SwitchElement : MonoBehaviour
 
                 // If the system is On when the item is taken, this switch and item are recorded as
                 // the system activator, and the per-switch save below is skipped.
-                if (switchMan.GetState() == SwitchManager.SwitchState.On)
+                if (switchMan.GetState() == 1)
                 {
                     switchMan.systemActivatorItem = itemPiece.itemNumber - 1;
                     switchMan.systemActivatorSwitch = transform.GetSiblingIndex();

@@ -44,7 +44,7 @@ public class SwitchWithItems : SwitchBasic
     //-----------------------
 	protected override void PlayerIsNotOnSwitch() 
     {
-        if (state == States.Active)
+        if (state == 1)
         {
             // While active, the action button takes the last placed part back off.
             if(playerIsOnSwitch && isInteractable && man.inputManager.GetActionButtonDown() && itemsPlaced.Count == numberOfItems)
@@ -120,14 +120,14 @@ public class SwitchWithItems : SwitchBasic
         if (condition)
         {
             // Guards against activating twice, which would replay the sound and cutscene.
-            if(state != States.Active)
+            if(state != 1)
             {
                 Activate();
             }
         }
         else
         {
-            if(state != States.Inactive)
+            if(state != 0)
 			{
 				StartCoroutine(SwitchOff(false, 0));
 			}

@@ -172,10 +172,10 @@ public class TheEndlessTreeManager : MonoBehaviour {
             if (/*1*/ man.currentSceneSetup.initialCutscene == null
                   || !man.currentSceneSetup.playInitialCutscene
                   || /*2*/ (man.gameDataManager != null && man.gameDataManager.FirstCutsceneOfLevelSeen())
-                  || (/*3*/ man.levelsManager.GetLastScenePlayed().Equals((int)LevelsManager.SceneNames.OverworldBranchLevel02)
-                     || man.levelsManager.GetLastScenePlayed().Equals((int)LevelsManager.SceneNames.OverworldBranchLevel03)
-                     || man.levelsManager.GetLastScenePlayed().Equals((int)LevelsManager.SceneNames.OverworldBranchLevel04)
-                     || man.levelsManager.GetLastScenePlayed().Equals((int)LevelsManager.SceneNames.OverworldBranchLevel05))
+                  || (/*3*/ man.levelsManager.GetLastScenePlayed().Equals((int)LevelsManager.SceneNames.Level02ShapesOfAMemory)
+                     || man.levelsManager.GetLastScenePlayed().Equals((int)LevelsManager.SceneNames.Level03DesertOfTheMind)
+                     || man.levelsManager.GetLastScenePlayed().Equals((int)LevelsManager.SceneNames.Level04StructuredThoughts)
+                     || man.levelsManager.GetLastScenePlayed().Equals((int)LevelsManager.SceneNames.Level05TheLongingOfTheStones))
                      &&
                      man.levelsManager.StartedLevelFromEditor) {
 
@@ -199,10 +199,10 @@ public class TheEndlessTreeManager : MonoBehaviour {
 
             }
             else if (!man.gameDataManager.FirstCutsceneOfLevelSeen() &&
-                     !(man.levelsManager.GetLastScenePlayed().Equals((int)LevelsManager.SceneNames.OverworldBranchLevel02)
-                     || man.levelsManager.GetLastScenePlayed().Equals((int)LevelsManager.SceneNames.OverworldBranchLevel03)
-                     || man.levelsManager.GetLastScenePlayed().Equals((int)LevelsManager.SceneNames.OverworldBranchLevel04)
-                     || man.levelsManager.GetLastScenePlayed().Equals((int)LevelsManager.SceneNames.OverworldBranchLevel05))) {
+                     !(man.levelsManager.GetLastScenePlayed().Equals((int)LevelsManager.SceneNames.Level02ShapesOfAMemory)
+                     || man.levelsManager.GetLastScenePlayed().Equals((int)LevelsManager.SceneNames.Level03DesertOfTheMind)
+                     || man.levelsManager.GetLastScenePlayed().Equals((int)LevelsManager.SceneNames.Level04StructuredThoughts)
+                     || man.levelsManager.GetLastScenePlayed().Equals((int)LevelsManager.SceneNames.Level05TheLongingOfTheStones))) {
 
                 // Set up the cutscene
                 Cutscene.OnCutsceneStopped -= CutsceneEnded;
@@ -261,16 +261,16 @@ public class TheEndlessTreeManager : MonoBehaviour {
         else if (man.gameDataManager.gameData.GetHigherSceneCompleted().Equals((int)LevelsManager.SceneNames.Level01Birth)) {
             this.musicEmitter.ChangeMusicEvent(FMODEventsManager.MusicEvent.Level00TheEndlessTree01);
         }
-        else if (man.gameDataManager.gameData.GetHigherSceneCompleted().Equals((int)LevelsManager.SceneNames.OverworldBranchLevel02)) {
+        else if (man.gameDataManager.gameData.GetHigherSceneCompleted().Equals((int)LevelsManager.SceneNames.Level02ShapesOfAMemory)) {
             this.musicEmitter.ChangeMusicEvent(FMODEventsManager.MusicEvent.Level00TheEndlessTree02);
         }
-        else if (man.gameDataManager.gameData.GetHigherSceneCompleted().Equals((int)LevelsManager.SceneNames.OverworldBranchLevel03)) {
+        else if (man.gameDataManager.gameData.GetHigherSceneCompleted().Equals((int)LevelsManager.SceneNames.Level03DesertOfTheMind)) {
             this.musicEmitter.ChangeMusicEvent(FMODEventsManager.MusicEvent.Level00TheEndlessTree03);
         }
-        else if (man.gameDataManager.gameData.GetHigherSceneCompleted().Equals((int)LevelsManager.SceneNames.OverworldBranchLevel04)) {
+        else if (man.gameDataManager.gameData.GetHigherSceneCompleted().Equals((int)LevelsManager.SceneNames.Level04StructuredThoughts)) {
             this.musicEmitter.ChangeMusicEvent(FMODEventsManager.MusicEvent.Level00TheEndlessTree04);
         }
-        else if (man.gameDataManager.gameData.GetHigherSceneCompleted().Equals((int)LevelsManager.SceneNames.OverworldBranchLevel05)) {
+        else if (man.gameDataManager.gameData.GetHigherSceneCompleted().Equals((int)LevelsManager.SceneNames.Level05TheLongingOfTheStones)) {
             this.musicEmitter.ChangeMusicEvent(FMODEventsManager.MusicEvent.Level00TheEndlessTree04);
         }
         else {
@@ -390,11 +390,11 @@ public class TheEndlessTreeManager : MonoBehaviour {
                 // Pass on to set it as played on next levels
                 if (man.gameDataManager.playingGamePlus) {
                     // Game Plus states are stored after the normal ones. If BuildLevelCount is 20
-                    // and OverworldLevel01 is 1, slot 21 is used.
-                    man.gameDataManager.gameData.levelGameStates[man.levelsManager.BuildLevelCount() + (int)LevelsManager.SceneNames.OverworldLevel01].seenCutscenes[0] = true;
+                    // and Level00TheEndlessTree is 4, slot 24 is used.
+                    man.gameDataManager.gameData.levelGameStates[man.levelsManager.BuildLevelCount() + (int)LevelsManager.SceneNames.Level00TheEndlessTree].seenCutscenes[0] = true;
                 }
                 else {
-                    man.gameDataManager.gameData.levelGameStates[(int)LevelsManager.SceneNames.OverworldLevel01].seenCutscenes[0] = true;
+                    man.gameDataManager.gameData.levelGameStates[(int)LevelsManager.SceneNames.Level00TheEndlessTree].seenCutscenes[0] = true;
                 }
             }
 
@@ -415,8 +415,8 @@ public class TheEndlessTreeManager : MonoBehaviour {
             OpenCaveDoor();
 
             // Reset Game Manager state when coming back from a Branch Level
-            if (man.levelsManager.GetLastScenePlayed() > (int)LevelsManager.SceneNames.OverworldLevel01) {
-                // Only runs when the last scene index is above OverworldLevel01.
+            if (man.levelsManager.GetLastScenePlayed() > (int)LevelsManager.SceneNames.Level00TheEndlessTree) {
+                // Only runs when the last scene index is above Level00TheEndlessTree.
                 man.gameDataManager.gameData.ResetLevelGameState(man.levelsManager.GetLastLevelPlayed());
             }
 

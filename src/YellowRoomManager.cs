@@ -54,23 +54,23 @@ public class YellowRoomManager : MonoBehaviour {
         switch (cutscene) {
 
             // Branch Level 02
-            case (int) LevelsManager.SceneNames.OverworldBranchLevel02:
+            case (int) LevelsManager.SceneNames.Level02ShapesOfAMemory:
                 sceneCameraComp.enabled = false;
                 storyCutsceneToPlay = Level02ShapesOfAMemoryCutscene;
                 break;
 
             // Branch Level 03
-            case (int) LevelsManager.SceneNames.OverworldBranchLevel03:
+            case (int) LevelsManager.SceneNames.Level03DesertOfTheMind:
                 sceneCameraComp.enabled = false;
                 storyCutsceneToPlay = Level03DesertOfTheMindCutscene;
                 break;
 
-            case (int) LevelsManager.SceneNames.OverworldBranchLevel04:
+            case (int) LevelsManager.SceneNames.Level04StructuredThoughts:
                 sceneCameraComp.enabled = false;
                 storyCutsceneToPlay = Level04StructuredThoughtsCutscene;
                 break;
 
-            case (int) LevelsManager.SceneNames.OverworldBranchLevel05:
+            case (int) LevelsManager.SceneNames.Level05TheLongingOfTheStones:
                 storyCutsceneToPlay = Level05TheLongingOfTheStonesCutscene;
                 break;
 
@@ -134,7 +134,7 @@ public class YellowRoomManager : MonoBehaviour {
         }
         else {
             // Nothing to show, so it fades back to the hub, passing the scene it came from.
-            man.levelsManager.EndSceneTrigger((int) LevelsManager.SceneNames.OverworldLevel01, LevelsManager.FadeType.FadeToWhite, true, lastLevelIndex, 1f);
+            man.levelsManager.EndSceneTrigger((int) LevelsManager.SceneNames.Level00TheEndlessTree, LevelsManager.FadeType.FadeToWhite, true, lastLevelIndex, 1f);
         }
 	}
 
@@ -147,7 +147,7 @@ public class YellowRoomManager : MonoBehaviour {
         if (man.gameDataManager.playingGamePlus) {
 
             if (man.gameDataManager.gameData.yellowRoomSeenStoryCutscenesPlus != null && gameDataIndex < man.gameDataManager.gameData.yellowRoomSeenStoryCutscenesPlus.Count) {
-                if (lastLevelIndex != (int)LevelsManager.SceneNames.OverworldBranchLevel05) {
+                if (lastLevelIndex != (int)LevelsManager.SceneNames.Level05TheLongingOfTheStones) {
                     man.gameDataManager.gameData.SetSeenYellowRoomCutscene(gameDataIndex, true);
                 }
             }
@@ -155,7 +155,7 @@ public class YellowRoomManager : MonoBehaviour {
         else {
 
             if (man.gameDataManager.gameData.yellowRoomSeenStoryCutscenes != null && gameDataIndex < man.gameDataManager.gameData.yellowRoomSeenStoryCutscenes.Count) {
-                if (lastLevelIndex != (int)LevelsManager.SceneNames.OverworldBranchLevel05) {
+                if (lastLevelIndex != (int)LevelsManager.SceneNames.Level05TheLongingOfTheStones) {
                     man.gameDataManager.gameData.SetSeenYellowRoomCutscene(gameDataIndex, true);
                 }
             }
@@ -168,7 +168,7 @@ public class YellowRoomManager : MonoBehaviour {
         else if (obj.name.Equals(Level02ShapesOfAMemoryCutscene.name) 
                  || obj.name.Equals(Level03DesertOfTheMindCutscene.name)
                  || obj.name.Equals(Level04StructuredThoughtsCutscene.name)) {
-            int loadScene = (int) LevelsManager.SceneNames.OverworldLevel01;
+            int loadScene = (int) LevelsManager.SceneNames.Level00TheEndlessTree;
 
             man.levelsManager.EndSceneTrigger(loadScene, LevelsManager.FadeType.FadeToWhite, true, lastLevelIndex, 1f);
         }
@@ -179,6 +179,6 @@ public class YellowRoomManager : MonoBehaviour {
 
     public void TriggerEndingScene() {
         // Uses endWaitTime, 0 to 10 seconds, as the wait.
-        man.levelsManager.EndSceneTrigger((int)LevelsManager.SceneNames.Ending, LevelsManager.FadeType.FadeToWhite, false, man.levelsManager.GetActiveSceneIndex(), endWaitTime);
+        man.levelsManager.EndSceneTrigger((int)LevelsManager.SceneNames.LevelXEnding, LevelsManager.FadeType.FadeToWhite, false, man.levelsManager.GetActiveSceneIndex(), endWaitTime);
     }
 }

@@ -134,7 +134,7 @@ namespace UnityEngine
         {
             bool now = go.activeInHierarchy;
             if (now == wasActive) return;
-            foreach (GameObject g in Hierarchy(go).Where(g => g.activeSelf).ToArray())
+            foreach (GameObject g in Hierarchy(go).ToArray())
             {
                 foreach (Component c in g.LiveComponents.ToArray())
                 {

@@ -110,9 +110,17 @@ namespace UnityEngine
         public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
+    public struct ContactPoint
+    {
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
+        public Collider otherCollider { get; internal set; }
+    }
+
     public class Collision
     {
         public Collider collider { get; internal set; }
+        public ContactPoint[] contacts { get; internal set; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
         public Rigidbody rigidbody => collider.attachedRigidbody;
@@ -170,7 +178,15 @@ namespace UnityEngine
 
         private static void Send(Collider to, Collider other, bool trigger, string message)
         {
-            object arg = trigger ? (object)other : new Collision { collider = other, relativeVelocity = other.attachedRigidbody != null ? other.attachedRigidbody.velocity : Vector3.zero };
+            object arg = other;
+            if (!trigger)
+            {
+                // The contact is the point of the other's box nearest to this collider's centre.
+                Vector3 point = other.bounds.ClosestPoint(to.bounds.center);
+                var contact = new ContactPoint { point = point, normal = (to.bounds.center - point).normalized, otherCollider = other };
+                Vector3 velocity = other.attachedRigidbody != null ? other.attachedRigidbody.velocity : Vector3.zero;
+                arg = new Collision { collider = other, contacts = new[] { contact }, relativeVelocity = velocity };
+            }
             var receivers = new List<GameObject> { to.gameObject };
             Rigidbody body = to.attachedRigidbody;
             if (body != null && body.gameObject != to.gameObject) receivers.Add(body.gameObject);

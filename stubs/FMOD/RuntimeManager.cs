@@ -1,0 +1,135 @@
+// Stand-in for FMODUnity's RuntimeManager (FMOD audio engine: plain stand-in, nothing is heard): banks load by name and are recorded, buses keep their state, one-shots are recorded.
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using UnityEngine;
+
+namespace FMODUnity
+{
+    public static class RuntimeManager
+    {
+        /// <summary>A fire-and-forget event played through PlayOneShot.</summary>
+        public struct OneShot
+        {
+            public string path;
+            public Vector3 position;
+        }
+
+        // Loaded banks by the name they were loaded with, with how many loads are outstanding (as FMOD counts them).
+        private static readonly Dictionary<string, int> loadedBanks = new Dictionary<string, int>();
+        private static readonly Dictionary<string, FMOD.Studio.BusState> buses = new Dictionary<string, FMOD.Studio.BusState>();
+        private static readonly List<OneShot> oneShots = new List<OneShot>();
+
+        public static FMOD.Studio.System StudioSystem
+        {
+            get { return default(FMOD.Studio.System); }
+        }
+
+        /// <summary>Names of the banks loaded now.</summary>
+        public static IReadOnlyCollection<string> LoadedBanks
+        {
+            get { return loadedBanks.Keys; }
+        }
+
+        /// <summary>Every PlayOneShot so far, in order.</summary>
+        public static IReadOnlyList<OneShot> OneShots
+        {
+            get { return oneShots; }
+        }
+
+        /// <summary>Every event instance created so far, in order (a destroyed one reports isValid() false).</summary>
+        public static IReadOnlyList<FMOD.Studio.EventInstance> CreatedInstances
+        {
+            get { return FMOD.Studio.Registry.Created; }
+        }
+
+        /// <summary>Loads a bank by name; loading one that is loaded adds a reference, as FMOD does.</summary>
+        public static void LoadBank(string bankName, bool loadSamples = false)
+        {
+            loadedBanks.TryGetValue(bankName, out int count);
+            loadedBanks[bankName] = count + 1;
+        }
+
+        /// <summary>Drops one reference; the bank is unloaded when none is left.</summary>
+        public static void UnloadBank(string bankName)
+        {
+            if (loadedBanks.TryGetValue(bankName, out int count))
+            {
+                if (count > 1)
+                {
+                    loadedBanks[bankName] = count - 1;
+                }
+                else
+                {
+                    loadedBanks.Remove(bankName);
+                }
+            }
+        }
+
+        public static bool HasBankLoaded(string loadedBank)
+        {
+            return loadedBanks.ContainsKey(loadedBank);
+        }
+
+        /// <summary>Loads complete at once here, so there is nothing to wait for.</summary>
+        public static void WaitForAllLoads()
+        {
+        }
+
+        /// <summary>The bus at a path; the same path gives the same bus.</summary>
+        public static FMOD.Studio.Bus GetBus(string path)
+        {
+            if (!buses.TryGetValue(path, out FMOD.Studio.BusState state))
+            {
+                buses[path] = state = new FMOD.Studio.BusState();
+            }
+            return new FMOD.Studio.Bus { state = state };
+        }
+
+        public static FMOD.Studio.EventInstance CreateInstance(string path)
+        {
+            FMOD.Studio.EventDescription description;
+            if (StudioSystem.getEvent(path, out description) != FMOD.RESULT.OK)
+            {
+                throw new EventNotFoundException(path);
+            }
+            FMOD.Studio.EventInstance instance;
+            description.createInstance(out instance);
+            return instance;
+        }
+
+        public static void PlayOneShot(string path, Vector3 position = new Vector3())
+        {
+            oneShots.Add(new OneShot { path = path, position = position });
+        }
+
+        /// <summary>Test hook: the instance's timeline reaches a marker. Its position becomes the marker's and, if the
+        /// instance is playing and has a callback for TIMELINE_MARKER, the callback receives the marker as FMOD passes it.</summary>
+        public static void FireTimelineMarker(FMOD.Studio.EventInstance instance, string name, int position)
+        {
+            FMOD.Studio.EventState state = FMOD.Studio.Registry.Get(instance.handle);
+            if (state == null || state.playbackState != FMOD.Studio.PLAYBACK_STATE.PLAYING)
+            {
+                return;
+            }
+            state.timelinePosition = position;
+            if (state.callback == null || (state.callbackMask & FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER) == 0)
+            {
+                return;
+            }
+            IntPtr namePtr = Marshal.StringToCoTaskMemUTF8(name);
+            IntPtr propertiesPtr = Marshal.AllocHGlobal(Marshal.SizeOf<FMOD.Studio.TIMELINE_MARKER_PROPERTIES>());
+            try
+            {
+                var properties = new FMOD.Studio.TIMELINE_MARKER_PROPERTIES { name = new FMOD.StringWrapper(namePtr), position = position };
+                Marshal.StructureToPtr(properties, propertiesPtr, false);
+                state.callback(FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER, instance, propertiesPtr);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(propertiesPtr);
+                Marshal.FreeCoTaskMem(namePtr);
+            }
+        }
+    }
+}

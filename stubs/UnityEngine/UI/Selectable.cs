@@ -1,0 +1,164 @@
+// Stand-in for UnityEngine.UI.Selectable (Unity UI: a control that can be selected and navigated to; no visual transitions are drawn).
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    {
+        private static readonly List<Selectable> s_List = new List<Selectable>();
+
+        [SerializeField] private Navigation m_Navigation = Navigation.defaultNavigation;
+        [SerializeField] private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
+        [SerializeField] private bool m_Interactable = true;
+        [SerializeField] private Graphic m_TargetGraphic;
+
+        /// <summary>The selectables that are enabled on active objects, in the order they were enabled.</summary>
+        public static List<Selectable> allSelectables => s_List;
+
+        public Navigation navigation { get => m_Navigation; set => m_Navigation = value; }
+
+        public ColorBlock colors { get => m_Colors; set => m_Colors = value; }
+
+        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
+
+        public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
+
+        public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
+
+        protected override void Awake()
+        {
+            if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>();
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            s_List.Add(this);
+        }
+
+        protected override void OnDisable()
+        {
+            s_List.Remove(this);
+            base.OnDisable();
+        }
+
+        /// <summary>Interactable, and no enabled CanvasGroup above it (or on it) forbids interaction.</summary>
+        public virtual bool IsInteractable()
+        {
+            if (!m_Interactable) return false;
+            for (Transform t = transform; t != null; t = t.parent)
+                foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
+                    if (group.enabled && !group.interactable) return false;
+            return true;
+        }
+
+        /// <summary>Makes this the event system's selection, unless a selection is already in progress.</summary>
+        public virtual void Select()
+        {
+            if (EventSystem.current == null || EventSystem.current.alreadySelecting) return;
+            EventSystem.current.SetSelectedGameObject(gameObject);
+        }
+
+        /// <summary>The interactable, navigable selectable that lies best in the direction (world space) from this one's edge:
+        /// in front of it, and nearest and most in line. Null if there is none.</summary>
+        public Selectable FindSelectable(Vector3 dir)
+        {
+            dir = dir.normalized;
+            Vector3 localDir = Quaternion.Inverse(transform.rotation) * dir;
+            Vector3 pos = transform.TransformPoint(PointOnRectEdge(transform as RectTransform, localDir));
+            float maxScore = float.NegativeInfinity;
+            Selectable bestPick = null;
+            foreach (Selectable sel in s_List)
+            {
+                if (sel == this || sel == null) continue;
+                if (!sel.IsInteractable() || sel.navigation.mode == Navigation.Mode.None) continue;
+                Vector3 selCenter = sel.transform is RectTransform selRect ? Center(selRect.rect) : Vector3.zero;
+                Vector3 myVector = sel.transform.TransformPoint(selCenter) - pos;
+                float dot = Vector3.Dot(dir, myVector);
+                if (dot <= 0f) continue;
+                float score = dot / myVector.sqrMagnitude;
+                if (score > maxScore)
+                {
+                    maxScore = score;
+                    bestPick = sel;
+                }
+            }
+            return bestPick;
+        }
+
+        private static Vector3 Center(Rect r) => new Vector3(r.x + r.width * 0.5f, r.y + r.height * 0.5f, 0f);
+
+        private static Vector3 PointOnRectEdge(RectTransform rect, Vector2 dir)
+        {
+            if (rect == null) return Vector3.zero;
+            if (dir != Vector2.zero) dir /= Mathf.Max(Mathf.Abs(dir.x), Mathf.Abs(dir.y));
+            Rect r = rect.rect;
+            return Center(r) + new Vector3(r.width * dir.x * 0.5f, r.height * dir.y * 0.5f, 0f);
+        }
+
+        /// <summary>Explicit: the neighbour set for that side. Horizontal or Automatic: found by position. Otherwise null.</summary>
+        public virtual Selectable FindSelectableOnLeft()
+        {
+            if (m_Navigation.mode == Navigation.Mode.Explicit) return m_Navigation.selectOnLeft;
+            if ((m_Navigation.mode & Navigation.Mode.Horizontal) != 0) return FindSelectable(transform.rotation * Vector3.left);
+            return null;
+        }
+
+        public virtual Selectable FindSelectableOnRight()
+        {
+            if (m_Navigation.mode == Navigation.Mode.Explicit) return m_Navigation.selectOnRight;
+            if ((m_Navigation.mode & Navigation.Mode.Horizontal) != 0) return FindSelectable(transform.rotation * Vector3.right);
+            return null;
+        }
+
+        public virtual Selectable FindSelectableOnUp()
+        {
+            if (m_Navigation.mode == Navigation.Mode.Explicit) return m_Navigation.selectOnUp;
+            if ((m_Navigation.mode & Navigation.Mode.Vertical) != 0) return FindSelectable(transform.rotation * Vector3.up);
+            return null;
+        }
+
+        public virtual Selectable FindSelectableOnDown()
+        {
+            if (m_Navigation.mode == Navigation.Mode.Explicit) return m_Navigation.selectOnDown;
+            if ((m_Navigation.mode & Navigation.Mode.Vertical) != 0) return FindSelectable(transform.rotation * Vector3.down);
+            return null;
+        }
+
+        private void Navigate(AxisEventData eventData, Selectable sel)
+        {
+            if (sel != null && sel.IsActive()) eventData.selectedObject = sel.gameObject;
+        }
+
+        /// <summary>Selects the selectable found in the move's direction, if there is an active one.</summary>
+        public virtual void OnMove(AxisEventData eventData)
+        {
+            switch (eventData.moveDir)
+            {
+                case MoveDirection.Right: Navigate(eventData, FindSelectableOnRight()); break;
+                case MoveDirection.Up: Navigate(eventData, FindSelectableOnUp()); break;
+                case MoveDirection.Left: Navigate(eventData, FindSelectableOnLeft()); break;
+                case MoveDirection.Down: Navigate(eventData, FindSelectableOnDown()); break;
+            }
+        }
+
+        /// <summary>A press selects this control when it is interactable and navigable.</summary>
+        public virtual void OnPointerDown(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            if (IsInteractable() && m_Navigation.mode != Navigation.Mode.None && EventSystem.current != null)
+                EventSystem.current.SetSelectedGameObject(gameObject, eventData);
+        }
+
+        public virtual void OnPointerUp(PointerEventData eventData) { }
+
+        public virtual void OnPointerEnter(PointerEventData eventData) { }
+
+        public virtual void OnPointerExit(PointerEventData eventData) { }
+
+        public virtual void OnSelect(BaseEventData eventData) { }
+
+        public virtual void OnDeselect(BaseEventData eventData) { }
+    }
+}

@@ -1,0 +1,5 @@
+// Stand-in for UnityEngine.TextAnchor (Unity text: where text sits in its rectangle).
+namespace UnityEngine
+{
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+}
