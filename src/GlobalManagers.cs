@@ -34,6 +34,7 @@ public class GlobalManagers : MonoBehaviour
 
     public void Awake()
     {
+        if (Singleton == null) Singleton = this;
         AssignManagers();
     }
 

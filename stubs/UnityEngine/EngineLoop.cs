@@ -111,6 +111,7 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
+            InitializeSerializedFields(c, 0);
             if (loadDepth > 0)
             {
                 c.pendingAwake = true;
@@ -336,6 +337,32 @@ namespace UnityEngine
                     if (bookkeeping.Contains(f.Name) || f.IsInitOnly) continue;
                     if (!engineType && !IsSerialized(f)) continue;
                     f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
+                }
+            }
+        }
+
+        /// <summary>As the engine's serializer does for a new script: serialized fields left null get an empty string, array or
+        /// list, or a new instance of their serializable class.</summary>
+        private static void InitializeSerializedFields(object target, int depth)
+        {
+            if (depth > 7 || target.GetType().Assembly == typeof(Object).Assembly) return;
+            for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(f) || f.IsInitOnly || f.GetValue(target) != null) continue;
+                    Type type = f.FieldType;
+                    object value = null;
+                    if (type == typeof(string)) value = "";
+                    else if (type.IsArray && type.GetArrayRank() == 1) value = Array.CreateInstance(type.GetElementType(), 0);
+                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(type);
+                    else if (type.IsClass && !type.IsAbstract && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type)
+                             && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        value = Activator.CreateInstance(type);
+                        InitializeSerializedFields(value, depth + 1);
+                    }
+                    if (value != null) f.SetValue(target, value);
                 }
             }
         }

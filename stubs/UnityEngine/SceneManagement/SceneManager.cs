@@ -114,7 +114,7 @@ namespace UnityEngine.SceneManagement
             if (!scene.isLoaded || scene.handle == DontDestroyOnLoadHandle) return false;
             Scene previous = GetActiveScene();
             activeHandle = scene.handle;
-            if (previous != scene) activeSceneChanged?.Invoke(previous, scene);
+            if (previous != scene) Raise(activeSceneChanged, h => ((UnityAction<Scene, Scene>)h)(previous, scene));
             return true;
         }
 
@@ -176,7 +176,7 @@ namespace UnityEngine.SceneManagement
                     operations.RemoveAt(0);
                     Scene scene = Load(op.BuildIndex, op.Mode);
                     op.Async.Complete();
-                    sceneLoaded?.Invoke(scene, op.Mode);
+                    Raise(sceneLoaded, h => ((UnityAction<Scene, LoadSceneMode>)h)(scene, op.Mode));
                 }
                 else
                 {
@@ -224,7 +224,24 @@ namespace UnityEngine.SceneManagement
                 activeHandle = 0;
                 if (loaded.Count > 0) SetActiveScene(new Scene(loaded[0].Handle));
             }
-            sceneUnloaded?.Invoke(scene);
+            Raise(sceneUnloaded, h => ((UnityAction<Scene>)h)(scene));
+        }
+
+        /// <summary>Calls each handler in turn; an exception is logged and the others still run, as in the engine.</summary>
+        private static void Raise(Delegate handlers, Action<Delegate> call)
+        {
+            if (handlers == null) return;
+            foreach (Delegate handler in handlers.GetInvocationList())
+            {
+                try
+                {
+                    call(handler);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
         }
 
         internal static void Reset()

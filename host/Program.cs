@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    /// <summary>
+    /// Launches the game as the engine does: registers the build scenes, loads scene 0 and runs the frame loop at 60 frames
+    /// a second until Application.Quit. Each line typed on standard input names a key (a KeyCode name such as DownArrow,
+    /// Return, Escape, Space, W) that is pressed for one frame. Scene loads and the selected menu item are printed.
+    /// </summary>
+    public static class Program
+    {
+        /// <summary>Frames between two typed keys, so that the menus see each key as a separate press.</summary>
+        private const int FramesBetweenKeys = 12;
+
+        public static void Main(string[] args)
+        {
+            var keys = new ConcurrentQueue<KeyCode>();
+            var reader = new Thread(() =>
+            {
+                string line;
+                while ((line = Console.ReadLine()) != null)
+                {
+                    if (Enum.TryParse(line.Trim(), true, out KeyCode key)) keys.Enqueue(key);
+                    else if (line.Trim().Length > 0) Console.WriteLine("Unknown key: " + line.Trim());
+                }
+            }) { IsBackground = true };
+            reader.Start();
+
+            int lastKeyFrame = -FramesBetweenKeys;
+            EngineLoop.BeforeFrame += () =>
+            {
+                if (Time.frameCount - lastKeyFrame >= FramesBetweenKeys && keys.TryDequeue(out KeyCode key))
+                {
+                    InputDevices.Press(key);
+                    lastKeyFrame = Time.frameCount;
+                }
+            };
+            Start();
+
+            GameObject shown = null;
+            var clock = Stopwatch.StartNew();
+            for (long frame = 1; !EngineLoop.QuitRequested; frame++)
+            {
+                EngineLoop.Frame();
+                GameObject selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
+                if (selected != shown && selected != null) Console.WriteLine("Selected: " + selected.name);
+                shown = selected;
+                long wait = (long)(frame * 1000 / 60.0) - clock.ElapsedMilliseconds;
+                if (wait > 0) Thread.Sleep((int)wait);
+            }
+            Console.WriteLine("Quit");
+        }
+
+        /// <summary>Registers the scenes and loads scene 0, as the engine does at launch.</summary>
+        public static void Start()
+        {
+            BuildScenes.Register();
+            SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("Scene loaded: " + scene.buildIndex + " " + scene.name);
+            SceneManager.LoadScene(0);
+        }
+    }
+}

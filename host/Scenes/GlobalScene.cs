@@ -1,0 +1,90 @@
+using Rewired.Integration.UnityUI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// Build scene 0: the root managers object as the prefab holds it (GlobalManagers first, each manager on its own child,
+    /// the PC platform components), the UI the managers drive (fader, loading panel, pause menu, options window, dialogue,
+    /// cutscene bars) and the event system.
+    /// </summary>
+    public static class GlobalScene
+    {
+        public static void Build()
+        {
+            GameObject root = Kit.Go("Global Managers");
+            GlobalManagers global = Kit.Add<GlobalManagers>(root);
+            Transform r = root.transform;
+
+            global.platformButtonsManager = Kit.Add<PlatformButtonsManager>("Platform Buttons Manager", r);
+            global.levelsManager = Kit.Add<LevelsManager>("Levels Manager", r);
+            global.inputManager = Kit.Add<InputManager>("Input Manager", r);
+            global.platformManager = Kit.Add<PlatformManager>("Platform Manager", r);
+            PlatformComponents(global.platformManager);
+            global.fmodEventsManager = Kit.Add<FMODEventsManager>("FMOD Events Manager", r);
+            global.audioManager = Kit.Add<AudioManager>("Audio Manager", r);
+            global.gameDataManager = Kit.Add<GameDataManager>("Game Data Manager", r);
+            global.optionsManager = Kit.Add<OptionsManager>("Options Manager", r);
+            global.localizationManager = Kit.Add<LocalizationManager>("Localization Manager", r);
+            global.controlsManager = Kit.Add<ControlsManager>("Controls Manager", r);
+            global.screenshotManager = Kit.Add<ScreenshotManager>("Screenshot Manager", r);
+            global.cutsceneManager = Kit.Add<CutsceneManager>("Cutscene Manager", r);
+            global.rumbleManager = Kit.Add<RumbleManager>("Rumble Manager", r);
+            global.spawnManager = Kit.Add<SpawnManager>("Spawn Manager", r);
+            global.cameraManager = Kit.Add<CameraManager>("Camera Manager", r);
+            global.menuManager = Kit.Add<MenuManager>("Menu Manager", r);
+            global.qualityOptionsManager = Kit.Add<QualityOptionsManager>("Quality Options Manager", r);
+            global.debugManager = Kit.Add<DebugManager>("Debug Manager", r);
+            global.demoManager = Kit.Add<DemoManager>("Demo Manager", r);
+            global.preventNullUISelection = Kit.Add<PreventNullUISelection>("Prevent Null UI Selection", r);
+
+            LevelsUI(global.levelsManager);
+            Menus.Build(global);
+            CutsceneUI(global.cutsceneManager);
+
+            GameObject events = Kit.Go("EventSystem");
+            Kit.Add<EventSystem>(events);
+            Kit.Add<RewiredStandaloneInputModule>(events);
+        }
+
+        private static void PlatformComponents(PlatformManager platform)
+        {
+            GameObject pc = Kit.Go("PC Components", platform.transform);
+            platform.steamManagerComponent = Kit.Add<SteamManager>(pc);
+            platform.steamStatsAndAchievementsComponent = Kit.Add<SteamStatsAndAchievements>(pc);
+            Kit.Add<PCPlatformControl>(pc);
+            Kit.Add<PCGameDataEngine>(pc);
+            platform.pcComponents = pc;
+            platform.ps4Components = Kit.Go("PS4 Components", platform.transform, false);
+            platform.switchComponents = Kit.Go("Switch Components", platform.transform, false);
+            platform.xboxoneComponents = Kit.Go("XboxOne Components", platform.transform, false);
+            Kit.Set(platform, "ReadWriteIntervalForTimer", 0.5f);
+        }
+
+        private static void LevelsUI(LevelsManager levels)
+        {
+            Transform canvas = Kit.Add<Canvas>("Fader Canvas").transform;
+            RawImage fader = Kit.Add<RawImage>("Screen Fader", canvas);
+            fader.color = Color.black;
+            levels.fader = fader;
+            Kit.Set(levels, "loadingPanel", Kit.Go("Loading Panel", canvas, false));
+        }
+
+        private static void CutsceneUI(CutsceneManager cutscenes)
+        {
+            Transform canvas = Kit.Add<Canvas>("Cutscene Canvas").transform;
+            cutscenes.cutsceneCanvas = canvas.gameObject;
+            GameObject panel = Kit.Go("Cutscene Panel", canvas);
+            Kit.Add<Image>("Top Blackbar", panel.transform);
+            Kit.Add<Image>("Bottom Blackbar", panel.transform);
+            cutscenes.cutscenePanel = panel;
+            GameObject skip = Kit.Go("Skip Panel", canvas);
+            Image circle = Kit.Add<Image>("Skip Circle", skip.transform);
+            Kit.Add<Image>("Skip Circle Fill", circle.transform);
+            Kit.Label("Skip Text", skip.transform);
+            cutscenes.skipPanel = skip;
+        }
+    }
+}

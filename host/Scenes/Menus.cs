@@ -1,0 +1,118 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>The menus of scene 0 that MenuManager drives: pause panel, levels panel, options window, dialogue, outlines.</summary>
+    internal static class Menus
+    {
+        public static void Build(GlobalManagers global)
+        {
+            MenuManager menu = global.menuManager;
+            Transform canvas = Kit.Add<Canvas>("Pause Canvas").transform;
+            menu.canvasGameObject = canvas.gameObject;
+            Kit.Set(menu, "canvasGraphicRaycaster", Kit.Add<GraphicRaycaster>(canvas.gameObject));
+
+            Image background = Kit.Add<Image>("Pause Background", canvas);
+            background.material = new Material(Shader.Find("UI/Default")) { color = new Color(0f, 0f, 0f, 0f) };
+            background.gameObject.SetActive(false);
+            menu.pauseBackground = background.gameObject;
+
+            GameObject pause = Kit.Go("Pause Panel", canvas);
+            OnSelectPointerClear resume = Button("Continue PauseButton", pause.transform, "pause_continue");
+            OnSelectPointerClear levels = Button("Levels PauseButton", pause.transform, "pause_levels");
+            OnSelectPointerClear overworld = Button("Overworld PauseButton", pause.transform, "pause_overworld");
+            OnSelectPointerClear options = Button("Options PauseButton", pause.transform, "pause_options");
+            OnSelectPointerClear mainMenu = Button("Main Menu PauseButton", pause.transform, "pause_mainmenu");
+            Column(resume, levels, overworld, options, mainMenu);
+            menu.pausePanel = pause;
+            menu.selectedGameObject = resume.gameObject;
+            menu.overworldGameObject = overworld.gameObject;
+            menu.levelsPanelButton = levels;
+            menu.optionsPauseButton = options;
+            levels.linkedPanel = LevelsPanel(canvas);
+
+            menu.dialoguePanel = Dialogue(canvas);
+
+            GameObject outline = Kit.Go("UI Outline Canvas", null, false);
+            menu.UIOutlineCanvas = outline;
+            menu.optionsOutlineGameObject = Kit.Go("Options Outline", outline.transform);
+            menu.pauseOutlineGameObject = Kit.Go("Pause Outline", outline.transform);
+            menu.levelsOutlineGameObject = Kit.Go("Levels Outline", outline.transform, false);
+            menu.gamePlusOutlineGameObject = Kit.Go("Game Plus Outline", outline.transform, false);
+            menu.dialogOutlineGameObject = Kit.Go("Dialog Outline", outline.transform, false);
+            menu.UIOutlineCamera = Kit.Go("UI Outline Camera");
+            Kit.Add<Camera>(menu.UIOutlineCamera);
+            menu.UIOutlineScript = Kit.Add<ReplaceImageEffect>(menu.UIOutlineCamera);
+
+            GameObject gamePlusCanvas = Kit.Go("Game Plus Message Canvas", null, false);
+            menu.gamePlusMessageCanvas = gamePlusCanvas;
+            menu.gamePlusMessagePanel = Kit.Go("Game Plus Message Panel", gamePlusCanvas.transform);
+            menu.gamePlusMessageOKButton = Button("OK Button", menu.gamePlusMessagePanel.transform, "gameplus_ok");
+
+            GameObject versionPanel = Kit.Go("Build Version Panel", canvas);
+            menu.buildVersionText = Kit.Label("Build Version Text", Kit.Go("Build Version Background", versionPanel.transform).transform);
+
+            menu.optionsComp = OptionsWindow.Build(canvas, global);
+        }
+
+        /// <summary>A menu button: dispatches on its object name (OnSelectPointerClear) and shows a localized label.</summary>
+        public static OnSelectPointerClear Button(string name, Transform parent, string key)
+        {
+            GameObject go = Kit.Go(name, parent);
+            Kit.Add<Image>(go);
+            OnSelectPointerClear button = Kit.Add<OnSelectPointerClear>(go);
+            button.myTextComp = Kit.LocalizedLabel("Text", go.transform, key).locText;
+            return button;
+        }
+
+        /// <summary>Lays the selectables out top to bottom with vertical navigation, which skips the hidden ones.</summary>
+        public static void Column(params Selectable[] items)
+        {
+            for (int i = 0; i < items.Length; i++)
+            {
+                items[i].transform.localPosition = new Vector3(0f, -60f * i, 0f);
+                Navigation nav = items[i].navigation;
+                nav.mode = Navigation.Mode.Vertical;
+                items[i].navigation = nav;
+            }
+        }
+
+        private static GameObject LevelsPanel(Transform canvas)
+        {
+            GameObject panel = Kit.Go("Levels Panel", canvas, false);
+            var buttons = new LevelButton[6];
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                int scene = (int)LevelsManager.SceneNames.Level01Birth + i;
+                GameObject go = Kit.Go("Level Button " + scene, panel.transform);
+                Text text = Kit.Add<Text>(go);
+                text.text = ((LevelsManager.SceneNames)scene).ToString();
+                buttons[i] = Kit.Add<LevelButton>(go);
+                buttons[i].myTextComp = text;
+                buttons[i].levelIndexToLoad = scene;
+            }
+            Column(buttons);
+            return panel;
+        }
+
+        private static EBDialoguePanel Dialogue(Transform canvas)
+        {
+            GameObject holder = Kit.Go("Dialogue Holder", canvas, false);
+            GameObject panelObject = Kit.Go("Dialogue Panel", holder.transform);
+            LocalizedText message = Kit.LocalizedLabel("Dialogue Text", panelObject.transform, "dialog_message");
+            DialogOptionYes yes = Kit.Add<DialogOptionYes>("Dialog Yes", panelObject.transform);
+            yes.texts = Kit.Add<LocalizedTextMultiple>(yes.gameObject);
+            yes.texts.valueTextComp = Kit.Add<Text>(yes.gameObject);
+            yes.texts.keys = new[] { "dialog_yes", "dialog_delete" };
+            DialogSubOption no = Kit.Add<DialogSubOption>("Dialog No", panelObject.transform);
+            Kit.Add<Text>(no.gameObject);
+            Column(yes, no);
+            EBDialoguePanel panel = Kit.Add<EBDialoguePanel>(panelObject);
+            panel.myDialogueText = message;
+            Kit.Set(panel, "autoSelectOnEnable", no);
+            Kit.Set(panel, "acceptDialog", yes);
+            return panel;
+        }
+    }
+}
