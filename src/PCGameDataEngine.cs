@@ -146,11 +146,10 @@ public class PCGameDataEngine : MonoBehaviour, IGameDataEngine
     void IGameDataEngine.Delete()
     {
         this.isReady = false;
-        // These paths use persistentDataPath directly, not the per-account basePath that Load and
-        // Save use.
-        string filenameWithPath = Path.Combine(Application.persistentDataPath, man.gameDataManager.FileNameWithExtension());
-        string backupFilenameWithPath = Path.Combine(Application.persistentDataPath, man.gameDataManager.BackupFileNameWithExtension());
-        string tempFilenameWithPath = Path.Combine(Application.persistentDataPath, tempFileName + man.gameDataManager.GetFilesExtension());
+        PreparePaths();
+        string filenameWithPath = Path.Combine(basePath, man.gameDataManager.FileNameWithExtension());
+        string backupFilenameWithPath = Path.Combine(basePath, man.gameDataManager.BackupFileNameWithExtension());
+        string tempFilenameWithPath = Path.Combine(basePath, tempFileName);
 
         if (File.Exists(filenameWithPath))
         {
@@ -167,11 +166,9 @@ public class PCGameDataEngine : MonoBehaviour, IGameDataEngine
         {
             File.Delete(backupFilenameWithPath);
         }
-        // This checks and deletes the bare temp name, which is relative to the working directory,
-        // not the temp path built above.
-        if (File.Exists(tempFileName))
+        if (File.Exists(tempFilenameWithPath))
         {
-            File.Delete(tempFileName);
+            File.Delete(tempFilenameWithPath);
         }
         this.isReady = true;
     }
