@@ -167,6 +167,18 @@ namespace FMOD.Studio
             return Registry.Get(handle) != null;
         }
 
+        /// <summary>Applies a change to the instance's state; a dead or default handle answers ERR_INVALID_HANDLE.</summary>
+        private RESULT Change(Action<EventState> change)
+        {
+            EventState s = Registry.Get(handle);
+            if (s == null)
+            {
+                return RESULT.ERR_INVALID_HANDLE;
+            }
+            change(s);
+            return RESULT.OK;
+        }
+
         public RESULT getDescription(out EventDescription description)
         {
             description = default(EventDescription);
@@ -180,16 +192,7 @@ namespace FMOD.Studio
         }
 
         /// <summary>Starts (or restarts) playback: the instance reports PLAYING until it is stopped.</summary>
-        public RESULT start()
-        {
-            EventState s = Registry.Get(handle);
-            if (s == null)
-            {
-                return RESULT.ERR_INVALID_HANDLE;
-            }
-            s.playbackState = PLAYBACK_STATE.PLAYING;
-            return RESULT.OK;
-        }
+        public RESULT start() => Change(s => s.playbackState = PLAYBACK_STATE.PLAYING);
 
         /// <summary>Stops at once (a fade-out takes no time when nothing is heard); a released instance is then destroyed.</summary>
         public RESULT stop(STOP_MODE mode)
@@ -224,16 +227,7 @@ namespace FMOD.Studio
             return s == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
 
-        public RESULT setPaused(bool paused)
-        {
-            EventState s = Registry.Get(handle);
-            if (s == null)
-            {
-                return RESULT.ERR_INVALID_HANDLE;
-            }
-            s.paused = paused;
-            return RESULT.OK;
-        }
+        public RESULT setPaused(bool paused) => Change(s => s.paused = paused);
 
         public RESULT getPaused(out bool paused)
         {
@@ -242,16 +236,7 @@ namespace FMOD.Studio
             return s == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
 
-        public RESULT setVolume(float volume)
-        {
-            EventState s = Registry.Get(handle);
-            if (s == null)
-            {
-                return RESULT.ERR_INVALID_HANDLE;
-            }
-            s.volume = volume;
-            return RESULT.OK;
-        }
+        public RESULT setVolume(float volume) => Change(s => s.volume = volume);
 
         public RESULT getVolume(out float volume, out float finalvolume)
         {
@@ -260,38 +245,11 @@ namespace FMOD.Studio
             return s == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
 
-        public RESULT setPitch(float pitch)
-        {
-            EventState s = Registry.Get(handle);
-            if (s == null)
-            {
-                return RESULT.ERR_INVALID_HANDLE;
-            }
-            s.pitch = pitch;
-            return RESULT.OK;
-        }
+        public RESULT setPitch(float pitch) => Change(s => s.pitch = pitch);
 
-        public RESULT set3DAttributes(ATTRIBUTES_3D attributes)
-        {
-            EventState s = Registry.Get(handle);
-            if (s == null)
-            {
-                return RESULT.ERR_INVALID_HANDLE;
-            }
-            s.attributes = attributes;
-            return RESULT.OK;
-        }
+        public RESULT set3DAttributes(ATTRIBUTES_3D attributes) => Change(s => s.attributes = attributes);
 
-        public RESULT setTimelinePosition(int position)
-        {
-            EventState s = Registry.Get(handle);
-            if (s == null)
-            {
-                return RESULT.ERR_INVALID_HANDLE;
-            }
-            s.timelinePosition = position;
-            return RESULT.OK;
-        }
+        public RESULT setTimelinePosition(int position) => Change(s => s.timelinePosition = position);
 
         public RESULT getTimelinePosition(out int position)
         {
@@ -308,17 +266,11 @@ namespace FMOD.Studio
 
         /// <summary>Stores the callback and its mask (a null callback removes it). Only a timeline marker raised through
         /// FMODUnity.RuntimeManager.FireTimelineMarker calls it.</summary>
-        public RESULT setCallback(EVENT_CALLBACK callback, EVENT_CALLBACK_TYPE callbackmask)
+        public RESULT setCallback(EVENT_CALLBACK callback, EVENT_CALLBACK_TYPE callbackmask) => Change(s =>
         {
-            EventState s = Registry.Get(handle);
-            if (s == null)
-            {
-                return RESULT.ERR_INVALID_HANDLE;
-            }
-            s.callback = callback;
-            s.callbackMask = callbackmask;
-            return RESULT.OK;
-        }
+                s.callback = callback;
+                s.callbackMask = callbackmask;
+        });
 
         public RESULT getChannelGroup(out ChannelGroup group)
         {
@@ -330,16 +282,7 @@ namespace FMOD.Studio
         // Parameters: the event's layout is not read from banks, so an instance knows the parameters it has been
         // given, in the order they were first named or indexed.
 
-        public RESULT setParameterValue(string name, float value)
-        {
-            EventState s = Registry.Get(handle);
-            if (s == null)
-            {
-                return RESULT.ERR_INVALID_HANDLE;
-            }
-            s.parameterValues[s.FindOrAddParameter(name)] = value;
-            return RESULT.OK;
-        }
+        public RESULT setParameterValue(string name, float value) => Change(s => s.parameterValues[s.FindOrAddParameter(name)] = value);
 
         /// <summary>Sets the parameter at an index; an index not yet known adds unnamed parameters up to it.</summary>
         public RESULT setParameterValueByIndex(int index, float value)
