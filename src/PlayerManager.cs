@@ -1102,6 +1102,60 @@ public class PlayerManager : MonoBehaviour {
      * FIXED UPDATE - PHYSICS
      */
 
+    //Physics step: moves the body on its surface by the inputs relative to the camera, stops in front of walls, jumps,
+    //and falls by its own gravity until the ground below holds it
+    void FixedUpdate()
+    {
+        cappedDeltaTime = Mathf.Min(Time.deltaTime, MAX_DELTA_TIME);
+        bool canMove = activePlayer && !states.isInCutscene && !states.isDead && !blockPlayerInputs;
+        previousInputs = inputs;
+        inputs = canMove ? Vector2.ClampMagnitude(new Vector2(horizontal, vertical), 1f) : Vector2.zero;
+        inputHasChanged = inputs != previousInputs;
+        Transform view = man.cameraManager.cam != null ? man.cameraManager.cam.transform : transform;
+        movement = Vector3.ProjectOnPlane(view.right, movementNormal).normalized * inputs.x + Vector3.ProjectOnPlane(view.forward, movementNormal).normalized * inputs.y;
+        movParameters.inputParameter = inputs.magnitude;
+        states.isWalking = IsMoving() && inputs.magnitude <= walkMaxLimit;
+        states.isRunning = IsMoving() && !states.isWalking;
+        center = col.bounds.center;
+
+        if (IsMoving())
+        {
+            myForward = movement.normalized;
+            body.MoveRotation(Quaternion.Lerp(body.rotation, Quaternion.LookRotation(myForward, movementNormal), NORMAL_LERP_SPEED * cappedDeltaTime));
+            float wallAngle = 0f;
+            CheckWallCollision(center, myForward, ref hitFront, ref states.isInWallFront, ref wallAngle, false);
+            if (states.isInWallFront)
+            {
+                movement = Vector3.zero;
+            }
+        }
+        states.isNearAWall = states.isInWallFront;
+
+        if (jump && canMove && states.isGrounded)
+        {
+            DoJump();
+        }
+        jump = false;
+        verticalSpeed -= gravitySpeed * cappedDeltaTime;
+
+        // Speed blends walkRunSpeed toward sprintSpeed by the sprint parameter, as SimulateMoving does.
+        float moveSpeed = walkRunSpeed + (sprintSpeed - walkRunSpeed) * movParameters.runSprintParameter;
+        Vector3 step = (movement * moveSpeed + movementNormal * verticalSpeed) * cappedDeltaTime;
+        Vector3 position = body.position + step;
+        center += step;
+        states.isGrounded = verticalSpeed <= 0f && Physics.Raycast(center, -movementNormal, out hitGround, distanceToGround + deltaGround, layerMaskWalkable);
+        if (states.isGrounded)
+        {
+            position += movementNormal * (distanceToGround - hitGround.distance);
+            center += movementNormal * (distanceToGround - hitGround.distance);
+            verticalSpeed = 0f;
+            states.isJumping = false;
+        }
+        states.isFalling = !states.isGrounded && verticalSpeed < 0f;
+        body.MovePosition(position);
+        playerAnimatorMan.UpdatePlayerAnimator();
+    }
+
     public Vector3 GetCenter()
     {
         return center;

@@ -123,6 +123,8 @@ public class YellowRoomManager : MonoBehaviour {
 
         // If one cutscene is triggered, handle the events to trigger the level scene now
         if (triggerCutscene) {
+            Cutscene.OnCutsceneStopped -= CutsceneEnded;
+            Cutscene.OnCutsceneStopped += CutsceneEnded;
             man.cutsceneManager.PlayCutscene(storyCutsceneToPlay, true);
 
             // Makes sure the ending music runs during the level 05 cutscene.

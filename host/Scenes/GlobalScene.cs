@@ -1,3 +1,4 @@
+using System.Reflection;
 using Rewired.Integration.UnityUI;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -24,6 +25,7 @@ namespace Host
             global.platformManager = Kit.Add<PlatformManager>("Platform Manager", r);
             PlatformComponents(global.platformManager);
             global.fmodEventsManager = Kit.Add<FMODEventsManager>("FMOD Events Manager", r);
+            EventPaths(global.fmodEventsManager);
             global.audioManager = Kit.Add<AudioManager>("Audio Manager", r);
             global.gameDataManager = Kit.Add<GameDataManager>("Game Data Manager", r);
             global.optionsManager = Kit.Add<OptionsManager>("Options Manager", r);
@@ -61,6 +63,18 @@ namespace Host
             platform.switchComponents = Kit.Go("Switch Components", platform.transform, false);
             platform.xboxoneComponents = Kit.Go("XboxOne Components", platform.transform, false);
             Kit.Set(platform, "ReadWriteIntervalForTimer", 0.5f);
+        }
+
+        /// <summary>The FMOD event of each sound the manager names, "event:/group/name" as the FMOD project lays them out.</summary>
+        private static void EventPaths(FMODEventsManager events)
+        {
+            foreach (FieldInfo group in typeof(FMODEventsManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                object paths = group.GetValue(events);
+                foreach (FieldInfo sound in group.FieldType.GetFields(BindingFlags.Instance | BindingFlags.Public))
+                    if (sound.FieldType == typeof(string)) sound.SetValue(paths, "event:/" + group.Name + "/" + sound.Name);
+                group.SetValue(events, paths);
+            }
         }
 
         private static void LevelsUI(LevelsManager levels)

@@ -1,13 +1,229 @@
+using System;
+using System.Collections.Generic;
+using FMODUnity;
+using Slate;
 using UnityEngine;
+using UnityEngine.UI;
+using static LevelsManager;
 
 namespace Host
 {
-    /// <summary>Build scenes 3 to 11: a playable level (player, camera, spawn points, scene setup).</summary>
+    /// <summary>
+    /// Build scenes 3 to 11, one builder for every index with a small table: the scene setup (SceneMiniSetup on "Scene
+    /// Managers") with its story cutscenes; in the scenes the player walks, the player, its camera, the floor and the
+    /// spawn points; in the levels, items, a switch system and the level end that the switches bring up; and the scene's
+    /// own manager (overworld, yellow room, ending, credits).
+    /// </summary>
     public static class LevelScene
     {
+        /// <summary>What a scene holds beyond the setup.</summary>
+        private sealed class Spec
+        {
+            /// <summary>Player, following camera, floor and spawn points.</summary>
+            public bool Player = true;
+            /// <summary>Story cutscene names; the first is the scene setup's initial cutscene when PlayIntro.</summary>
+            public string[] Story;
+            public bool PlayIntro;
+            /// <summary>The scene's manager starts the fade in itself.</summary>
+            public bool HoldFade;
+            /// <summary>Item parts, one switch each; placing them all brings up the end that loads Next.</summary>
+            public int Items;
+            public SceneNames Next = SceneNames.Level00TheEndlessTree;
+            /// <summary>The scene's own objects and manager.</summary>
+            public Action<SceneMiniSetup, Cutscene[]> Build;
+        }
+
+        private static readonly Dictionary<SceneNames, Spec> Specs = new Dictionary<SceneNames, Spec>
+        {
+            [SceneNames.Level01Birth] = Level(1),
+            [SceneNames.Level00TheEndlessTree] = new Spec
+            {
+                Story = new[] { "Overworld Intro Cutscene", "Branch Cutscene 1", "Branch Cutscene 2", "Branch Cutscene 3" },
+                PlayIntro = true,
+                Build = Overworld,
+            },
+            [SceneNames.Level02ShapesOfAMemory] = Level(2),
+            [SceneNames.Level03DesertOfTheMind] = Level(2),
+            [SceneNames.Level04StructuredThoughts] = Level(2),
+            [SceneNames.Level05TheLongingOfTheStones] = Level(2),
+            [SceneNames.LevelXTheYellowRoom] = new Spec
+            {
+                Story = new[] { "Intro Start Game Cutscene", "Level 02 Cutscene", "Level 03 Cutscene", "Level 04 Cutscene", "Level 05 Cutscene" },
+                Build = YellowRoom,
+            },
+            [SceneNames.LevelXEnding] = new Spec { Story = new[] { "Ending Cutscene" }, HoldFade = true, Build = Ending },
+            [SceneNames.LevelXCredits] = new Spec { Player = false, Story = new[] { "Credits Cutscene" }, HoldFade = true, Build = Credits },
+        };
+
+        private static Spec Level(int items) => new Spec { Story = new[] { "Level Intro Cutscene" }, PlayIntro = true, Items = items };
+
         public static void Build(int buildIndex)
         {
-            Kit.Go("Level " + buildIndex);
+            Spec spec = Specs[(SceneNames)buildIndex];
+            SceneMiniSetup setup = Kit.Add<SceneMiniSetup>("Scene Managers");
+            Cutscene[] story = LevelRig.StoryCutscenes(2f, spec.Story);
+            setup.storyCutscenes = story;
+            setup.initialCutscene = spec.PlayIntro ? story[0] : null;
+            setup.holdInitialFadeToScene = spec.HoldFade;
+            setup.cam = LevelRig.Camera(spec.Player);
+            if (spec.Player)
+            {
+                LevelRig.Floor();
+                LevelRig.Player(Vector3.zero);
+            }
+            if (spec.Items > 0)
+            {
+                Puzzle(setup, spec.Items, spec.Next);
+            }
+            if (spec.Player && buildIndex != (int)SceneNames.Level00TheEndlessTree)
+            {
+                LevelRig.SpawnPoints(Vector3.zero);
+            }
+            spec.Build?.Invoke(setup, story);
+        }
+
+        /// <summary>
+        /// "Switch Items Manager" with the item parts in a row ahead of the spawn (z = 2.5), "Switch System" with one
+        /// switch a part further on (z = 5), and the level end beyond (z = 7.5), inactive until the system turns on.
+        /// </summary>
+        private static void Puzzle(SceneMiniSetup setup, int count, SceneNames next)
+        {
+            GameObject itemsGo = Kit.Go("Switch Items Manager");
+            Kit.Add<ParticleSystem>("Item Particle System", itemsGo.transform);
+            Transform itemsParent = Kit.Go("Items", itemsGo.transform).transform;
+            Kit.Go("Items Plus", itemsGo.transform);
+            var items = new GameObject[count];
+            for (int i = 0; i < count; i++)
+            {
+                GameObject item = Kit.Go("Item Part " + (i + 1), itemsParent);
+                item.transform.position = new Vector3(1.5f * i, 1f, 2.5f);
+                Kit.Add<SphereCollider>(item).isTrigger = true;
+                Kit.Add<MeshRenderer>(item).sharedMaterial = LevelRig.Material("Item");
+                ItemFloatSpin spin = Kit.Add<ItemFloatSpin>(item);
+                spin.rotationY = true;
+                spin.rotationSpeed = new Vector3(0f, 9f, 0f);
+                Kit.Add<SwitchItemPart>(item).itemNumber = i + 1;
+                items[i] = item;
+            }
+            SwitchItemsManager itemsManager = Kit.Add<SwitchItemsManager>(itemsGo);
+            itemsManager.itemParts = items;
+            setup.levelItemsManager = itemsManager;
+
+            GameObject end = LevelRig.Trigger("Level End", null, new Vector3(0f, 1.5f, 7.5f), new Vector3(2f, 3f, 1f));
+            EndTrigger endTrigger = Kit.Add<EndTrigger>(end);
+            endTrigger.nextLevel = next;
+            endTrigger.fadeType = FadeType.FadeToWhite;
+            end.SetActive(false);
+
+            GameObject systemGo = Kit.Go("Switch System");
+            var switches = new List<GameObject>();
+            for (int i = 0; i < count; i++)
+            {
+                GameObject sw = LevelRig.Trigger("Switch " + (i + 1), systemGo.transform, new Vector3(1.5f * i, 0f, 5f), new Vector3(1.5f, 3f, 1.5f));
+                sw.GetComponent<BoxCollider>().center = new Vector3(0f, 1.5f, 0f);
+                Kit.Add<MeshRenderer>("Switch Base", sw.transform).sharedMaterial = LevelRig.Material("Switch");
+                Kit.Go("Switch Item Placement Position", sw.transform).transform.localPosition = new Vector3(0f, 1f, 0f);
+                SwitchElement element = Kit.Add<SwitchElement>(sw);
+                element.switchItemsMan = itemsManager;
+                element.chargeDuration = 1f;
+                element.chargeSpeed = 1f;
+                switches.Add(sw);
+            }
+            SwitchManager system = Kit.Add<SwitchManager>(systemGo);
+            system.switches = switches;
+            system.targets = new List<SwitchManager.Target> { new SwitchManager.Target { GO = end, action = SwitchManager.SwitchActionType.Activate, speed = 1f } };
+            system.hasCutsceneOn = false;
+            system.hasCutsceneOff = false;
+            setup.levelSwitchManagers = new[] { system };
+        }
+
+        /// <summary>
+        /// Scene 4: a portal (level end) a branch level in a row ahead (z = 4), a spawn point before each (z = 2) after
+        /// the start one, blockers on the roads that open after levels 02 to 04, the cave door, the music emitter and
+        /// TheEndlessTreeManager.
+        /// </summary>
+        private static void Overworld(SceneMiniSetup setup, Cutscene[] story)
+        {
+            float[] x = { 0f, -4f, 4f, 8f };
+            var points = new Vector3[x.Length + 1];
+            for (int i = 0; i < x.Length; i++)
+            {
+                SceneNames level = SceneNames.Level02ShapesOfAMemory + i;
+                GameObject portal = LevelRig.Trigger("Portal " + level, null, new Vector3(x[i], 1.5f, 4f), new Vector3(1f, 3f, 1f));
+                EndTrigger trigger = Kit.Add<EndTrigger>(portal);
+                trigger.nextLevel = level;
+                trigger.fadeType = FadeType.FadeToWhite;
+                points[i + 1] = new Vector3(x[i], 0f, 2f);
+            }
+            SpawnPointManager[] spawns = LevelRig.SpawnPoints(points);
+
+            var branches = new LevelBranches[3];
+            for (int i = 0; i < branches.Length; i++)
+            {
+                BoxCollider blocker = Kit.Add<BoxCollider>("Branch Blocker " + (i + 1), null);
+                blocker.transform.position = new Vector3(x[i + 1], 1.5f, 3f);
+                blocker.size = new Vector3(2f, 3f, 0.5f);
+                branches[i] = new LevelBranches { branchGO = blocker.gameObject, unlocksAfterLevel = SceneNames.Level02ShapesOfAMemory + i, cutscene = story[i + 1] };
+            }
+            BoxCollider caveDoor = Kit.Add<BoxCollider>("Cave Door", null);
+            caveDoor.transform.position = new Vector3(0f, 1.5f, -8f);
+            caveDoor.isTrigger = true;
+
+            TheEndlessTreeManager tree = Kit.Add<TheEndlessTreeManager>("The Endless Tree Manager", null);
+            Kit.Set(tree, "musicEmitter", Kit.Add<AMStudioEventEmitter>("Overworld Music", null));
+            Kit.Set(tree, "initialCutscene", story[0]);
+            Kit.Set(tree, "caveDoor", caveDoor);
+            Kit.Set(tree, "branches", branches);
+            tree.level02SpawnPoint = spawns[1];
+            tree.level03SpawnPoint = spawns[2];
+            tree.level04SpawnPoint = spawns[3];
+            tree.level05SpawnPoint = spawns[4];
+        }
+
+        /// <summary>Scene 9: YellowRoomManager with its five story cutscenes, the scene camera and the ending music safeguard.</summary>
+        private static void YellowRoom(SceneMiniSetup setup, Cutscene[] story)
+        {
+            GameObject secure = Kit.Go("Secure Ending Music");
+            EndingMusicController music = Kit.Add<EndingMusicController>(secure);
+            music.triggerType = EndingMusicController.TriggerType.OnStart;
+            music.musicAction = EndingMusicController.MusicAction.Play;
+            secure.SetActive(false);
+
+            YellowRoomManager room = Kit.Add<YellowRoomManager>("Yellow Room Manager", null);
+            room.IntroStartGameCutscene = story[0];
+            room.Level02ShapesOfAMemoryCutscene = story[1];
+            room.Level03DesertOfTheMindCutscene = story[2];
+            room.Level04StructuredThoughtsCutscene = story[3];
+            room.Level05TheLongingOfTheStonesCutscene = story[4];
+            room.sceneCameraComp = setup.cam.GetComponent<Camera>();
+            room.secureEndingController = music;
+        }
+
+        /// <summary>Scene 10: EndingManager plays the ending cutscene, then starts the ending music through its controller.</summary>
+        private static void Ending(SceneMiniSetup setup, Cutscene[] story)
+        {
+            GameObject go = Kit.Go("Ending Manager");
+            EndingMusicController music = Kit.Add<EndingMusicController>(go);
+            music.musicAction = EndingMusicController.MusicAction.Play;
+            EndingManager ending = Kit.Add<EndingManager>(go);
+            Kit.Set(ending, "cutscene", story[0]);
+            Kit.Set(ending, "endingMusicController", music);
+            ending.initialWaitTime = 0.5f;
+            ending.musicEventWaitTime = 1f;
+            ending.toCreditsFadeType = FadeType.FadeToBlack;
+        }
+
+        /// <summary>Scene 11: "Credits Canvas" and CreditsManager, which plays the credits cutscene and the credits music.</summary>
+        private static void Credits(SceneMiniSetup setup, Cutscene[] story)
+        {
+            setup.initialCutscene = story[0];
+            setup.playInitialCutscene = false;
+            Transform canvas = Kit.Add<Canvas>("Credits Canvas", null).transform;
+            Kit.LocalizedLabel("Credits Text", canvas, "credits_thanks");
+            CreditsManager credits = Kit.Add<CreditsManager>("Credits Manager", null);
+            credits.creditsCanvas = canvas.gameObject;
+            credits.initialWaitTime = 0.5f;
+            credits.musicWaitTime = 1f;
         }
     }
 }

@@ -78,6 +78,19 @@ namespace Host
             }
         }
 
+        /// <summary>Explicit up and down links between two selectables, one above the other.</summary>
+        public static void Link(Selectable upper, Selectable lower)
+        {
+            Navigation down = upper.navigation;
+            down.mode = Navigation.Mode.Explicit;
+            down.selectOnDown = lower;
+            upper.navigation = down;
+            Navigation up = lower.navigation;
+            up.mode = Navigation.Mode.Explicit;
+            up.selectOnUp = upper;
+            lower.navigation = up;
+        }
+
         private static GameObject LevelsPanel(Transform canvas)
         {
             GameObject panel = Kit.Go("Levels Panel", canvas, false);
@@ -102,12 +115,15 @@ namespace Host
             GameObject panelObject = Kit.Go("Dialogue Panel", holder.transform);
             LocalizedText message = Kit.LocalizedLabel("Dialogue Text", panelObject.transform, "dialog_message");
             DialogOptionYes yes = Kit.Add<DialogOptionYes>("Dialog Yes", panelObject.transform);
+            Kit.Set(yes, "myImage", Kit.Add<Image>(yes.gameObject));
             yes.texts = Kit.Add<LocalizedTextMultiple>(yes.gameObject);
-            yes.texts.valueTextComp = Kit.Add<Text>(yes.gameObject);
+            yes.texts.valueTextComp = Kit.Label("Text", yes.transform);
             yes.texts.keys = new[] { "dialog_yes", "dialog_delete" };
+            Kit.Set(yes, "myText", yes.texts.valueTextComp);
             DialogSubOption no = Kit.Add<DialogSubOption>("Dialog No", panelObject.transform);
-            Kit.Add<Text>(no.gameObject);
-            Column(yes, no);
+            Kit.Set(no, "myImage", Kit.Add<Image>(no.gameObject));
+            Kit.Set(no, "myText", Kit.LocalizedLabel("Text", no.transform, "dialog_no").locText);
+            Link(yes, no);
             EBDialoguePanel panel = Kit.Add<EBDialoguePanel>(panelObject);
             panel.myDialogueText = message;
             Kit.Set(panel, "autoSelectOnEnable", no);

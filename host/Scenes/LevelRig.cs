@@ -1,0 +1,146 @@
+using Slate;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The parts every level scene shares: the player as its prefab holds it, the camera that follows it, the floor, the
+    /// spawn points, cutscenes and trigger volumes.
+    /// </summary>
+    internal static class LevelRig
+    {
+        /// <summary>The player's layer: the player's own ground and wall casts leave it out.</summary>
+        private const int PlayerLayer = 9;
+
+        /// <summary>
+        /// "Player" (tag Player): rigidbody (the player applies its own gravity), capsule with its feet at the object's
+        /// position, animator and the player managers; child 0 holds the body renderers, then the particles, the light
+        /// projector and the item slots that collected items follow.
+        /// </summary>
+        public static GameObject Player(Vector3 position)
+        {
+            GameObject player = Kit.Go("Player");
+            player.tag = "Player";
+            player.layer = PlayerLayer;
+            player.transform.position = position;
+            Rigidbody body = Kit.Add<Rigidbody>(player);
+            body.useGravity = false;
+            CapsuleCollider capsule = Kit.Add<CapsuleCollider>(player);
+            capsule.center = new Vector3(0f, 1f, 0f);
+            capsule.height = 2f;
+            capsule.radius = 0.5f;
+            Kit.Add<Animator>(player);
+            PlayerManager manager = Kit.Add<PlayerManager>(player);
+            Kit.Set(manager, "playerHealthMan", Kit.Add<PlayerHealthManager>(player));
+            Kit.Set(manager, "playerAnimatorMan", Kit.Add<PlayerAnimatorManager>(player));
+            Kit.Set(manager, "playerSoundsMan", Kit.Add<PlayerSoundsManager>(player));
+            PlayerVisualsManager visuals = Kit.Add<PlayerVisualsManager>(player);
+            Kit.Set(manager, "playerVisualsMan", visuals);
+            Kit.Add<PlayerDebugLinesManager>(player);
+
+            Transform body3d = Kit.Go("Body", player.transform).transform;
+            Kit.Add<MeshRenderer>("Exterior", body3d).sharedMaterials = new[] { Material("Exterior"), Material("Exterior Glow") };
+            foreach (string part in new[] { "Interior", "Ribs", "Heart" })
+            {
+                Kit.Add<MeshRenderer>(part, body3d).sharedMaterial = Material(part);
+            }
+            foreach (string particles in new[] { "Walk", "Sprint Burst", "Jump", "Exterior Burst", "Interior Burst" })
+            {
+                Kit.Add<ParticleSystem>("Particles " + particles, player.transform);
+            }
+            Kit.Set(visuals, "lightProjector", Kit.Add<Projector>("Light Projector", player.transform));
+
+            Transform slots = Kit.Go("Item Positions", player.transform).transform;
+            slots.localPosition = new Vector3(0f, 1f, 0f);
+            for (int i = 0; i < 4; i++)
+            {
+                float angle = i * Mathf.PI / 2f;
+                Kit.Go("Item Position " + (i + 1), slots).transform.localPosition = new Vector3(Mathf.Cos(angle), 0.5f, Mathf.Sin(angle));
+            }
+            return player;
+        }
+
+        /// <summary>
+        /// "Main Camera" (tag MainCamera) with Camera and, when it follows the player, CameraMovement with one camera set
+        /// (behind the player and above, looking forward along +z), its "Camera Target" and its set transform.
+        /// </summary>
+        public static GameObject Camera(bool follow)
+        {
+            GameObject cam = Kit.Go("Main Camera");
+            cam.tag = "MainCamera";
+            cam.transform.position = new Vector3(0f, 6f, -9f);
+            Kit.Add<Camera>(cam);
+            if (!follow)
+            {
+                return cam;
+            }
+            CameraSetsScriptableObject sets = ScriptableObject.CreateInstance<CameraSetsScriptableObject>();
+            sets.name = "Camera Sets";
+            sets.cameraSets = new[] { new CameraMovement.CameraSet { cameraLongitude = -90f, cameraLatitude = 30f, targetLatitude = 90f } };
+            sets.transitionCameraSets = new[] { new CameraMovement.TransitionCameraSet() };
+            CameraMovement movement = Kit.Add<CameraMovement>(cam);
+            movement.SOCameraSets = sets;
+            movement.startOnVolumeZero = true;
+
+            Kit.Add<MeshRenderer>("Camera Target", null).transform.position = new Vector3(0f, 2f, 0f);
+            GameObject setsParent = Kit.Go("CAMERASETS TRANSFORMS PARENT");
+            Kit.Go("CameraSet Transform 0", setsParent.transform);
+            movement.cameraSetsTransformsParent = setsParent;
+
+            // The volume of camera set 0 covers the level: entering it places the camera.
+            Kit.Add<CameraVolume>(Trigger("Camera Volume 0", null, new Vector3(0f, 5f, 0f), new Vector3(60f, 20f, 60f)));
+            return cam;
+        }
+
+        /// <summary>The ground: a solid box whose top is at y = 0.</summary>
+        public static void Floor()
+        {
+            BoxCollider floor = Kit.Add<BoxCollider>("Floor", null);
+            floor.transform.position = new Vector3(0f, -0.5f, 0f);
+            floor.size = new Vector3(60f, 1f, 60f);
+            floor.gameObject.AddComponent<MeshRenderer>().sharedMaterial = Material("Floor");
+        }
+
+        /// <summary>"Spawn Points": one trigger volume a point, its child index being its spawn number.</summary>
+        public static SpawnPointManager[] SpawnPoints(params Vector3[] positions)
+        {
+            Transform parent = Kit.Go("Spawn Points").transform;
+            var points = new SpawnPointManager[positions.Length];
+            for (int i = 0; i < positions.Length; i++)
+            {
+                GameObject point = Trigger("Spawn Point " + i, parent, positions[i], new Vector3(1f, 2f, 1f));
+                point.GetComponent<BoxCollider>().center = new Vector3(0f, 1f, 0f);
+                point.AddComponent<MeshRenderer>();
+                points[i] = point.AddComponent<SpawnPointManager>();
+                points[i].spawnNumber = i;
+            }
+            return points;
+        }
+
+        /// <summary>"Story Cutscenes": a Slate cutscene a name, each of the given length.</summary>
+        public static Cutscene[] StoryCutscenes(float length, params string[] names)
+        {
+            Transform parent = Kit.Go("Story Cutscenes").transform;
+            var cutscenes = new Cutscene[names.Length];
+            for (int i = 0; i < names.Length; i++)
+            {
+                cutscenes[i] = Kit.Add<Cutscene>(names[i], parent);
+                cutscenes[i].length = length;
+            }
+            return cutscenes;
+        }
+
+        /// <summary>A trigger box (size in world units) at a world position.</summary>
+        public static GameObject Trigger(string name, Transform parent, Vector3 position, Vector3 size)
+        {
+            GameObject go = Kit.Go(name, parent);
+            go.transform.position = position;
+            BoxCollider box = Kit.Add<BoxCollider>(go);
+            box.size = size;
+            box.isTrigger = true;
+            return go;
+        }
+
+        public static Material Material(string name) => new Material(Shader.Find("Standard")) { name = name };
+    }
+}

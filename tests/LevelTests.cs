@@ -1,0 +1,42 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>Playing: a new game from the main menu reaches the first level, where the player walks, jumps and pauses.</summary>
+[Collection("Engine")]
+public class LevelTests : Boot
+{
+    private void NewGame()
+    {
+        RunToMainMenu();
+        InputDevices.Press(KeyCode.Return);
+        RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.Level01Birth
+                       && man.playerManager != null && !LevelsManager.loadingScene, 60);
+    }
+
+    private static void Hold(KeyCode key, int frames)
+    {
+        InputDevices.SetKey(key, true);
+        EngineLoop.Run(frames);
+        InputDevices.SetKey(key, false);
+        EngineLoop.Run(1);
+    }
+
+    [Fact]
+    public void ANewGameReachesTheFirstLevelWhereThePlayerWalksAndJumps()
+    {
+        NewGame();
+        RunUntil(() => man.playerManager.States.isGrounded && !man.cutsceneManager.GetAStoryCutsceneIsPlaying());
+        Vector3 start = man.player.transform.position;
+
+        Hold(KeyCode.W, 30);
+        Assert.True((man.player.transform.position - start).magnitude > 1f);
+
+        float ground = man.player.transform.position.y;
+        InputDevices.Press(KeyCode.Space);
+        EngineLoop.Run(10);
+        Assert.True(man.player.transform.position.y > ground + 0.5f);
+        RunUntil(() => man.playerManager.States.isGrounded, 5);
+        Assert.Equal(ground, man.player.transform.position.y, 2);
+    }
+}
