@@ -49,12 +49,19 @@ namespace Host
             {
                 EngineLoop.Frame();
                 GameObject selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
-                if (selected != shown && selected != null) Console.WriteLine("Selected: " + selected.name);
+                if (selected != shown && selected != null) Console.WriteLine("Selected: " + selected.name + Label(selected));
                 shown = selected;
                 long wait = (long)(frame * 1000 / 60.0) - clock.ElapsedMilliseconds;
                 if (wait > 0) Thread.Sleep((int)wait);
             }
             Console.WriteLine("Quit");
+        }
+
+        /// <summary>The text the selected item shows, as the screen would.</summary>
+        private static string Label(GameObject selected)
+        {
+            UnityEngine.UI.Text text = selected.GetComponentInChildren<UnityEngine.UI.Text>();
+            return text != null && text.text.Length > 0 ? " (" + text.text + ")" : "";
         }
 
         /// <summary>Registers the scenes and loads scene 0, as the engine does at launch.</summary>
