@@ -53,7 +53,10 @@ public abstract class Boot : IDisposable
 
     protected static void RunUntil(Func<bool> condition, int seconds = 30) => Assert.True(EngineLoop.RunUntil(condition, 60 * seconds));
 
-    protected static void RunToMainMenu() => RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2 && PCGameDataEngine.successfulFileLoad | man.gameDataManager.loadedFile);
+    /// <summary>Runs until the main menu is up, the save is read and the screen has faded in, as a player would wait.</summary>
+    protected static void RunToMainMenu()
+        => RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2 && man.gameDataManager.loadedFile
+                          && !man.levelsManager.startScene && !man.levelsManager.IsFading());
 
     public void Dispose()
     {

@@ -130,6 +130,13 @@ namespace Host
             return cutscenes;
         }
 
+        /// <summary>A Send Message clip at the end of the cutscene: the event that hands the scene's flow on to its manager.</summary>
+        public static void MessageAtEnd(Cutscene cutscene, GameObject receiver, string message)
+        {
+            ActorActionTrack track = cutscene.AddGroup<ActorGroup>(receiver).AddTrack<ActorActionTrack>();
+            track.AddAction<Slate.ActionClips.SendMessage>(cutscene.length - 0.1f).message = message;
+        }
+
         /// <summary>A trigger box (size in world units) at a world position.</summary>
         public static GameObject Trigger(string name, Transform parent, Vector3 position, Vector3 size)
         {

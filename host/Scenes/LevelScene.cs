@@ -197,6 +197,7 @@ namespace Host
             room.Level05TheLongingOfTheStonesCutscene = story[4];
             room.sceneCameraComp = setup.cam.GetComponent<Camera>();
             room.secureEndingController = music;
+            LevelRig.MessageAtEnd(story[4], room.gameObject, nameof(YellowRoomManager.TriggerEndingScene));
         }
 
         /// <summary>Scene 10: EndingManager plays the ending cutscene, then starts the ending music through its controller.</summary>
@@ -211,6 +212,7 @@ namespace Host
             ending.initialWaitTime = 0.5f;
             ending.musicEventWaitTime = 1f;
             ending.toCreditsFadeType = FadeType.FadeToBlack;
+            LevelRig.MessageAtEnd(story[0], go, nameof(EndingManager.TriggerCredits));
         }
 
         /// <summary>Scene 11: "Credits Canvas" and CreditsManager, which plays the credits cutscene and the credits music.</summary>
@@ -224,6 +226,7 @@ namespace Host
             credits.creditsCanvas = canvas.gameObject;
             credits.initialWaitTime = 0.5f;
             credits.musicWaitTime = 1f;
+            LevelRig.MessageAtEnd(story[0], credits.gameObject, nameof(CreditsManager.LaunchEndOfCredits));
         }
     }
 }

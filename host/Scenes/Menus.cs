@@ -48,7 +48,10 @@ namespace Host
             GameObject gamePlusCanvas = Kit.Go("Game Plus Message Canvas", null, false);
             menu.gamePlusMessageCanvas = gamePlusCanvas;
             menu.gamePlusMessagePanel = Kit.Go("Game Plus Message Panel", gamePlusCanvas.transform);
-            menu.gamePlusMessageOKButton = Button("OK Button", menu.gamePlusMessagePanel.transform, "gameplus_ok");
+            Button ok = Kit.Add<Button>("OK Button", menu.gamePlusMessagePanel.transform);
+            Kit.LocalizedLabel("Text", ok.transform, "gameplus_ok");
+            ok.onClick.AddListener(global.gameDataManager.BackToMainMenu);
+            menu.gamePlusMessageOKButton = ok;
 
             GameObject versionPanel = Kit.Go("Build Version Panel", canvas);
             menu.buildVersionText = Kit.Label("Build Version Text", Kit.Go("Build Version Background", versionPanel.transform).transform);
