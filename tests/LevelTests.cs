@@ -39,4 +39,32 @@ public class LevelTests : Boot
         RunUntil(() => man.playerManager.States.isGrounded, 5);
         Assert.Equal(ground, man.player.transform.position.y, 2);
     }
+
+    [Fact]
+    public void PauseStopsTimeAndTheMainMenuThenOffersToContinueTheLevel()
+    {
+        NewGame();
+        InputDevices.Press(KeyCode.Escape);
+        EngineLoop.Run(12);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal("Continue PauseButton", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+        InputDevices.Press(KeyCode.Return);
+        EngineLoop.Run(12);
+        Assert.Equal(1f, Time.timeScale);
+
+        InputDevices.Press(KeyCode.Escape);
+        EngineLoop.Run(12);
+        for (int i = 0; i < 4; i++)
+        {
+            InputDevices.Press(KeyCode.DownArrow);
+            EngineLoop.Run(12);
+        }
+        Assert.Equal("Main Menu PauseButton", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+        InputDevices.Press(KeyCode.Return);
+        RunToMainMenu();
+        Assert.Equal("Continue", GameObject.Find("Start Game Button").GetComponentInChildren<UnityEngine.UI.Text>().text);
+
+        InputDevices.Press(KeyCode.Return);
+        RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.Level01Birth && man.playerManager != null, 60);
+    }
 }

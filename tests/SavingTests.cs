@@ -61,19 +61,4 @@ public class SavingTests : Boot
 
         Assert.Equal(5, man.gameDataManager.gameData.currentScene);
     }
-
-    [Fact]
-    public void DeleteRemovesTheProgressFiles()
-    {
-        SaveProgress(5, false);
-        man.gameDataManager.Save();
-        RunUntil(() => File.Exists(SaveFile("gameData_b.dat")));
-        EngineLoop.Run(10);
-
-        ((IGameDataEngine)man.platformManager.platformGameDataEngine).Delete();
-
-        Assert.False(File.Exists(SaveFile("gameData.dat")));
-        Assert.False(File.Exists(SaveFile("gameData_b.dat")));
-        Assert.False(PCGameDataEngine.TheresGamedataSaveFile());
-    }
 }

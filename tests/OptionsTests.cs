@@ -1,0 +1,105 @@
+using System.IO;
+using Rewired;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>The options window from the main menu: a changed option is saved and comes back at the next start, a key is
+/// rebound, and the progress is deleted through the dialogue.</summary>
+[Collection("Engine")]
+public class OptionsTests : Boot
+{
+    private static string Selected() => EventSystem.current?.currentSelectedGameObject?.name;
+
+    /// <summary>Presses a key and lets the menus take it.</summary>
+    private static void Key(KeyCode key, int frames = 12)
+    {
+        InputDevices.Press(key);
+        EngineLoop.Run(frames);
+    }
+
+    private void OpenOptions()
+    {
+        RunToMainMenu();
+        Key(KeyCode.DownArrow);
+        Assert.Equal("Options Button", Selected());
+        Key(KeyCode.Return);
+        RunUntil(() => Selected() == "Text Language Value", 5);
+    }
+
+    private string OptionsFile => Path.Combine(SaveFolder, man.optionsManager.GetFileName());
+
+    [Fact]
+    public void AChangedOptionIsSavedAndComesBackAtTheNextStart()
+    {
+        OpenOptions();
+        Key(KeyCode.E);
+        Key(KeyCode.DownArrow);
+        Assert.Equal("Invert Camera X Value", Selected());
+        Assert.False(man.optionsManager.invertX);
+
+        Key(KeyCode.RightArrow);
+        Assert.True(man.optionsManager.invertX);
+        RunUntil(() => File.Exists(OptionsFile), 5);
+        Key(KeyCode.Backspace);
+        Assert.Equal("Options Button", Selected());
+
+        Restart();
+        RunToMainMenu();
+        Assert.True(man.optionsManager.invertX);
+    }
+
+    [Fact]
+    public void AKeyIsReboundAndTheBindingComesBackAtTheNextStart()
+    {
+        OpenOptions();
+        Key(KeyCode.E);
+        Key(KeyCode.E);
+        Key(KeyCode.E);
+        Assert.Equal("Scheme Value", Selected());
+        Key(KeyCode.RightArrow);
+        Key(KeyCode.DownArrow);
+        Assert.Equal("Up Key Value", Selected());
+
+        Key(KeyCode.Return);
+        Key(KeyCode.P, 30);
+        RunUntil(() => File.Exists(OptionsFile) && File.ReadAllText(OptionsFile).Contains("112"), 5);
+
+        Restart();
+        RunToMainMenu();
+        ActionElementMap up = man.inputManager.rewiredInput.controllers.maps.GetFirstElementMapWithAction(ControllerType.Keyboard, 1, false);
+        Assert.Equal((int)KeyCode.P, up.elementIdentifierId);
+    }
+
+    [Fact]
+    public void DeleteProgressAsksFirstThenStartsAgainFromFreshData()
+    {
+        RunToMainMenu();
+        man.gameDataManager.gameData.currentScene = 5;
+        man.gameDataManager.Save();
+        RunUntil(() => PCGameDataEngine.TheresGamedataSaveFile(), 5);
+        EngineLoop.Run(10);
+        Key(KeyCode.DownArrow);
+        Key(KeyCode.Return);
+        RunUntil(() => Selected() == "Text Language Value", 5);
+        for (int i = 0; i < 4; i++) Key(KeyCode.E);
+        Assert.Equal("Delete Progress Option", Selected());
+
+        Key(KeyCode.Return);
+        Assert.Equal("Dialog No", Selected());
+        Assert.True(PCGameDataEngine.TheresGamedataSaveFile());
+        EngineLoop.Run(120);
+        Key(KeyCode.UpArrow);
+        Assert.Equal("Dialog Yes", Selected());
+        Key(KeyCode.Return);
+
+        RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2 && Selected() == "Start Game Button", 20);
+        Assert.True(man.gameDataManager.gameData.currentScene < 3);
+        Assert.False(File.Exists(Path.Combine(SaveFolder, man.gameDataManager.BackupFileNameWithExtension())));
+
+        Restart();
+        RunToMainMenu();
+        Assert.True(man.gameDataManager.gameData.currentScene < 3);
+    }
+}
