@@ -67,6 +67,8 @@ namespace Host
         /// <summary>Registers the scenes and loads scene 0, as the engine does at launch.</summary>
         public static void Start()
         {
+            // The project's physics settings: casts do not hit trigger volumes (the player walks into items, switches and ends).
+            Physics.queriesHitTriggers = false;
             BuildScenes.Register();
             SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("Scene loaded: " + scene.buildIndex + " " + scene.name);
             SceneManager.LoadScene(0);

@@ -67,4 +67,31 @@ public class LevelTests : Boot
         InputDevices.Press(KeyCode.Return);
         RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.Level01Birth && man.playerManager != null, 60);
     }
+
+    /// <summary>Holds W until the player is past z.</summary>
+    private static void WalkTo(float z)
+    {
+        InputDevices.SetKey(KeyCode.W, true);
+        RunUntil(() => man.player.transform.position.z >= z, 10);
+        InputDevices.SetKey(KeyCode.W, false);
+        EngineLoop.Run(30);
+    }
+
+    [Fact]
+    public void TheItemOnTheSwitchOpensTheEndWhichLeadsToTheOverworld()
+    {
+        NewGame();
+        RunUntil(() => man.playerManager.States.isGrounded && !man.cutsceneManager.GetAStoryCutsceneIsPlaying());
+        LevelGameState level = man.gameDataManager.gameData.levelGameStates[3];
+
+        WalkTo(5f);
+        Assert.True(level.levelItemsCaught[0]);
+        InputDevices.Press(KeyCode.E);
+        RunUntil(() => GameObject.Find("Level End") != null, 10);
+        RunUntil(() => level.switchesSystems[0].switchElements[0] == 0, 5);
+
+        WalkTo(8f);
+        RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.Level00TheEndlessTree && man.playerManager != null, 60);
+        Assert.True(man.gameDataManager.gameData.levelGameStates[3].finishedLevel);
+    }
 }
