@@ -93,5 +93,6 @@ public class LevelTests : Boot
         WalkTo(8f);
         RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.Level00TheEndlessTree && man.playerManager != null, 60);
         Assert.True(man.gameDataManager.gameData.levelGameStates[3].finishedLevel);
+        RunUntil(() => Steamworks.SteamUserStats.GetAchievement("ACH_LEVEL_01", out bool achieved) && achieved, 10);
     }
 }

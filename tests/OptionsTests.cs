@@ -50,8 +50,23 @@ public class OptionsTests : Boot
         Assert.True(man.optionsManager.invertX);
     }
 
+    private static string Label(string name) => GameObject.Find(name).GetComponentInChildren<UnityEngine.UI.Text>().text;
+
     [Fact]
-    public void AKeyIsReboundAndTheBindingComesBackAtTheNextStart()
+    public void ChangingTheTextLanguageRelabelsTheMenus()
+    {
+        OpenOptions();
+        Assert.Equal("Go back", Label("Go Back Button"));
+
+        Key(KeyCode.RightArrow);
+        Assert.Equal(LocalizationManager.TextLanguage.Spanish, man.optionsManager.GetSavedLanguageText());
+        Assert.Equal("Volver", Label("Go Back Button"));
+        Key(KeyCode.Backspace);
+        Assert.Equal("Nueva partida", Label("Start Game Button"));
+    }
+
+    [Fact]
+    public void AReboundKeyComesBackAtTheNextStartAndAKeyTakenFromAnotherActionLeavesItUnbound()
     {
         OpenOptions();
         Key(KeyCode.E);
@@ -65,11 +80,19 @@ public class OptionsTests : Boot
         Key(KeyCode.Return);
         Key(KeyCode.P, 30);
         RunUntil(() => File.Exists(OptionsFile) && File.ReadAllText(OptionsFile).Contains("112"), 5);
+        Key(KeyCode.DownArrow);
+        Assert.Equal("Left Key Value", Selected());
+        Key(KeyCode.Return);
+        Key(KeyCode.LeftShift, 30);
 
         Restart();
         RunToMainMenu();
-        ActionElementMap up = man.inputManager.rewiredInput.controllers.maps.GetFirstElementMapWithAction(ControllerType.Keyboard, 1, false);
-        Assert.Equal((int)KeyCode.P, up.elementIdentifierId);
+        Player.ControllerHelper.MapHelper maps = man.inputManager.rewiredInput.controllers.maps;
+        Assert.Equal((int)KeyCode.P, maps.GetFirstElementMapWithAction(ControllerType.Keyboard, 1, false).elementIdentifierId);
+        var horizontal = new System.Collections.Generic.List<ActionElementMap>();
+        maps.GetElementMapsWithAction(man.inputManager.rewiredInput.controllers.Keyboard, 0, false, horizontal);
+        Assert.Contains(horizontal, binding => binding.elementIdentifierId == (int)KeyCode.LeftShift);
+        Assert.True(maps.GetFirstElementMapWithAction(ControllerType.Keyboard, 5, false).elementIdentifierId < 0);
     }
 
     [Fact]

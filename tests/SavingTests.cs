@@ -61,4 +61,30 @@ public class SavingTests : Boot
 
         Assert.Equal(5, man.gameDataManager.gameData.currentScene);
     }
+
+    [Fact]
+    public void ASaveInTheOlderLayoutWithoutAVersionByteIsStillRead()
+    {
+        RunToMainMenu();
+        var bytes = new System.Collections.Generic.List<byte>();
+        void BigEndian(int value) => bytes.AddRange(new[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value });
+        BigEndian(5);
+        BigEndian(-1);
+        bytes.AddRange(new byte[] { 1, 0 });
+        BigEndian(5);
+        BigEndian(-1);
+        bytes.AddRange(new byte[] { 0, 0 });
+        bytes.AddRange(System.BitConverter.GetBytes(7));
+        bytes.AddRange(System.BitConverter.GetBytes(-1));
+        for (int list = 0; list < 5; list++) BigEndian(0);
+        File.WriteAllBytes(SaveFile("gameData.dat"), bytes.ToArray());
+
+        Restart();
+        RunToMainMenu();
+
+        GameData data = man.gameDataManager.gameData;
+        Assert.Equal(5, data.currentScene);
+        Assert.True(data.finishedGame);
+        Assert.Equal(7, data.lastPlayedLevel);
+    }
 }
