@@ -95,4 +95,45 @@ public class LevelTests : Boot
         Assert.True(man.gameDataManager.gameData.levelGameStates[3].finishedLevel);
         RunUntil(() => Steamworks.SteamUserStats.GetAchievement("ACH_LEVEL_01", out bool achieved) && achieved, 10);
     }
+
+    /// <summary>Holds a key until the condition holds, then lets go.</summary>
+    private static void HoldUntil(KeyCode key, System.Func<bool> condition)
+    {
+        InputDevices.SetKey(key, true);
+        RunUntil(condition, 10);
+        InputDevices.SetKey(key, false);
+    }
+
+    [Fact]
+    public void DyingInPoisonReturnsThePlayerToTheLastCheckpoint()
+    {
+        NewGame();
+        RunUntil(() => man.playerManager.States.isGrounded && !man.cutsceneManager.GetAStoryCutsceneIsPlaying());
+        WalkTo(2f);
+        Assert.Equal(1, man.gameDataManager.gameData.levelGameStates[3].lastSafeSpawner);
+        RunUntil(() => PCGameDataEngine.TheresGamedataSaveFile(), 5);
+
+        HoldUntil(KeyCode.D, () => man.playerManager.States.isDead);
+        RunUntil(() => !man.playerManager.States.isDead, 10);
+        Assert.True((man.player.transform.position - new Vector3(0f, 0f, 2f)).magnitude < 0.01f);
+        WalkTo(3f);
+    }
+
+    [Fact]
+    public void TheEnemyPatrolsThenWakesAtThePlayerAndKillsIt()
+    {
+        RunToMainMenu();
+        man.levelsManager.UnloadActiveSceneAndLoadScene((int)LevelsManager.SceneNames.Level02ShapesOfAMemory, 2);
+        RunUntil(() => SceneManager.GetActiveScene().buildIndex == 5 && man.playerManager != null && !LevelsManager.loadingScene, 60);
+        RunUntil(() => man.playerManager.States.isGrounded && !man.cutsceneManager.GetAStoryCutsceneIsPlaying() && !man.levelsManager.IsFading());
+        Transform enemy = GameObject.Find("Enemy").transform;
+        float start = enemy.position.z;
+        RunUntil(() => Mathf.Abs(enemy.position.z - start) > 1f, 5);
+
+        HoldUntil(KeyCode.A, () => man.player.transform.position.x <= -6f);
+        RunUntil(() => man.playerManager.States.isDisabledByEnemy, 5);
+        RunUntil(() => man.playerManager.States.isDead, 10);
+        RunUntil(() => !man.playerManager.States.isDead, 10);
+        Assert.True(man.player.transform.position.magnitude < 0.01f);
+    }
 }

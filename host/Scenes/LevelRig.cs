@@ -14,8 +14,8 @@ namespace Host
 
         /// <summary>
         /// "Player" (tag Player): rigidbody (the player applies its own gravity), capsule with its feet at the object's
-        /// position, animator and the player managers; child 0 holds the body renderers, then the particles, the light
-        /// projector and the item slots that collected items follow.
+        /// position, animator (with its death clip) and the player managers; child 0 holds the body renderers, then the
+        /// particles, the light projector and the item slots that collected items follow.
         /// </summary>
         public static GameObject Player(Vector3 position)
         {
@@ -37,6 +37,7 @@ namespace Host
             PlayerVisualsManager visuals = Kit.Add<PlayerVisualsManager>(player);
             Kit.Set(manager, "playerVisualsMan", visuals);
             Kit.Add<PlayerDebugLinesManager>(player);
+            Kit.Add<LevelDeathClip>(player);
 
             Transform body3d = Kit.Go("Body", player.transform).transform;
             Kit.Add<MeshRenderer>("Exterior", body3d).sharedMaterials = new[] { Material("Exterior"), Material("Exterior Glow") };

@@ -11,8 +11,8 @@ namespace Host
     /// <summary>
     /// Build scenes 3 to 11, one builder for every index with a small table: the scene setup (SceneMiniSetup on "Scene
     /// Managers") with its story cutscenes; in the scenes the player walks, the player, its camera, the floor and the
-    /// spawn points; in the levels, items, a switch system and the level end that the switches bring up; and the scene's
-    /// own manager (overworld, yellow room, ending, credits).
+    /// spawn points; in the levels, items, a switch system and the level end that the switches bring up, checkpoints and
+    /// hazards (LevelHazards); and the scene's own manager (overworld, yellow room, ending, credits).
     /// </summary>
     public static class LevelScene
     {
@@ -29,20 +29,22 @@ namespace Host
             /// <summary>Item parts, one switch each; placing them all brings up the end that loads Next.</summary>
             public int Items;
             public SceneNames Next = SceneNames.Level00TheEndlessTree;
+            /// <summary>Checkpoints: spawn points after the start one (spawn 0 at the origin).</summary>
+            public Vector3[] Checkpoints = new Vector3[0];
             /// <summary>The scene's own objects and manager.</summary>
             public Action<SceneMiniSetup, Cutscene[]> Build;
         }
 
         private static readonly Dictionary<SceneNames, Spec> Specs = new Dictionary<SceneNames, Spec>
         {
-            [SceneNames.Level01Birth] = Level(1),
+            [SceneNames.Level01Birth] = Level(1, LevelHazards.PoisonWater, new Vector3(0f, 0f, 2f)),
             [SceneNames.Level00TheEndlessTree] = new Spec
             {
                 Story = new[] { "Overworld Intro Cutscene", "Branch Cutscene 1", "Branch Cutscene 2", "Branch Cutscene 3" },
                 PlayIntro = true,
                 Build = Overworld,
             },
-            [SceneNames.Level02ShapesOfAMemory] = Level(2),
+            [SceneNames.Level02ShapesOfAMemory] = Level(2, LevelHazards.PatrollingEnemy),
             [SceneNames.Level03DesertOfTheMind] = Level(2),
             [SceneNames.Level04StructuredThoughts] = Level(2),
             [SceneNames.Level05TheLongingOfTheStones] = Level(2),
@@ -55,7 +57,8 @@ namespace Host
             [SceneNames.LevelXCredits] = new Spec { Player = false, Story = new[] { "Credits Cutscene" }, HoldFade = true, Build = Credits },
         };
 
-        private static Spec Level(int items) => new Spec { Story = new[] { "Level Intro Cutscene" }, PlayIntro = true, Items = items };
+        private static Spec Level(int items, Action<SceneMiniSetup, Cutscene[]> build = null, params Vector3[] checkpoints)
+            => new Spec { Story = new[] { "Level Intro Cutscene" }, PlayIntro = true, Items = items, Build = build, Checkpoints = checkpoints };
 
         public static void Build(int buildIndex)
         {
@@ -77,7 +80,9 @@ namespace Host
             }
             if (spec.Player && buildIndex != (int)SceneNames.Level00TheEndlessTree)
             {
-                LevelRig.SpawnPoints(Vector3.zero);
+                var spawns = new List<Vector3> { Vector3.zero };
+                spawns.AddRange(spec.Checkpoints);
+                LevelRig.SpawnPoints(spawns.ToArray());
             }
             spec.Build?.Invoke(setup, story);
         }
