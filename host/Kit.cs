@@ -45,6 +45,15 @@ namespace Host
             throw new MissingMemberException(target.GetType().Name, member);
         }
 
+        /// <summary>"Main Camera", tagged MainCamera, with its Camera: the camera Camera.main finds.</summary>
+        public static GameObject MainCamera()
+        {
+            GameObject cam = Go("Main Camera");
+            cam.tag = "MainCamera";
+            cam.AddComponent<Camera>();
+            return cam;
+        }
+
         public static Text Label(string name, Transform parent, string text = "")
         {
             Text label = Add<Text>(name, parent);

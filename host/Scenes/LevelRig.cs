@@ -67,10 +67,8 @@ namespace Host
         /// </summary>
         public static GameObject Camera(bool follow)
         {
-            GameObject cam = Kit.Go("Main Camera");
-            cam.tag = "MainCamera";
+            GameObject cam = Kit.MainCamera();
             cam.transform.position = new Vector3(0f, 6f, -9f);
-            Kit.Add<Camera>(cam);
             if (!follow)
             {
                 return cam;

@@ -8,9 +8,7 @@ namespace Host
     {
         public static void Build()
         {
-            GameObject cam = Kit.Go("Main Camera");
-            cam.tag = "MainCamera";
-            Kit.Add<Camera>(cam);
+            Kit.MainCamera();
             GameObject canvas = Kit.Go("Menu Canvas");
             MainMenuManager menu = Kit.Add<MainMenuManager>("Main Menu Manager");
             Kit.Set(menu, "menuCanvas", Kit.Add<Canvas>(canvas));

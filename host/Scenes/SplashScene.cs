@@ -8,9 +8,7 @@ namespace Host
     {
         public static void Build()
         {
-            GameObject cam = Kit.Go("Main Camera");
-            cam.tag = "MainCamera";
-            Kit.Add<Camera>(cam);
+            Kit.MainCamera();
             Transform canvas = Kit.Add<Canvas>("Splash Canvas").transform;
             SplashScreenManager splash = Kit.Add<SplashScreenManager>("Splash Screen Manager");
             splash.messageObjects = new[]

@@ -23,8 +23,6 @@ namespace UnityEngine
             return found;
         }
 
-        public static bool Has(Object target, string name) => Find(target.GetType(), name, 0) != null;
-
         /// <summary>Calls the message that takes no argument; an exception is logged, as the engine does.</summary>
         public static object Send(Object target, string name) => Invoke(target, Find(target.GetType(), name, 0), null);
 

@@ -14,8 +14,6 @@ namespace UnityEngine
         private Quaternion localRotationValue = Quaternion.identity;
         private Vector3 localScaleValue = Vector3.one;
 
-        public bool hasChanged { get; set; }
-
         internal void ReplaceWith(Transform replacement)
         {
             GameObject go = gameObject;
@@ -112,11 +110,11 @@ namespace UnityEngine
             foreach (Transform child in children.ToArray()) child.SetParent(null, true);
         }
 
-        public Vector3 localPosition { get => localPositionValue; set { localPositionValue = value; hasChanged = true; } }
+        public Vector3 localPosition { get => localPositionValue; set => localPositionValue = value; }
 
-        public Quaternion localRotation { get => localRotationValue; set { localRotationValue = value; hasChanged = true; } }
+        public Quaternion localRotation { get => localRotationValue; set => localRotationValue = value; }
 
-        public Vector3 localScale { get => localScaleValue; set { localScaleValue = value; hasChanged = true; } }
+        public Vector3 localScale { get => localScaleValue; set => localScaleValue = value; }
 
         public Vector3 localEulerAngles { get => localRotationValue.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
