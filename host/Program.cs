@@ -11,7 +11,8 @@ namespace Host
     /// <summary>
     /// Launches the game as the engine does: registers the build scenes, loads scene 0 and runs the frame loop at 60 frames
     /// a second until Application.Quit. Each line typed on standard input names a key (a KeyCode name such as DownArrow,
-    /// Return, Escape, Space, W) that is pressed for one frame. Scene loads and the selected menu item are printed.
+    /// Return, Escape, Space, W) that is pressed for one frame, or holds it ("hold W") until it is let go ("release W").
+    /// Scene loads and the selected menu item are printed.
     /// </summary>
     public static class Program
     {
@@ -20,14 +21,17 @@ namespace Host
 
         public static void Main(string[] args)
         {
-            var keys = new ConcurrentQueue<KeyCode>();
+            // Each typed key with what to do with it: press for a frame (null), hold (true) or let go (false).
+            var keys = new ConcurrentQueue<(KeyCode, bool?)>();
             var reader = new Thread(() =>
             {
                 string line;
                 while ((line = Console.ReadLine()) != null)
                 {
-                    if (Enum.TryParse(line.Trim(), true, out KeyCode key)) keys.Enqueue(key);
-                    else if (line.Trim().Length > 0) Console.WriteLine("Unknown key: " + line.Trim());
+                    string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    bool? hold = words.Length == 2 && words[0] == "hold" ? true : words.Length == 2 && words[0] == "release" ? false : null;
+                    if ((words.Length == 1 || hold != null) && Enum.TryParse(words[words.Length - 1], true, out KeyCode key)) keys.Enqueue((key, hold));
+                    else if (words.Length > 0) Console.WriteLine("Unknown key: " + line.Trim());
                 }
             }) { IsBackground = true };
             reader.Start();
@@ -35,9 +39,10 @@ namespace Host
             int lastKeyFrame = -FramesBetweenKeys;
             EngineLoop.BeforeFrame += () =>
             {
-                if (Time.frameCount - lastKeyFrame >= FramesBetweenKeys && keys.TryDequeue(out KeyCode key))
+                if (Time.frameCount - lastKeyFrame >= FramesBetweenKeys && keys.TryDequeue(out (KeyCode key, bool? hold) typed))
                 {
-                    InputDevices.Press(key);
+                    if (typed.hold == null) InputDevices.Press(typed.key);
+                    else InputDevices.SetKey(typed.key, typed.hold.Value);
                     lastKeyFrame = Time.frameCount;
                 }
             };

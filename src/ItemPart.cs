@@ -107,7 +107,7 @@ public class ItemPart : MonoBehaviour
     public void TriggerItemPartCollected()
     {
         // Saves progress before the item manager is notified.
-        man.gameDataManager.SetItemCaught(itemNumber, itemType.Equals(ItemType.Extra));
+        man.gameDataManager.SetItemCaught(itemNumber - 1, itemType.Equals(ItemType.Extra), true);
 
         if(itemType == ItemType.Main)
             itemMan.ItemPartCollected(itemNumber);

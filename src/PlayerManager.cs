@@ -1102,8 +1102,10 @@ public class PlayerManager : MonoBehaviour {
      * FIXED UPDATE - PHYSICS
      */
 
-    //Physics step: moves the body on its surface by the inputs relative to the camera, stops in front of walls, jumps,
-    //and falls by its own gravity until the ground below holds it
+    //Physics step: moves the body on its surface by the inputs relative to the camera, with the momentum of walking,
+    //sprinting and the air; stops in front of walls; turns the body's normal and gravity with the ground it stands on (curves);
+    //jumps, also just after walking off an edge; falls by its own gravity until the ground below holds it, and measures the
+    //fall: a high fall, and a death fall that kills on landing (or in the air with fallDeathOnAir)
     void FixedUpdate()
     {
         cappedDeltaTime = Mathf.Min(Time.deltaTime, MAX_DELTA_TIME);
@@ -1111,36 +1113,82 @@ public class PlayerManager : MonoBehaviour {
         previousInputs = inputs;
         inputs = canMove ? Vector2.ClampMagnitude(new Vector2(horizontal, vertical), 1f) : Vector2.zero;
         inputHasChanged = inputs != previousInputs;
+        center = col.bounds.center;
+
+        // Standing on ground whose normal is within NORMAL_ANGLE_THRESHOLD of the player's, the player's normal turns toward
+        // it (a curve); gravity is the axis closest to the normal's opposite.
+        states.isNearAGround = Physics.Raycast(center, -movementNormal, out hitGroundNormal, normalCastDistance, layerMaskWalkable);
+        if (states.isGrounded && states.isNearAGround && Vector3.Angle(hitGroundNormal.normal, movementNormal) < NORMAL_ANGLE_THRESHOLD)
+        {
+            orientationNormal = hitGroundNormal.normal;
+            movementNormal = Vector3.Lerp(movementNormal, orientationNormal, NORMAL_LERP_SPEED * cappedDeltaTime).normalized;
+        }
+        gravityForInput = EtherbornUtils.CheckClosestGravity(-movementNormal);
+
         Transform view = man.cameraManager.cam != null ? man.cameraManager.cam.transform : transform;
         movement = Vector3.ProjectOnPlane(view.right, movementNormal).normalized * inputs.x + Vector3.ProjectOnPlane(view.forward, movementNormal).normalized * inputs.y;
         movParameters.inputParameter = inputs.magnitude;
         states.isWalking = IsMoving() && inputs.magnitude <= walkMaxLimit;
         states.isRunning = IsMoving() && !states.isWalking;
-        center = col.bounds.center;
 
-        if (IsMoving())
+        // Sprinting takes the sprint parameter to 1 over sprintAccelerationTime, and back to 0 when it ends.
+        if (!states.isInCutscene && (states.isSprinting ? !sprintCoroutineActivated && movParameters.runSprintParameter < 1f
+            : movParameters.runSprintParameter > 0f && (sprintCoroutineActivated || !sprintCoroutineIsGoingOn)))
         {
-            myForward = movement.normalized;
-            body.MoveRotation(Quaternion.Lerp(body.rotation, Quaternion.LookRotation(myForward, movementNormal), NORMAL_LERP_SPEED * cappedDeltaTime));
+            if (sprintCoroutine != null)
+            {
+                StopCoroutine(sprintCoroutine);
+            }
+            sprintCoroutineActivated = states.isSprinting;
+            sprintCoroutine = StartCoroutine(LerpRunSprintParameterToValue(states.isSprinting ? 1f : 0f, sprintAccelerationTime));
+        }
+        // Speed blends walkRunSpeed toward sprintSpeed by the sprint parameter, as SimulateMoving does.
+        speed = walkRunSpeed + (sprintSpeed - walkRunSpeed) * movParameters.runSprintParameter;
+
+        // Momentum: the moved direction turns toward the input's at the walking / running forward lerp speed, or in the air
+        // at the grounded one (with airSpeed); without input the body goes on until the walk / sprint / air momentum
+        // (seconds) has passed.
+        float sprintBlend = movParameters.runSprintParameter;
+        float turnSpeed = states.isGrounded ? Mathf.Lerp(lastWalkingForwardLerpSpeed, lastRunningForwardLerpSpeed, sprintBlend) : lastGroundedForwardLerpSpeed;
+        float momentum = states.isGrounded ? Mathf.Lerp(walkMomentum, sprintMomentum, sprintBlend) : airMomentum;
+        Vector3 direction = IsMoving() ? Vector3.Lerp(lastRunningForward, movement.normalized, turnSpeed * cappedDeltaTime) : lastRunningForward;
+        lastRunningForward = Vector3.ProjectOnPlane(direction, movementNormal).normalized;
+        dampedInputMagnitude = IsMoving() ? movement.magnitude * (states.isGrounded ? 1f : airSpeed) : Mathf.MoveTowards(dampedInputMagnitude, 0f, cappedDeltaTime / momentum);
+        relativeMovementProjected = lastRunningForward * dampedInputMagnitude;
+
+        if (dampedInputMagnitude > 0f)
+        {
+            myForward = lastRunningForward;
             float wallAngle = 0f;
             CheckWallCollision(center, myForward, ref hitFront, ref states.isInWallFront, ref wallAngle, false);
             if (states.isInWallFront)
             {
-                movement = Vector3.zero;
+                relativeMovementProjected = Vector3.zero;
+                dampedInputMagnitude = 0f;
             }
         }
         states.isNearAWall = states.isInWallFront;
+        Vector3 facing = Vector3.ProjectOnPlane(myForward, movementNormal);
+        if (facing.sqrMagnitude > 0.001f)
+        {
+            myForward = facing.normalized;
+            body.MoveRotation(Quaternion.Lerp(body.rotation, Quaternion.LookRotation(myForward, movementNormal), NORMAL_LERP_SPEED * cappedDeltaTime));
+        }
 
-        if (jump && canMove && states.isGrounded)
+        // A new jump waits minimumTimeForNewJump after landing; a ghost jump needs no ground.
+        if (jump && canMove && ((states.isGrounded && t_secondCounter >= minimumTimeForNewJump) || canGhostJump))
         {
             DoJump();
         }
         jump = false;
-        verticalSpeed -= gravitySpeed * cappedDeltaTime;
+        // Letting go of the jump button ends the rise.
+        if (states.isJumping && !jumpHold && verticalSpeed > 0f)
+        {
+            verticalSpeed = 0f;
+        }
+        verticalSpeed = Mathf.Max(verticalSpeed - gravitySpeed * cappedDeltaTime, -maxRigidbodyVelocity);
 
-        // Speed blends walkRunSpeed toward sprintSpeed by the sprint parameter, as SimulateMoving does.
-        float moveSpeed = walkRunSpeed + (sprintSpeed - walkRunSpeed) * movParameters.runSprintParameter;
-        Vector3 step = (movement * moveSpeed + movementNormal * verticalSpeed) * cappedDeltaTime;
+        Vector3 step = (relativeMovementProjected * speed + movementNormal * verticalSpeed) * cappedDeltaTime;
         Vector3 position = body.position + step;
         center += step;
         states.isGrounded = verticalSpeed <= 0f && Physics.Raycast(center, -movementNormal, out hitGround, distanceToGround + deltaGround, layerMaskWalkable);
@@ -1151,7 +1199,63 @@ public class PlayerManager : MonoBehaviour {
             verticalSpeed = 0f;
             states.isJumping = false;
         }
+        bool wasFalling = states.isFalling;
         states.isFalling = !states.isGrounded && verticalSpeed < 0f;
+
+        // Walking off an edge leaves ghostJumpTime to jump.
+        if (wasGroundedForGhostJump && !states.isGrounded && !states.isJumping)
+        {
+            canGhostJump = true;
+            ghostTimeCounter = ghostJumpTime;
+        }
+        else if (canGhostJump)
+        {
+            ghostTimeCounter -= cappedDeltaTime;
+            canGhostJump = !states.isGrounded && ghostTimeCounter > 0f;
+        }
+        t_secondCounter = states.isGrounded ? t_secondCounter + cappedDeltaTime : 0f;
+
+        // The fall is measured from where it began: past bigJumpHeight it is a high fall (its sound plays, and it holds
+        // resetFallingHighTime after landing), past deathFallDistance a death fall.
+        if (states.isFalling && !ignoreFallDistance)
+        {
+            fallDistance = Vector3.Dot(lastFallPosition - position, movementNormal);
+            states.isFallingHigh |= fallDistance > bigJumpHeight;
+            states.isFallingToDeath = fallDistance > deathFallDistance;
+            if (states.isFallingHigh)
+            {
+                playerSoundsMan.PlayFallToVoid(fallDistance);
+            }
+            if (states.isFallingToDeath && fallDeathOnAir && !states.isDead)
+            {
+                SetIsDead();
+            }
+        }
+        else
+        {
+            lastFallPosition = position;
+        }
+        wasGroundedForGhostJump = states.isGrounded;
+        states.hasJustFallen = states.isGrounded && wasFalling;
+        if (states.hasJustFallen)
+        {
+            lastFallDistance = fallDistance;
+            fallDistance = 0f;
+            playerSoundsMan.SetShouldPlayLanding(true);
+            if (playerSoundsMan.GetFallToVoidIsPlaying())
+            {
+                playerSoundsMan.PlayFallToVoid(lastFallDistance, true);
+            }
+            if (states.isFallingToDeath && !states.isDead)
+            {
+                SetIsDead();
+            }
+        }
+        if (states.isGrounded && states.isFallingHigh && (resetFallingHighCounter -= cappedDeltaTime) <= 0f)
+        {
+            states.isFallingHigh = false;
+            resetFallingHighCounter = resetFallingHighTime;
+        }
         body.MovePosition(position);
         playerAnimatorMan.UpdatePlayerAnimator();
     }

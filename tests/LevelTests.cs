@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -33,9 +34,10 @@ public class LevelTests : Boot
         Assert.True((man.player.transform.position - start).magnitude > 1f);
 
         float ground = man.player.transform.position.y;
-        InputDevices.Press(KeyCode.Space);
+        InputDevices.SetKey(KeyCode.Space, true);
         EngineLoop.Run(10);
         Assert.True(man.player.transform.position.y > ground + 0.5f);
+        InputDevices.SetKey(KeyCode.Space, false);
         RunUntil(() => man.playerManager.States.isGrounded, 5);
         Assert.Equal(ground, man.player.transform.position.y, 2);
     }
@@ -135,5 +137,110 @@ public class LevelTests : Boot
         RunUntil(() => man.playerManager.States.isDead, 10);
         RunUntil(() => !man.playerManager.States.isDead, 10);
         Assert.True(man.player.transform.position.magnitude < 0.01f);
+    }
+
+    /// <summary>A new game, with the player standing in the first level once its intro is over.</summary>
+    private void Play()
+    {
+        NewGame();
+        RunUntil(() => man.playerManager.States.isGrounded && !man.cutsceneManager.GetAStoryCutsceneIsPlaying() && !man.levelsManager.IsFading());
+    }
+
+    /// <summary>How far the player goes left in half a second from standing.</summary>
+    private static float HalfASecondLeft()
+    {
+        float x = man.player.transform.position.x;
+        Hold(KeyCode.A, 30);
+        float distance = x - man.player.transform.position.x;
+        EngineLoop.Run(30);
+        return distance;
+    }
+
+    [Fact]
+    public void HeldShiftSprintsAndTheBodyGoesOnAMomentAfterTheKeyIsLetGo()
+    {
+        Play();
+        float walked = HalfASecondLeft();
+        InputDevices.SetKey(KeyCode.LeftShift, true);
+        float sprinted = HalfASecondLeft();
+        InputDevices.SetKey(KeyCode.LeftShift, false);
+        Assert.True(sprinted > 1.5f * walked, walked + " walked, " + sprinted + " sprinted");
+
+        InputDevices.SetKey(KeyCode.A, true);
+        EngineLoop.Run(30);
+        InputDevices.SetKey(KeyCode.A, false);
+        float x = man.player.transform.position.x;
+        EngineLoop.Run(30);
+        Assert.InRange(x - man.player.transform.position.x, 0.1f, 1f);
+    }
+
+    [Fact]
+    public void AJumpJustAfterWalkingOffTheEdgeStillJumpsButNotOneJustAfterLanding()
+    {
+        Play();
+        float ground = man.player.transform.position.y;
+        InputDevices.SetKey(KeyCode.Space, true);
+        EngineLoop.Run(2);
+        InputDevices.SetKey(KeyCode.Space, false);
+        RunUntil(() => man.playerManager.States.isGrounded, 5);
+        InputDevices.Press(KeyCode.Space);
+        EngineLoop.Run(10);
+        Assert.Equal(ground, man.player.transform.position.y, 2);
+
+        HoldUntil(KeyCode.S, () => !man.playerManager.States.isGrounded);
+        InputDevices.SetKey(KeyCode.Space, true);
+        EngineLoop.Run(15);
+        InputDevices.SetKey(KeyCode.Space, false);
+        Assert.True(man.player.transform.position.y > ground + 1f);
+    }
+
+    [Fact]
+    public void WalkingOffTheEdgeKillsAfterTheFallAndRespawnsAtTheCheckpoint()
+    {
+        Play();
+        HoldUntil(KeyCode.S, () => !man.playerManager.States.isGrounded);
+        RunUntil(() => man.playerManager.States.isDead, 5);
+        Assert.True(man.player.transform.position.y < -man.playerManager.deathFallDistance);
+        Assert.Contains("event:/player/deathVoid", FMODUnity.RuntimeManager.OneShots.Select(o => o.path).Concat(Played()));
+        RunUntil(() => !man.playerManager.States.isDead, 10);
+        Assert.True(man.player.transform.position.magnitude < 0.01f);
+    }
+
+    [Fact]
+    public void OnTheCurveThePlayersGravityTurnsToTheWall()
+    {
+        Play();
+        Assert.Equal(EtherbornUtils.Direction.Y_Negative, man.playerManager.GetGravity());
+        HoldUntil(KeyCode.A, () => man.playerManager.GetGravity() == EtherbornUtils.Direction.X_Negative);
+        Assert.True(man.player.transform.position.y > 1f && man.playerManager.States.isGrounded);
+    }
+
+    [Fact]
+    public void TheTopDoorLoadsItsScene()
+    {
+        Play();
+        InputDevices.SetKey(KeyCode.S, true);
+        HoldUntil(KeyCode.A, () => LevelsManager.loadingScene);
+        InputDevices.SetKey(KeyCode.S, false);
+        RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.Level00TheEndlessTree, 60);
+    }
+
+    /// <summary>The paths of the FMOD events played so far.</summary>
+    private static System.Collections.Generic.IEnumerable<string> Played()
+        => FMODUnity.RuntimeManager.CreatedInstances.Select(i => i.getDescription(out FMOD.Studio.EventDescription d) == FMOD.RESULT.OK && d.getPath(out string p) == FMOD.RESULT.OK ? p : null);
+
+    [Fact]
+    public void WalkingPlaysFootstepsAndAJumpPlaysItsLanding()
+    {
+        Play();
+        Hold(KeyCode.A, 60);
+        Assert.Contains("event:/player/stepWalkGround", Played());
+        Assert.DoesNotContain(Played(), p => p != null && p.StartsWith("event:/player/landing"));
+        InputDevices.SetKey(KeyCode.Space, true);
+        EngineLoop.Run(10);
+        InputDevices.SetKey(KeyCode.Space, false);
+        RunUntil(() => man.playerManager.States.isGrounded, 5);
+        EngineLoop.Run(5);
+        Assert.Contains("event:/player/landingGround", Played());
     }
 }

@@ -37,7 +37,9 @@ namespace Host
             PlayerVisualsManager visuals = Kit.Add<PlayerVisualsManager>(player);
             Kit.Set(manager, "playerVisualsMan", visuals);
             Kit.Add<PlayerDebugLinesManager>(player);
-            Kit.Add<LevelDeathClip>(player);
+            Kit.Add<LevelPlayerClips>(player);
+            // The levels float over the void: a death fall kills in the air.
+            manager.fallDeathOnAir = true;
 
             Transform body3d = Kit.Go("Body", player.transform).transform;
             Kit.Add<MeshRenderer>("Exterior", body3d).sharedMaterials = new[] { Material("Exterior"), Material("Exterior Glow") };
@@ -91,13 +93,41 @@ namespace Host
             return cam;
         }
 
-        /// <summary>The ground: a solid box whose top is at y = 0.</summary>
+        /// <summary>
+        /// The ground: a solid box whose top is at y = 0, its near edge at z = -14 over the void; left of it a curve (tagged
+        /// "Curve": a quarter pipe of radius 4 made of tilted slabs) rises from x = -12 to a wall at x = -16.
+        /// </summary>
         public static void Floor()
         {
             BoxCollider floor = Kit.Add<BoxCollider>("Floor", null);
-            floor.transform.position = new Vector3(0f, -0.5f, 0f);
-            floor.size = new Vector3(60f, 1f, 60f);
+            floor.transform.position = new Vector3(0f, -0.5f, 8f);
+            floor.size = new Vector3(60f, 1f, 44f);
             floor.gameObject.AddComponent<MeshRenderer>().sharedMaterial = Material("Floor");
+
+            const float radius = 4f, slabs = 6f, step = 90f / slabs;
+            for (int i = 0; i < slabs; i++)
+            {
+                float angle = (i + 0.5f) * step;
+                Vector3 normal = new Vector3(Mathf.Sin(angle * Mathf.Deg2Rad), Mathf.Cos(angle * Mathf.Deg2Rad), 0f);
+                BoxCollider slab = Kit.Add<BoxCollider>("Curve " + i, floor.transform);
+                slab.gameObject.tag = "Curve";
+                slab.transform.position = new Vector3(-12f, radius, 0f) - normal * (radius * Mathf.Cos(step / 2f * Mathf.Deg2Rad) + 0.25f);
+                slab.transform.rotation = Quaternion.Euler(0f, 0f, -angle);
+                slab.size = new Vector3(1.2f, 0.5f, 12f);
+                slab.gameObject.AddComponent<MeshRenderer>().sharedMaterial = Material("Curve");
+            }
+            BoxCollider wall = Kit.Add<BoxCollider>("Wall", floor.transform);
+            wall.transform.position = new Vector3(-16.5f, 8f, 0f);
+            wall.size = new Vector3(1f, 8f, 12f);
+            wall.gameObject.AddComponent<MeshRenderer>().sharedMaterial = Material("Floor");
+        }
+
+        /// <summary>"DoorTop": a door whose trigger ends the scene for the next one.</summary>
+        public static void DoorTop(Vector3 position, int nextLevel)
+        {
+            Door door = Kit.Add<Door>(Trigger("DoorTop", null, position, new Vector3(2f, 3f, 1f)));
+            door.nextLevel = nextLevel;
+            door.fadeType = LevelsManager.FadeType.FadeToWhite;
         }
 
         /// <summary>"Spawn Points": one trigger volume a point, its child index being its spawn number.</summary>

@@ -77,6 +77,7 @@ namespace Host
             if (spec.Items > 0)
             {
                 Puzzle(setup, spec.Items, spec.Next);
+                LevelRig.DoorTop(new Vector3(-6f, 1.5f, -6f), (int)spec.Next);
             }
             if (spec.Player && buildIndex != (int)SceneNames.Level00TheEndlessTree)
             {

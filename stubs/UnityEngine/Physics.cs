@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics (Physics, Rigidbody, the colliders, RaycastHit, Collision): plain, with real triggers.
 // Colliders have axis-aligned bounds from their transform; each fixed step moves the rigidbodies by their velocity
-// (with gravity), then sends the trigger and collision messages for bounds that overlap; casts answer against the bounds.
+// (with gravity), then sends the trigger and collision messages for bounds that overlap; casts answer against each
+// collider's box turned with its object (a tilted slab gives a tilted normal).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,7 +21,7 @@ namespace UnityEngine
         /// <summary>The collider's box in its object's local space.</summary>
         internal virtual Bounds LocalBounds => new Bounds(Vector3.zero, Vector3.one);
 
-        public Bounds bounds
+        public virtual Bounds bounds
         {
             get
             {
@@ -67,6 +68,21 @@ namespace UnityEngine
                 Vector3 size = Vector3.one * radius * 2f;
                 size[direction] = Mathf.Max(height, radius * 2f);
                 return new Bounds(center, size);
+            }
+        }
+
+        /// <summary>The box around the capsule's two end spheres: turning it about its own axis leaves it as it is.</summary>
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector3 axis = Vector3.zero;
+                axis[direction] = Mathf.Max(height / 2f - radius, 0f);
+                Vector3 scale = transform.lossyScale;
+                var box = new Bounds(transform.TransformPoint(center + axis), Vector3.zero);
+                box.Encapsulate(transform.TransformPoint(center - axis));
+                box.Expand(2f * radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Max(Mathf.Abs(scale.y), Mathf.Abs(scale.z))));
+                return box;
             }
         }
     }
@@ -206,10 +222,15 @@ namespace UnityEngine
             foreach (Collider c in AllColliders().ToArray())
             {
                 if (!Hits(c, layerMask, query)) continue;
-                Bounds b = c.bounds;
+                // The cast is made in the frame of the collider's box, turned with its object.
+                Bounds local = c.LocalBounds;
+                Quaternion turn = c.transform.rotation, back = Quaternion.Inverse(turn);
+                var b = new Bounds(Vector3.zero, Vector3.Scale(local.size, c.transform.lossyScale));
                 b.Expand(radius * 2f);
-                if (b.Contains(origin)) continue;
-                if (!Slab(origin, dir, b, out float distance, out Vector3 normal) || distance > maxDistance) continue;
+                Vector3 from = back * (origin - c.transform.TransformPoint(local.center));
+                if (b.Contains(from)) continue;
+                if (!Slab(from, back * dir, b, out float distance, out Vector3 normal) || distance > maxDistance) continue;
+                normal = turn * normal;
                 yield return new RaycastHit { collider = c, distance = distance, normal = normal, point = origin + dir * distance - normal * radius };
             }
         }
