@@ -1,28 +1,11 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>Playing: a new game from the main menu reaches the first level, where the player walks, jumps and pauses.</summary>
 [Collection("Engine")]
-public class LevelTests : Boot
+public class LevelTests : LevelBoot
 {
-    private void NewGame()
-    {
-        RunToMainMenu();
-        InputDevices.Press(KeyCode.Return);
-        RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.Level01Birth
-                       && man.playerManager != null && !LevelsManager.loadingScene, 60);
-    }
-
-    private static void Hold(KeyCode key, int frames)
-    {
-        InputDevices.SetKey(key, true);
-        EngineLoop.Run(frames);
-        InputDevices.SetKey(key, false);
-        EngineLoop.Run(1);
-    }
-
     [Fact]
     public void ANewGameReachesTheFirstLevelWhereThePlayerWalksAndJumps()
     {
@@ -70,15 +53,6 @@ public class LevelTests : Boot
         RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.Level01Birth && man.playerManager != null, 60);
     }
 
-    /// <summary>Holds W until the player is past z.</summary>
-    private static void WalkTo(float z)
-    {
-        InputDevices.SetKey(KeyCode.W, true);
-        RunUntil(() => man.player.transform.position.z >= z, 10);
-        InputDevices.SetKey(KeyCode.W, false);
-        EngineLoop.Run(30);
-    }
-
     [Fact]
     public void TheItemOnTheSwitchOpensTheEndWhichLeadsToTheOverworld()
     {
@@ -96,14 +70,6 @@ public class LevelTests : Boot
         RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.Level00TheEndlessTree && man.playerManager != null, 60);
         Assert.True(man.gameDataManager.gameData.levelGameStates[3].finishedLevel);
         RunUntil(() => Steamworks.SteamUserStats.GetAchievement("ACH_LEVEL_01", out bool achieved) && achieved, 10);
-    }
-
-    /// <summary>Holds a key until the condition holds, then lets go.</summary>
-    private static void HoldUntil(KeyCode key, System.Func<bool> condition)
-    {
-        InputDevices.SetKey(key, true);
-        RunUntil(condition, 10);
-        InputDevices.SetKey(key, false);
     }
 
     [Fact]
@@ -124,10 +90,7 @@ public class LevelTests : Boot
     [Fact]
     public void TheEnemyPatrolsThenWakesAtThePlayerAndKillsIt()
     {
-        RunToMainMenu();
-        man.levelsManager.UnloadActiveSceneAndLoadScene((int)LevelsManager.SceneNames.Level02ShapesOfAMemory, 2);
-        RunUntil(() => SceneManager.GetActiveScene().buildIndex == 5 && man.playerManager != null && !LevelsManager.loadingScene, 60);
-        RunUntil(() => man.playerManager.States.isGrounded && !man.cutsceneManager.GetAStoryCutsceneIsPlaying() && !man.levelsManager.IsFading());
+        PlayLevel(LevelsManager.SceneNames.Level02ShapesOfAMemory);
         Transform enemy = GameObject.Find("Enemy").transform;
         float start = enemy.position.z;
         RunUntil(() => Mathf.Abs(enemy.position.z - start) > 1f, 5);
@@ -137,13 +100,6 @@ public class LevelTests : Boot
         RunUntil(() => man.playerManager.States.isDead, 10);
         RunUntil(() => !man.playerManager.States.isDead, 10);
         Assert.True(man.player.transform.position.magnitude < 0.01f);
-    }
-
-    /// <summary>A new game, with the player standing in the first level once its intro is over.</summary>
-    private void Play()
-    {
-        NewGame();
-        RunUntil(() => man.playerManager.States.isGrounded && !man.cutsceneManager.GetAStoryCutsceneIsPlaying() && !man.levelsManager.IsFading());
     }
 
     /// <summary>How far the player goes left in half a second from standing.</summary>
@@ -201,7 +157,7 @@ public class LevelTests : Boot
         HoldUntil(KeyCode.S, () => !man.playerManager.States.isGrounded);
         RunUntil(() => man.playerManager.States.isDead, 5);
         Assert.True(man.player.transform.position.y < -man.playerManager.deathFallDistance);
-        Assert.Contains("event:/player/deathVoid", FMODUnity.RuntimeManager.OneShots.Select(o => o.path).Concat(Played()));
+        Assert.Contains("event:/player/deathVoid", Played());
         RunUntil(() => !man.playerManager.States.isDead, 10);
         Assert.True(man.player.transform.position.magnitude < 0.01f);
     }
@@ -224,10 +180,6 @@ public class LevelTests : Boot
         InputDevices.SetKey(KeyCode.S, false);
         RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.Level00TheEndlessTree, 60);
     }
-
-    /// <summary>The paths of the FMOD events played so far.</summary>
-    private static System.Collections.Generic.IEnumerable<string> Played()
-        => FMODUnity.RuntimeManager.CreatedInstances.Select(i => i.getDescription(out FMOD.Studio.EventDescription d) == FMOD.RESULT.OK && d.getPath(out string p) == FMOD.RESULT.OK ? p : null);
 
     [Fact]
     public void WalkingPlaysFootstepsAndAJumpPlaysItsLanding()

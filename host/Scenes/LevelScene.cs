@@ -44,10 +44,10 @@ namespace Host
                 PlayIntro = true,
                 Build = Overworld,
             },
-            [SceneNames.Level02ShapesOfAMemory] = Level(2, LevelHazards.PatrollingEnemy),
-            [SceneNames.Level03DesertOfTheMind] = Level(2),
-            [SceneNames.Level04StructuredThoughts] = Level(2),
-            [SceneNames.Level05TheLongingOfTheStones] = Level(2),
+            [SceneNames.Level02ShapesOfAMemory] = Level(2, (Action<SceneMiniSetup, Cutscene[]>)LevelHazards.PatrollingEnemy + LevelItems.Build),
+            [SceneNames.Level03DesertOfTheMind] = Level(2, LevelPlatforms.Build),
+            [SceneNames.Level04StructuredThoughts] = Level(2, LevelSwitches.Build),
+            [SceneNames.Level05TheLongingOfTheStones] = Level(2, LevelEnemies.Build),
             [SceneNames.LevelXTheYellowRoom] = new Spec
             {
                 Story = new[] { "Intro Start Game Cutscene", "Level 02 Cutscene", "Level 03 Cutscene", "Level 04 Cutscene", "Level 05 Cutscene" },
