@@ -161,10 +161,11 @@ namespace Host
 
         /// <summary>A Send Message clip at the end of the cutscene: the event that hands the scene's flow on to its manager.</summary>
         public static void MessageAtEnd(Cutscene cutscene, GameObject receiver, string message)
-        {
-            ActorActionTrack track = cutscene.AddGroup<ActorGroup>(receiver).AddTrack<ActorActionTrack>();
-            track.AddAction<Slate.ActionClips.SendMessage>(cutscene.length - 0.1f).message = message;
-        }
+            => ClipAtEnd<Slate.ActionClips.SendMessage>(cutscene, receiver).message = message;
+
+        /// <summary>A clip of the actor's, in its own group and track, just before the end of the cutscene.</summary>
+        public static T ClipAtEnd<T>(Cutscene cutscene, GameObject actor) where T : ActionClip
+            => cutscene.AddGroup<ActorGroup>(actor).AddTrack<ActorActionTrack>().AddAction<T>(cutscene.length - 0.1f);
 
         /// <summary>A trigger box (size in world units) at a world position.</summary>
         public static GameObject Trigger(string name, Transform parent, Vector3 position, Vector3 size)

@@ -144,9 +144,9 @@ namespace Host
         }
 
         /// <summary>
-        /// Scene 4: a portal (level end) a branch level in a row ahead (z = 4), a spawn point before each (z = 2) after
-        /// the start one, blockers on the roads that open after levels 02 to 04, the cave door, the music emitter and
-        /// TheEndlessTreeManager.
+        /// Scene 4: a portal (level end, entered through its portal animation) a branch level in a row ahead (z = 4), a
+        /// spawn point before each (z = 2) after the start one, blockers on the roads that open after levels 02 to 04 (each
+        /// branch cutscene takes its blocker away), the cave door, the music emitter and TheEndlessTreeManager.
         /// </summary>
         private static void Overworld(SceneMiniSetup setup, Cutscene[] story)
         {
@@ -159,6 +159,13 @@ namespace Host
                 EndTrigger trigger = Kit.Add<EndTrigger>(portal);
                 trigger.nextLevel = level;
                 trigger.fadeType = FadeType.FadeToWhite;
+                trigger.triggerEnterPortalAnimation = true;
+                EnteringPortalTrigger entering = Kit.Add<EnteringPortalTrigger>(portal);
+                Kit.Set(entering, "endTrigger", trigger);
+                entering.triggerCutsceneMode = true;
+                entering.exteriorParticleAttractor = Kit.Add<ParticleAttractor>("Exterior Particle Attractor", portal.transform);
+                entering.interiorParticleAttractor = Kit.Add<ParticleAttractor>("Interior Particle Attractor", portal.transform);
+                Kit.Set(trigger, "enteringPortalAnimation", entering);
                 points[i + 1] = new Vector3(x[i], 0f, 2f);
             }
             SpawnPointManager[] spawns = LevelRig.SpawnPoints(points);
@@ -170,6 +177,8 @@ namespace Host
                 blocker.transform.position = new Vector3(x[i + 1], 1.5f, 3f);
                 blocker.size = new Vector3(2f, 3f, 0.5f);
                 branches[i] = new LevelBranches { branchGO = blocker.gameObject, unlocksAfterLevel = SceneNames.Level02ShapesOfAMemory + i, cutscene = story[i + 1] };
+                // The branch's cutscene takes its blocker away.
+                LevelRig.ClipAtEnd<Slate.ActionClips.SetActive>(story[i + 1], blocker.gameObject).active = false;
             }
             BoxCollider caveDoor = Kit.Add<BoxCollider>("Cave Door", null);
             caveDoor.transform.position = new Vector3(0f, 1.5f, -8f);

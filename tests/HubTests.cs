@@ -1,0 +1,41 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>The hub: its portals' animation into a branch level, and the road a branch cutscene opens.</summary>
+[Collection("Engine")]
+public class HubTests : LevelBoot
+{
+    private static int Scene => SceneManager.GetActiveScene().buildIndex;
+
+    [Fact]
+    public void APortalPlaysItsAnimationThenLoadsItsLevel()
+    {
+        PlayLevel(LevelsManager.SceneNames.Level00TheEndlessTree);
+        Camera cam = man.cameraManager.cameraComponent;
+        float fieldOfView = cam.fieldOfView;
+        HoldUntil(KeyCode.W, () => man.playerManager.States.isEnteringPortal);
+        Assert.False(man.playerManager.enabled);
+        RunUntil(() => !man.player.GetComponentInChildren<MeshRenderer>().enabled, 5);
+        ParticleAttractor attractor = GameObject.Find("Exterior Particle Attractor").GetComponent<ParticleAttractor>();
+        Assert.NotNull(attractor.affectedParticleSystem);
+        RunUntil(() => cam.fieldOfView > fieldOfView + 5f, 5);
+        RunUntil(() => Scene == (int)LevelsManager.SceneNames.Level02ShapesOfAMemory && man.playerManager != null, 60);
+    }
+
+    [Fact]
+    public void TheBranchCutsceneAfterALevelTakesItsBlockerAway()
+    {
+        PlayLevel(LevelsManager.SceneNames.Level02ShapesOfAMemory);
+        SceneManager.GetActiveScene().GetRootGameObjects().First(g => g.name == "Level End").GetComponent<EndTrigger>().ManageEndTrigger();
+        RunUntil(() => Scene == (int)LevelsManager.SceneNames.Level00TheEndlessTree && man.playerManager != null, 60);
+        GameObject blocker = GameObject.Find("Branch Blocker 1");
+        RunUntil(() => man.cutsceneManager.GetAStoryCutsceneIsPlaying(), 10);
+        Assert.True(blocker.activeSelf);
+        RunUntil(() => !man.cutsceneManager.GetAStoryCutsceneIsPlaying(), 10);
+        Assert.False(blocker.activeSelf);
+        Assert.True(man.gameDataManager.gameData.openOverworldRoads[(int)LevelsManager.SceneNames.Level02ShapesOfAMemory]);
+        Assert.True(GameObject.Find("Branch Blocker 2").activeSelf);
+    }
+}
