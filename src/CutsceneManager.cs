@@ -45,6 +45,12 @@ public class CutsceneManager : MonoBehaviour
     private bool aSwitchCutsceneIsPlaying;
     private bool forceUnskipCurrentStoryCutscene;
 
+    /// <summary>A level's story cutscenes by their index in the scene setup's list: the intro comes first.</summary>
+    public enum Cutscenes
+    {
+        Intro = 0
+    }
+
     private enum SkipEnableMode
     {
         Never = 0,

@@ -223,48 +223,47 @@ public partial class GameDataManager : MonoBehaviour
 
     /// <summary>
     /// Deletes the save, its backup in both the JSON and binary form, and the temp file straight
-    /// from the account's folder, without going through the platform engine. A missing file is
+    /// from persistentDataPath, without going through the platform engine. A missing file is
     /// skipped.
     /// </summary>
     public static void DeleteProgressForBuild()
     {
         // Workaround added because GameDataEngine methods are private and so they can not be accessed statically...
-        string basePath = Path.Combine(Application.persistentDataPath, SteamManager.GetSteamId());
-        string fullFileNameJson = Path.Combine(basePath, gameDataFilename + ".json");
+        string fullFileNameJson = Path.Combine(Application.persistentDataPath, gameDataFilename + ".json");
         if (File.Exists(fullFileNameJson))
         {
             File.Delete(fullFileNameJson);
-            Debug.Log("<color=yellow>Game data JSON deleted from: </color>" + basePath);
+            Debug.Log("<color=yellow>Game data JSON deleted from: </color>" + Application.persistentDataPath);
         }
 
-        fullFileNameJson = Path.Combine(basePath, gameDataFilename + ".dat");
+        fullFileNameJson = Path.Combine(Application.persistentDataPath, gameDataFilename + ".dat");
         if (File.Exists(fullFileNameJson))
         {
             File.Delete(fullFileNameJson);
-            Debug.Log("<color=yellow>Game data BIN deleted from: </color>" + basePath);
+            Debug.Log("<color=yellow>Game data BIN deleted from: </color>" + Application.persistentDataPath);
         }
 
-        fullFileNameJson = Path.Combine(basePath, gameDataBackupFilename + ".json");
+        fullFileNameJson = Path.Combine(Application.persistentDataPath, gameDataBackupFilename + ".json");
         if (File.Exists(fullFileNameJson))
         {
             File.Delete(fullFileNameJson);
-            Debug.Log("<color=yellow>Game data backup JSON deleted from: </color>" + basePath);
+            Debug.Log("<color=yellow>Game data backup JSON deleted from: </color>" + Application.persistentDataPath);
         }
 
-        fullFileNameJson = Path.Combine(basePath, gameDataBackupFilename + ".dat");
+        fullFileNameJson = Path.Combine(Application.persistentDataPath, gameDataBackupFilename + ".dat");
         if (File.Exists(fullFileNameJson))
         {
             File.Delete(fullFileNameJson);
-            Debug.Log("<color=yellow>Game data backup BIN deleted from: </color>" + basePath);
+            Debug.Log("<color=yellow>Game data backup BIN deleted from: </color>" + Application.persistentDataPath);
         }
 
         // This name is lower case, unlike gameDataFilename, so on case-sensitive file systems it
         // only matches a file spelled this way.
-        fullFileNameJson = Path.Combine(basePath, "gamedata" + ".tmp");
+        fullFileNameJson = Path.Combine(Application.persistentDataPath, "gamedata" + ".tmp");
         if (File.Exists(fullFileNameJson))
         {
             File.Delete(fullFileNameJson);
-            Debug.Log("<color=yellow>Game data TEMP deleted from: </color>" + basePath);
+            Debug.Log("<color=yellow>Game data TEMP deleted from: </color>" + Application.persistentDataPath);
         }
     }
 

@@ -396,7 +396,7 @@ public class LevelsManager : MonoBehaviour
                     man.cameraManager.cameraMovementComponent.SetStartedInInitialCutscene(
                         man.currentSceneSetup.playInitialCutscene
                         && man.currentSceneSetup.initialCutscene != null
-                        && !man.gameDataManager.SeenCutscene(0, false)
+                        && !man.gameDataManager.SeenCutscene((int)CutsceneManager.Cutscenes.Intro, false)
                         || activeScene.Equals((int)SceneNames.LevelXTheYellowRoom));
             }
             bool saved = false;

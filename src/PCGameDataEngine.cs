@@ -146,7 +146,6 @@ public class PCGameDataEngine : MonoBehaviour, IGameDataEngine
     void IGameDataEngine.Delete()
     {
         this.isReady = false;
-        PreparePaths();
         string filenameWithPath = Path.Combine(basePath, man.gameDataManager.FileNameWithExtension());
         string backupFilenameWithPath = Path.Combine(basePath, man.gameDataManager.BackupFileNameWithExtension());
         string tempFilenameWithPath = Path.Combine(basePath, tempFileName);

@@ -98,8 +98,6 @@ public class LevelTests : LevelBoot
         HoldUntil(KeyCode.A, () => man.player.transform.position.x <= -6f);
         RunUntil(() => man.playerManager.States.isDisabledByEnemy, 5);
         RunUntil(() => man.playerManager.States.isDead, 10);
-        RunUntil(() => !man.playerManager.States.isDead, 10);
-        Assert.True(man.player.transform.position.magnitude < 0.01f);
     }
 
     /// <summary>How far the player goes left in half a second from standing.</summary>

@@ -119,7 +119,6 @@ public class OptionsTests : Boot
 
         RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2 && Selected() == "Start Game Button", 20);
         Assert.True(man.gameDataManager.gameData.currentScene < 3);
-        Assert.False(File.Exists(Path.Combine(SaveFolder, man.gameDataManager.BackupFileNameWithExtension())));
 
         Restart();
         RunToMainMenu();

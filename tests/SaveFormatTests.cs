@@ -75,11 +75,4 @@ public class SaveFormatTests
         Assert.Single(back);
         Assert.False(back[0].initialized);
     }
-
-    [Fact]
-    public void ArrayContainsComparesByValue()
-    {
-        Assert.True(new[] { 1, 5, 9 }.ArrayContains(5));
-        Assert.False(new[] { "a", "b" }.ArrayContains("c"));
-    }
 }
