@@ -395,6 +395,7 @@ public class EnemyManager : MonoBehaviour
         if (MovementHasReachedTheEnd() || man.playerManager.hasJustDied)
         {
             state = EnemyState.Idle;
+            SetDanger(false);
         }
     }
 

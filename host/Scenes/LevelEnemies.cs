@@ -1,12 +1,86 @@
 using Slate;
 using UnityEngine;
+using UnityEngine.AI;
 
 namespace Host
 {
+    /// <summary>
+    /// Scene 8's enemies and water, right of the start and far ahead: the enemy (EnemyManager) patrolling its "Enemy Patrol
+    /// Points", the spider (SpiderManager), the chaser (EnemyMovement), and a pool that splashes under the wading player, with
+    /// its fish and the splashes of its falls.
+    /// </summary>
     internal static class LevelEnemies
     {
         public static void Build(SceneMiniSetup setup, Cutscene[] story)
         {
+            Enemy();
+            Kit.Add<SpiderManager>(Agent("Spider", new Vector3(22f, 0f, 0f)));
+            Kit.Add<EnemyMovement>(Agent("Chaser", new Vector3(12f, 0f, 12f)));
+            Water();
+        }
+
+        /// <summary>
+        /// The enemy (EnemyManager, with its danger sphere, its body as child 0 and a rigidbody without gravity that its patrol
+        /// drives) patrols right of the start between the "Enemy Patrol Points" (z = -6, x = 8 and 16), wakes when the player
+        /// comes within 4 and charges; the charge ends on the player's centre, so its danger kills within a ninth of a second.
+        /// It retreats from a player holding an item part.
+        /// </summary>
+        private static void Enemy()
+        {
+            Vector3[] points = { new Vector3(8f, 0f, -6f), new Vector3(16f, 0f, -6f) };
+            Transform patrol = Kit.Go("Enemy Patrol Points").transform;
+            for (int i = 0; i < points.Length; i++)
+            {
+                Kit.Go("Patrol Point " + i, patrol).transform.position = points[i];
+            }
+
+            GameObject enemy = Kit.Go("Enemy");
+            enemy.transform.position = points[0];
+            Kit.Add<MeshRenderer>("Enemy Body", enemy.transform).sharedMaterial = LevelRig.Material("Enemy");
+            Kit.Add<Rigidbody>(enemy).useGravity = false;
+            SphereCollider sphere = Kit.Add<SphereCollider>(enemy);
+            sphere.isTrigger = true;
+            sphere.radius = 1.5f;
+            Kit.Add<Danger>(enemy).damage = 90f;
+            EnemyManager manager = Kit.Add<EnemyManager>(enemy);
+            manager.detectionRadius = 4f;
+            manager.dangerRadius = sphere.radius;
+        }
+
+        /// <summary>An enemy on a navigation agent, its body a child.</summary>
+        private static GameObject Agent(string name, Vector3 position)
+        {
+            GameObject enemy = Kit.Go(name);
+            enemy.transform.position = position;
+            Kit.Add<NavMeshAgent>(enemy);
+            Kit.Add<MeshRenderer>(name + " Body", enemy.transform).sharedMaterial = LevelRig.Material(name);
+            return enemy;
+        }
+
+        /// <summary>
+        /// Far ahead right (x 4 to 10, z 14 to 20): still water whose trigger splashes under the wading player
+        /// (WaterPlayerSplashes, with its splash prefab), its fish (FishManager) and, at its far side, the splashes of its falls
+        /// (WaterSplashes, a particle system a splash).
+        /// </summary>
+        private static void Water()
+        {
+            GameObject water = LevelRig.Trigger("Water", null, new Vector3(7f, 0.25f, 17f), new Vector3(6f, 0.5f, 6f));
+            Kit.Add<MeshRenderer>(water).sharedMaterial = LevelRig.Material("Water");
+            WaterPlayerSplashes splashes = Kit.Add<WaterPlayerSplashes>(water);
+            splashes.waterSplashPlayer = Kit.Add<ParticleSystem>("Water Splash Player", water.transform).gameObject;
+            splashes.flowingWater = false;
+            splashes.positionOffset = new Vector3(0f, 0.25f, 0f);
+            splashes.rotationOffset = new Vector3(-90f, 0f, 0f);
+
+            Kit.Add<FishManager>(Agent("Fish", new Vector3(7f, -0.3f, 17f)));
+
+            GameObject falls = Kit.Go("Water Splashes");
+            falls.transform.position = new Vector3(7f, 0f, 20f);
+            for (int i = 0; i < 3; i++)
+            {
+                Kit.Add<ParticleSystem>("Splash " + i, falls.transform).transform.localPosition = new Vector3(2f * i - 2f, 0f, 0f);
+            }
+            Kit.Add<WaterSplashes>(falls);
         }
     }
 }

@@ -17,7 +17,9 @@ namespace Host
 
         /// <summary>
         /// Scene 5: an enemy (EnemyManagerNav on a navigation agent, with its danger sphere) that patrols left of the start
-        /// between the "Enemy Patrol Points" (x = -9, z = -3 and 3), wakes when the player comes within 4.5 and chases it.
+        /// between the "Enemy Patrol Points" (x = -9, z = -3 and 3), wakes when the player comes within 4.5 and chases it, or
+        /// backs off from a player holding an item part. Its retreat goes to dangerRadius from the player's centre, which is
+        /// up to the detection radius plus the centre's height (1) away while the enemy sees the player: so 5.5.
         /// </summary>
         public static void PatrollingEnemy(SceneMiniSetup setup, Cutscene[] story)
         {
@@ -33,7 +35,7 @@ namespace Host
             Kit.Add<NavMeshAgent>(enemy);
             SphereCollider sphere = Kit.Add<SphereCollider>(enemy);
             sphere.isTrigger = true;
-            sphere.radius = 1.5f;
+            sphere.radius = 5.5f;
             Kit.Add<Danger>(enemy).damage = 10f;
             GameObject blob = Kit.Go("Enemy Blob", enemy.transform);
             Kit.Add<MeshRenderer>(blob).sharedMaterial = LevelRig.Material("Enemy");
