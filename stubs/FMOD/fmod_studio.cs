@@ -133,7 +133,7 @@ namespace FMOD.Studio
         private static readonly Dictionary<IntPtr, EventState> instances = new Dictionary<IntPtr, EventState>();
         private static long lastHandle;
 
-        public static readonly List<EventInstance> Created = new List<EventInstance>();
+        public static List<EventInstance> Created = new List<EventInstance>();
 
         public static EventInstance Create(string path)
         {
