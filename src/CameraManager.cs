@@ -94,8 +94,8 @@ public class CameraManager : MonoBehaviour {
 						}
 					}
 
-					if (cameraMovementComponent == null)
-						cameraMovementComponent = cam.GetComponent<CameraMovement>();
+					if (cameraMovementComponent == null && (cameraMovementComponent = cam.GetComponent<CameraMovement>()))
+						ReassignCameraMovementParameters();
 
 
 					// A different camera object must not inherit lerp, volume or zoom state saved

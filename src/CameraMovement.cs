@@ -1165,7 +1165,7 @@ public class CameraMovement : MonoBehaviour
             }
 
             // Entering/Exiting a volume
-            if ((!volumeIsTransition && cameraVol != volume) || (volumeIsTransition && transitionVol != volume) || (!volumeIsTransition && volume == 0))
+            if ((!volumeIsTransition && cameraVol != volume) || (volumeIsTransition && transitionVol != volume) || (!volumeIsTransition && volume == 0 && !lerping))
             {
                 // Reset variables for the initial lerp
                 if (volumeIsTransition)

@@ -66,9 +66,9 @@ public class CameraTransitionAlt : MonoBehaviour
 	#endregion
 
 	/// <summary>
-	/// Resolved in Awake, ahead of any Start, so the camera is linked before triggers fire.
+	/// Resolved in Start, once the scene's camera is linked, before the first trigger step.
 	/// </summary>
-	void Awake()
+	void Start()
 	{
 		if (man.cameraManager.cameraMovementComponent == null)
 		{
@@ -79,10 +79,7 @@ public class CameraTransitionAlt : MonoBehaviour
 		{
 			cam = man.cameraManager.cameraMovementComponent;
 		}
-	}
 
-	void Start()
-	{
 		if (xPositive)
 		{
 			checkedGravities.Add(EtherbornUtils.Direction.X_Positive);

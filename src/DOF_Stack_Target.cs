@@ -30,7 +30,7 @@ public class DOF_Stack_Target : MonoBehaviour
 		m_DepthOfField.focusDistance.value = Vector3.Distance(transform.position, focusTarget.position);
 	}
 	
-	void Destroy()
+	void OnDestroy()
 	{
 		RuntimeUtilities.DestroyVolume(m_Volume, true, false);
 	}

@@ -64,8 +64,10 @@ namespace Host
         }
 
         /// <summary>
-        /// "Main Camera" (tag MainCamera) with Camera and, when it follows the player, CameraMovement with one camera set
-        /// (behind the player and above, looking forward along +z), its "Camera Target" and its set transform.
+        /// "Main Camera" (tag MainCamera) with Camera and, when it follows the player, CameraMovement with its camera sets
+        /// (0: behind the player and above, looking forward along +z; 1: nearer and from higher up; 2: behind and to the
+        /// right) and transitions (1: set 0 to 2; 2: set 1 to 2), its "Camera Target" and a set transform a set; the zoom
+        /// out (CameraZoomOutManager), the shake that dangers play (CameraShake) and the fog effect (ColorfulFog).
         /// </summary>
         public static GameObject Camera(bool follow)
         {
@@ -77,15 +79,31 @@ namespace Host
             }
             CameraSetsScriptableObject sets = ScriptableObject.CreateInstance<CameraSetsScriptableObject>();
             sets.name = "Camera Sets";
-            sets.cameraSets = new[] { new CameraMovement.CameraSet { cameraLongitude = -90f, cameraLatitude = 30f, targetLatitude = 90f } };
-            sets.transitionCameraSets = new[] { new CameraMovement.TransitionCameraSet() };
+            sets.cameraSets = new[]
+            {
+                new CameraMovement.CameraSet { cameraLongitude = -90f, cameraLatitude = 30f, targetLatitude = 90f },
+                new CameraMovement.CameraSet { cameraLongitude = -90f, cameraLatitude = 60f, cameraDistance = 8f, targetLatitude = 90f },
+                new CameraMovement.CameraSet { cameraLongitude = -45f, cameraLatitude = 30f, targetLatitude = 90f },
+            };
+            sets.transitionCameraSets = new[]
+            {
+                new CameraMovement.TransitionCameraSet(),
+                new CameraMovement.TransitionCameraSet { firstCameraSet = 0, secondCameraSet = 2 },
+                new CameraMovement.TransitionCameraSet { firstCameraSet = 1, secondCameraSet = 2 },
+            };
             CameraMovement movement = Kit.Add<CameraMovement>(cam);
             movement.SOCameraSets = sets;
             movement.startOnVolumeZero = true;
+            Kit.Set(movement, "camZoomOut", Kit.Add<CameraZoomOutManager>(cam));
+            Kit.Add<CameraShake>(cam);
+            Kit.Add<ColorfulFog>(cam).gradient = Gradient(new Color(0.6f, 0.7f, 0.9f), new Color(0.9f, 0.9f, 1f));
 
             Kit.Add<MeshRenderer>("Camera Target", null).transform.position = new Vector3(0f, 2f, 0f);
             GameObject setsParent = Kit.Go("CAMERASETS TRANSFORMS PARENT");
-            Kit.Go("CameraSet Transform 0", setsParent.transform);
+            for (int i = 0; i < sets.cameraSets.Length; i++)
+            {
+                Kit.Go("CameraSet Transform " + i, setsParent.transform);
+            }
             movement.cameraSetsTransformsParent = setsParent;
 
             // The volume of camera set 0 covers the level: entering it places the camera.
@@ -179,5 +197,14 @@ namespace Host
         }
 
         public static Material Material(string name) => new Material(Shader.Find("Standard")) { name = name };
+
+        /// <summary>A gradient from one colour (near) to another (far), opaque.</summary>
+        public static Gradient Gradient(Color near, Color far)
+        {
+            var gradient = new Gradient();
+            gradient.SetKeys(new[] { new GradientColorKey(near, 0f), new GradientColorKey(far, 1f) },
+                new[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) });
+            return gradient;
+        }
     }
 }

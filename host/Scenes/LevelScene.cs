@@ -37,7 +37,7 @@ namespace Host
 
         private static readonly Dictionary<SceneNames, Spec> Specs = new Dictionary<SceneNames, Spec>
         {
-            [SceneNames.Level01Birth] = Level(1, LevelHazards.PoisonWater, new Vector3(0f, 0f, 2f)),
+            [SceneNames.Level01Birth] = Level(1, (Action<SceneMiniSetup, Cutscene[]>)LevelHazards.PoisonWater + LevelCamera.Build, new Vector3(0f, 0f, 2f)),
             [SceneNames.Level00TheEndlessTree] = new Spec
             {
                 Story = new[] { "Overworld Intro Cutscene", "Branch Cutscene 1", "Branch Cutscene 2", "Branch Cutscene 3" },
@@ -53,7 +53,7 @@ namespace Host
                 Story = new[] { "Intro Start Game Cutscene", "Level 02 Cutscene", "Level 03 Cutscene", "Level 04 Cutscene", "Level 05 Cutscene" },
                 Build = YellowRoom,
             },
-            [SceneNames.LevelXEnding] = new Spec { Story = new[] { "Ending Cutscene" }, HoldFade = true, Build = Ending },
+            [SceneNames.LevelXEnding] = new Spec { Story = new[] { "Ending Cutscene" }, HoldFade = true, Build = (Action<SceneMiniSetup, Cutscene[]>)Ending + LevelCamera.FinalScene },
             [SceneNames.LevelXCredits] = new Spec { Player = false, Story = new[] { "Credits Cutscene" }, HoldFade = true, Build = Credits },
         };
 

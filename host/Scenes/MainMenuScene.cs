@@ -3,12 +3,12 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    /// <summary>Build scene 2: the main menu's camera, canvas and buttons.</summary>
+    /// <summary>Build scene 2: the main menu's camera, its background animation, canvas and buttons.</summary>
     public static class MainMenuScene
     {
         public static void Build()
         {
-            Kit.MainCamera();
+            MenuCamera();
             GameObject canvas = Kit.Go("Menu Canvas");
             MainMenuManager menu = Kit.Add<MainMenuManager>("Main Menu Manager");
             Kit.Set(menu, "menuCanvas", Kit.Add<Canvas>(canvas));
@@ -30,6 +30,39 @@ namespace Host
             Kit.Set(menu, "newGamePlusText", Multiple(gamePlus.gameObject, "menu_newgameplus", "menu_continueplus"));
             Kit.Set(menu, "titlePanel", Kit.Go("Title Panel", canvas.transform));
             Kit.Set(menu, "characterPanel", Kit.Go("Character Panel", canvas.transform));
+        }
+
+        /// <summary>
+        /// The camera gliding in to the menu (MainMenuCamera); "Managers" with MainMenuLevelsManager, the older scene
+        /// loader, kept switched off (it fades in from a scene setup, which the menu has not) as the holder of the menu's
+        /// scene index; "Main Menu Animation": the background cubes turning (MainMenuAnimation) and its light (MainMenuAnimationAlt).
+        /// </summary>
+        private static void MenuCamera()
+        {
+            MainMenuCamera glide = Kit.Add<MainMenuCamera>(Kit.MainCamera());
+            glide.startPosition = new Vector3(0f, 1f, -14f);
+            glide.endPosition = new Vector3(0f, 1f, -10f);
+            glide.speed = 0.5f;
+
+            MainMenuLevelsManager levels = Kit.Add<MainMenuLevelsManager>("Managers");
+            levels.loadedLevelIndex = 2;
+            levels.enabled = false;
+
+            GameObject animation = Kit.Go("Main Menu Animation");
+            MainMenuAnimation cubes = Kit.Add<MainMenuAnimation>(animation);
+            cubes.rotation = new Vector3(0f, 1f, 0.5f);
+            cubes.cubeBig = Cube("Cube Big", animation.transform, 4f);
+            cubes.cubeMedium = Cube("Cube Medium", animation.transform, 2f);
+            cubes.cubeSmall = Cube("Cube Small", animation.transform, 1f);
+            Kit.Add<MainMenuAnimationAlt>(animation).mainLight = Kit.Add<Light>("Main Light", animation.transform);
+        }
+
+        private static GameObject Cube(string name, Transform parent, float size)
+        {
+            MeshRenderer cube = Kit.Add<MeshRenderer>(name, parent);
+            cube.transform.localScale = Vector3.one * size;
+            cube.sharedMaterial = LevelRig.Material(name);
+            return cube.gameObject;
         }
 
         private static LocalizedTextMultiple Multiple(GameObject button, params string[] keys)

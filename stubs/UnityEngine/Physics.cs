@@ -1,8 +1,10 @@
 // Stand-in for Unity's physics (Physics, Rigidbody, the colliders, RaycastHit, Collision): plain, with real triggers.
 // Colliders have axis-aligned bounds from their transform; each fixed step moves the rigidbodies by their velocity
-// (with gravity), then sends the trigger and collision messages for bounds that overlap; casts answer against each
+// (with gravity), then sends the trigger and collision messages for bounds that overlap (one that returns an IEnumerator
+// runs as a coroutine of its component, as the engine does); casts answer against each
 // collider's box turned with its object (a tilted slab gives a tilted normal).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -208,7 +210,7 @@ namespace UnityEngine
             if (body != null && body.gameObject != to.gameObject) receivers.Add(body.gameObject);
             foreach (GameObject go in receivers)
                 foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-                    if (!mb.destroyed) Messages.Send(mb, message, arg);
+                    if (!mb.destroyed && Messages.Send(mb, message, arg) is IEnumerator routine) mb.StartCoroutine(routine);
         }
 
         private static bool Hits(Collider c, int layerMask, QueryTriggerInteraction query)
