@@ -10,6 +10,12 @@ namespace FMODUnity
     {
         public FMODEventsManager.MusicEvent musicEvent;
 
+        /// <summary>
+        /// The object event that starts the event by itself, as on FMOD's emitter: ObjectStart plays it when the
+        /// object starts; None leaves it to a caller's Play.
+        /// </summary>
+        public EmitterGameEvent PlayEvent = EmitterGameEvent.None;
+
         private FMOD.Studio.EventInstance instance = new FMOD.Studio.EventInstance();
 
         /// <summary>
@@ -46,6 +52,14 @@ namespace FMODUnity
             if (instance.isValid())
             {
                 instance.start();
+            }
+        }
+
+        void Start()
+        {
+            if (PlayEvent == EmitterGameEvent.ObjectStart)
+            {
+                Play();
             }
         }
 

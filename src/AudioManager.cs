@@ -12,7 +12,7 @@ public class AudioManager : MonoBehaviour
     /// <summary>
     /// Value indicating if the volume returns to its previous level after having changed.
     /// </summary>
-    public bool LerpingMaster { get; private set; } = false;
+    public bool LerpingMaster => lerpingMaster;
 
     /// <summary>
     /// The current values are what the buses hold now; the matching values below are the targets

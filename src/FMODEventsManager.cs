@@ -1098,10 +1098,13 @@ public class FMODEventsManager : MonoBehaviour
                 levelMusicBankToLoad = level04BankPath;
                 break;
             // Ending shares the Longing of the Stones bank, so that bank must be loaded for either
-            // level.
+            // level; the Yellow Room hands on the one it kept, which is not loaded a second time.
             case (int)LevelID.TheLongingOfTheStones:
             case (int)LevelID.Ending:
-                levelMusicBankToLoad = level05BankPath;
+                if (!FMODUnity.RuntimeManager.HasBankLoaded(level05BankPath))
+                {
+                    levelMusicBankToLoad = level05BankPath;
+                }
                 break;
             case (int)LevelID.TheYellowRoom:
                 levelMusicBankToLoad = levelXYellowRoomBankPath;

@@ -135,8 +135,8 @@ public class YellowRoomManager : MonoBehaviour {
             }
         }
         else {
-            // Nothing to show, so it fades back to the hub, passing the scene it came from.
-            man.levelsManager.EndSceneTrigger((int) LevelsManager.SceneNames.Level00TheEndlessTree, LevelsManager.FadeType.FadeToWhite, true, lastLevelIndex, 1f);
+            // Nothing to show, so it fades back to the hub, passing the room as the scene it leaves.
+            man.levelsManager.EndSceneTrigger((int) LevelsManager.SceneNames.Level00TheEndlessTree, LevelsManager.FadeType.FadeToWhite, true, man.levelsManager.GetActiveSceneIndex(), 1f);
         }
 	}
 
@@ -165,14 +165,14 @@ public class YellowRoomManager : MonoBehaviour {
 
         // Handle level triggers
         if (obj.name.Equals(IntroStartGameCutscene.name)) {
-            man.levelsManager.EndSceneTrigger((int)LevelsManager.SceneNames.Level01Birth, LevelsManager.FadeType.FadeToBlack, true, lastLevelIndex, 1f);
+            man.levelsManager.EndSceneTrigger((int)LevelsManager.SceneNames.Level01Birth, LevelsManager.FadeType.FadeToBlack, true, man.levelsManager.GetActiveSceneIndex(), 1f);
         }
         else if (obj.name.Equals(Level02ShapesOfAMemoryCutscene.name) 
                  || obj.name.Equals(Level03DesertOfTheMindCutscene.name)
                  || obj.name.Equals(Level04StructuredThoughtsCutscene.name)) {
             int loadScene = (int) LevelsManager.SceneNames.Level00TheEndlessTree;
 
-            man.levelsManager.EndSceneTrigger(loadScene, LevelsManager.FadeType.FadeToWhite, true, lastLevelIndex, 1f);
+            man.levelsManager.EndSceneTrigger(loadScene, LevelsManager.FadeType.FadeToWhite, true, man.levelsManager.GetActiveSceneIndex(), 1f);
         }
         else if (obj.name.Equals(Level05TheLongingOfTheStonesCutscene.name)) {
             man.playerManager.SetActivePlayer(true);

@@ -65,14 +65,18 @@ namespace Host
             Kit.Set(platform, "ReadWriteIntervalForTimer", 0.5f);
         }
 
-        /// <summary>The FMOD event of each sound the manager names, "event:/group/name" as the FMOD project lays them out.</summary>
+        /// <summary>
+        /// The FMOD event of each sound the manager names, "event:/group/name" as the FMOD project lays them out; a voice
+        /// line in its language's folder, "event:/Voice/English/en_name" (the localization swaps the language part).
+        /// </summary>
         private static void EventPaths(FMODEventsManager events)
         {
             foreach (FieldInfo group in typeof(FMODEventsManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
             {
                 object paths = group.GetValue(events);
+                string folder = group.Name == nameof(FMODEventsManager.voice) ? "event:/Voice/English/en_" : "event:/" + group.Name + "/";
                 foreach (FieldInfo sound in group.FieldType.GetFields(BindingFlags.Instance | BindingFlags.Public))
-                    if (sound.FieldType == typeof(string)) sound.SetValue(paths, "event:/" + group.Name + "/" + sound.Name);
+                    if (sound.FieldType == typeof(string)) sound.SetValue(paths, folder + sound.Name);
                 group.SetValue(events, paths);
             }
         }

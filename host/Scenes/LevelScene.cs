@@ -37,7 +37,7 @@ namespace Host
 
         private static readonly Dictionary<SceneNames, Spec> Specs = new Dictionary<SceneNames, Spec>
         {
-            [SceneNames.Level01Birth] = Level(1, LevelHazards.PoisonWater, new Vector3(0f, 0f, 2f)),
+            [SceneNames.Level01Birth] = Level(1, (Action<SceneMiniSetup, Cutscene[]>)LevelHazards.PoisonWater + LevelAudio.Build, new Vector3(0f, 0f, 2f)),
             [SceneNames.Level00TheEndlessTree] = new Spec
             {
                 Story = new[] { "Overworld Intro Cutscene", "Branch Cutscene 1", "Branch Cutscene 2", "Branch Cutscene 3" },
@@ -57,6 +57,17 @@ namespace Host
             [SceneNames.LevelXCredits] = new Spec { Player = false, Story = new[] { "Credits Cutscene" }, HoldFade = true, Build = Credits },
         };
 
+        /// <summary>The music the scenes hold, played from their start (the hub, the ending and the credits start their own).</summary>
+        private static readonly Dictionary<SceneNames, FMODEventsManager.MusicEvent> Music = new Dictionary<SceneNames, FMODEventsManager.MusicEvent>
+        {
+            [SceneNames.Level01Birth] = FMODEventsManager.MusicEvent.Level01Birth,
+            [SceneNames.Level02ShapesOfAMemory] = FMODEventsManager.MusicEvent.Level02ShapesOfAMemory,
+            [SceneNames.Level03DesertOfTheMind] = FMODEventsManager.MusicEvent.Level03DesertOfTheMind,
+            [SceneNames.Level04StructuredThoughts] = FMODEventsManager.MusicEvent.Level04StructuredThoughts,
+            [SceneNames.Level05TheLongingOfTheStones] = FMODEventsManager.MusicEvent.Level05TheLongingOfTheStones,
+            [SceneNames.LevelXTheYellowRoom] = FMODEventsManager.MusicEvent.LevelXTheYellowRoom,
+        };
+
         private static Spec Level(int items, Action<SceneMiniSetup, Cutscene[]> build = null, params Vector3[] checkpoints)
             => new Spec { Story = new[] { "Level Intro Cutscene" }, PlayIntro = true, Items = items, Build = build, Checkpoints = checkpoints };
 
@@ -69,6 +80,10 @@ namespace Host
             setup.initialCutscene = spec.PlayIntro ? story[0] : null;
             setup.holdInitialFadeToScene = spec.HoldFade;
             setup.cam = LevelRig.Camera(spec.Player);
+            if (Music.TryGetValue((SceneNames)buildIndex, out FMODEventsManager.MusicEvent music))
+            {
+                LevelAudio.Music(music);
+            }
             if (spec.Player)
             {
                 LevelRig.Floor();
@@ -146,7 +161,8 @@ namespace Host
         /// <summary>
         /// Scene 4: a portal (level end, entered through its portal animation) a branch level in a row ahead (z = 4), a
         /// spawn point before each (z = 2) after the start one, blockers on the roads that open after levels 02 to 04 (each
-        /// branch cutscene takes its blocker away), the cave door, the music emitter and TheEndlessTreeManager.
+        /// branch cutscene takes its blocker away), the cave door, the music emitter with the ambience that follows the
+        /// player's height, and TheEndlessTreeManager.
         /// </summary>
         private static void Overworld(SceneMiniSetup setup, Cutscene[] story)
         {
@@ -185,7 +201,9 @@ namespace Host
             caveDoor.isTrigger = true;
 
             TheEndlessTreeManager tree = Kit.Add<TheEndlessTreeManager>("The Endless Tree Manager", null);
-            Kit.Set(tree, "musicEmitter", Kit.Add<AMStudioEventEmitter>("Overworld Music", null));
+            AMStudioEventEmitter music = Kit.Add<AMStudioEventEmitter>("Overworld Music", null);
+            Kit.Set(tree, "musicEmitter", music);
+            Kit.Set(Kit.Add<EndlessTreeAmbientVolumeController>(music.gameObject), "emitter", music);
             Kit.Set(tree, "initialCutscene", story[0]);
             Kit.Set(tree, "caveDoor", caveDoor);
             Kit.Set(tree, "branches", branches);
@@ -215,7 +233,10 @@ namespace Host
             LevelRig.MessageAtEnd(story[4], room.gameObject, nameof(YellowRoomManager.TriggerEndingScene));
         }
 
-        /// <summary>Scene 10: EndingManager plays the ending cutscene, then starts the ending music through its controller.</summary>
+        /// <summary>
+        /// Scene 10: EndingManager plays the ending cutscene, then starts the ending music through its controller; the
+        /// cutscene's end fades the ending music out and hands on to the credits.
+        /// </summary>
         private static void Ending(SceneMiniSetup setup, Cutscene[] story)
         {
             GameObject go = Kit.Go("Ending Manager");
@@ -227,6 +248,7 @@ namespace Host
             ending.initialWaitTime = 0.5f;
             ending.musicEventWaitTime = 1f;
             ending.toCreditsFadeType = FadeType.FadeToBlack;
+            LevelRig.MessageAtEnd(story[0], go, nameof(EndingManager.FinishFMODEndingSequence));
             LevelRig.MessageAtEnd(story[0], go, nameof(EndingManager.TriggerCredits));
         }
 

@@ -3,12 +3,13 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    /// <summary>Build scene 2: the main menu's camera, canvas and buttons.</summary>
+    /// <summary>Build scene 2: the main menu's camera, its music, canvas and buttons.</summary>
     public static class MainMenuScene
     {
         public static void Build()
         {
             Kit.MainCamera();
+            LevelAudio.Music(FMODEventsManager.MusicEvent.LevelXMainMenu);
             GameObject canvas = Kit.Go("Menu Canvas");
             MainMenuManager menu = Kit.Add<MainMenuManager>("Main Menu Manager");
             Kit.Set(menu, "menuCanvas", Kit.Add<Canvas>(canvas));

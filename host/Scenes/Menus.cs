@@ -51,6 +51,11 @@ namespace Host
             Button ok = Kit.Add<Button>("OK Button", menu.gamePlusMessagePanel.transform);
             Kit.LocalizedLabel("Text", ok.transform, "gameplus_ok");
             ok.onClick.AddListener(global.gameDataManager.BackToMainMenu);
+            // The button's click sound, played through the panel's ButtonSoundManager.
+            AudioSource click = Kit.Add<AudioSource>(ok.gameObject);
+            click.clip = AudioClip.Create("OK Click", 4410, 1, 44100, false);
+            ButtonSoundManager sounds = Kit.Add<ButtonSoundManager>(menu.gamePlusMessagePanel);
+            ok.onClick.AddListener(() => sounds.soundPlay(click));
             menu.gamePlusMessageOKButton = ok;
 
             GameObject versionPanel = Kit.Go("Build Version Panel", canvas);

@@ -77,7 +77,7 @@ namespace Slate
         void FinishedCutscene()
         {
             //if you let a cutscene finish, it shouldn't play this cutscene again when loading or changing a scene
-            man.gameDataManager.gameData.levelGameStates[man.levelsManager.GetActiveSceneIndex()].seenCutscenes[transform.GetSiblingIndex()] = true;
+            man.gameDataManager.gameData.levelGameStates[man.levelsManager.GetCurrentLevel()].seenCutscenes[transform.GetSiblingIndex()] = true;
             man.gameDataManager.Save(true);
         }
     }

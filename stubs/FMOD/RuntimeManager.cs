@@ -16,9 +16,10 @@ namespace FMODUnity
         }
 
         // Loaded banks by the name they were loaded with, with how many loads are outstanding (as FMOD counts them).
-        private static readonly Dictionary<string, int> loadedBanks = new Dictionary<string, int>();
-        private static readonly Dictionary<string, FMOD.Studio.BusState> buses = new Dictionary<string, FMOD.Studio.BusState>();
-        private static readonly List<OneShot> oneShots = new List<OneShot>();
+        // The state is kept in plain (not readonly) statics, so that a new launch of the program starts without it.
+        private static Dictionary<string, int> loadedBanks = new Dictionary<string, int>();
+        private static Dictionary<string, FMOD.Studio.BusState> buses = new Dictionary<string, FMOD.Studio.BusState>();
+        private static List<OneShot> oneShots = new List<OneShot>();
 
         public static FMOD.Studio.System StudioSystem
         {
@@ -84,6 +85,13 @@ namespace FMODUnity
                 buses[path] = state = new FMOD.Studio.BusState();
             }
             return new FMOD.Studio.Bus { state = state };
+        }
+
+        /// <summary>Declares the parameters an event has, in order, as its bank would hold them: the event's new
+        /// instances start with them at 0, so they can be found by index and read by name.</summary>
+        public static void DeclareParameters(string path, params string[] parameters)
+        {
+            FMOD.Studio.Registry.Declare(path, parameters);
         }
 
         public static FMOD.Studio.EventInstance CreateInstance(string path)

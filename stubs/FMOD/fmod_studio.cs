@@ -130,17 +130,33 @@ namespace FMOD.Studio
     /// <summary>Live event instances by handle. A released instance is destroyed once it is stopped, as in FMOD.</summary>
     internal static class Registry
     {
-        private static readonly Dictionary<IntPtr, EventState> instances = new Dictionary<IntPtr, EventState>();
+        // Plain (not readonly) statics, so that a new launch of the program starts without them.
+        private static Dictionary<IntPtr, EventState> instances = new Dictionary<IntPtr, EventState>();
+        private static Dictionary<string, string[]> declaredParameters = new Dictionary<string, string[]>();
         private static long lastHandle;
 
-        public static readonly List<EventInstance> Created = new List<EventInstance>();
+        public static List<EventInstance> Created = new List<EventInstance>();
 
         public static EventInstance Create(string path)
         {
             var instance = new EventInstance { handle = new IntPtr(++lastHandle) };
-            instances[instance.handle] = new EventState(path);
+            var state = new EventState(path);
+            if (declaredParameters.TryGetValue(path, out string[] names))
+            {
+                foreach (string name in names)
+                {
+                    state.FindOrAddParameter(name);
+                }
+            }
+            instances[instance.handle] = state;
             Created.Add(instance);
             return instance;
+        }
+
+        /// <summary>The parameters an event has in its bank, in order; its new instances start with them at 0.</summary>
+        public static void Declare(string path, string[] parameters)
+        {
+            declaredParameters[path] = parameters;
         }
 
         public static EventState Get(IntPtr handle)
@@ -279,8 +295,9 @@ namespace FMOD.Studio
             return s == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
 
-        // Parameters: the event's layout is not read from banks, so an instance knows the parameters it has been
-        // given, in the order they were first named or indexed.
+        // Parameters: no bank is read, so an instance starts with the parameters declared for its event
+        // (RuntimeManager.DeclareParameters, as the bank lays them out) and adds those it is then given, in the order
+        // they were first named or indexed.
 
         public RESULT setParameterValue(string name, float value) => Change(s => s.parameterValues[s.FindOrAddParameter(name)] = value);
 

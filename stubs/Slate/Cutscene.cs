@@ -9,9 +9,9 @@ namespace Slate
     /// <summary>
     /// A cutscene: groups of tracks of clips over a length of time. Play runs it from 0 over the frames (in Update);
     /// each clip gets OnEnter when the time reaches its start, OnUpdate each frame while inside, OnExit when the
-    /// time passes its end. At the end it stops: clips still active exit, OnCutsceneStopped is raised, then the
-    /// callback given to Play runs. Starting and stopping also send the global messages "OnCutsceneStarted" and
-    /// "OnCutsceneStopped" (with this cutscene as value) to OnGlobalMessageSend.
+    /// time passes its end. At the end (or on Stop, which skips to the end) it stops: clips still active exit,
+    /// OnCutsceneStopped is raised, then the callback given to Play runs. Starting and stopping also send the global
+    /// messages "OnCutsceneStarted" and "OnCutsceneStopped" (with this cutscene as value) to OnGlobalMessageSend.
     /// </summary>
     public class Cutscene : MonoBehaviour
     {
@@ -108,11 +108,21 @@ namespace Slate
             MoveTo(0f);
         }
 
-        /// <summary>Stops where it is: active clips exit, OnCutsceneStopped is raised, then Play's callback runs.</summary>
+        /// <summary>
+        /// Stops in Slate's default stop mode, Skip: the time first moves on to the end, so the clips still to come enter
+        /// and exit and do their part (a Send Message clip still hands on); then active clips exit, OnCutsceneStopped is
+        /// raised and Play's callback runs.
+        /// </summary>
         public void Stop()
         {
             if (!isActive)
             {
+                return;
+            }
+            if (currentTime < length)
+            {
+                // MoveTo stops the cutscene once it reaches the end.
+                MoveTo(length);
                 return;
             }
             foreach (ActionClip clip in Clips().Where(c => active.Contains(c)))

@@ -1,0 +1,103 @@
+using System.Linq;
+using FMOD.Studio;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static LevelsManager;
+
+/// <summary>Sound and cutscenes: each scene's music and bank, skipping the closing cutscenes, a cutscene's seen flag in the
+/// game plus, and a cutscene's voice in the voice language.</summary>
+[Collection("Engine")]
+public class AudioTests : LevelBoot
+{
+    private static int Scene => SceneManager.GetActiveScene().buildIndex;
+
+    /// <summary>Waits until an event plays and gives its instance.</summary>
+    private static EventInstance Playing(string path)
+    {
+        EventInstance found = default;
+        RunUntil(() => (found = FMODUnity.RuntimeManager.CreatedInstances.FirstOrDefault(i => i.getDescription(out EventDescription d) == FMOD.RESULT.OK
+            && d.getPath(out string p) == FMOD.RESULT.OK && p == path
+            && i.getPlaybackState(out PLAYBACK_STATE state) == FMOD.RESULT.OK && state == PLAYBACK_STATE.PLAYING)).isValid(), 60);
+        return found;
+    }
+
+    /// <summary>The level banks loaded now.</summary>
+    private static string[] LevelBanks() => FMODUnity.RuntimeManager.LoadedBanks.Where(b => b.StartsWith("/Level") || b == "/Credits.bank").ToArray();
+
+    [Fact]
+    public void EachScenePlaysItsMusicFromItsBankAndStopsItWhenLeft()
+    {
+        RunToMainMenu();
+        EventInstance menu = Playing("event:/music/levelXMainMenu");
+        InputDevices.Press(KeyCode.Return);
+        EventInstance room = Playing("event:/music/levelXTheYellowRoom");
+        Assert.False(menu.isValid());
+
+        EventInstance birth = Playing("event:/music/level01Birth");
+        Assert.False(room.isValid());
+        Assert.Equal(new[] { "/Level_01_Birth.bank" }, LevelBanks());
+
+        SceneManager.GetActiveScene().GetRootGameObjects().First(g => g.name == "Level End").GetComponent<EndTrigger>().ManageEndTrigger();
+        Playing("event:/music/level00TheEndlessTree01");
+        Assert.False(birth.isValid());
+        Assert.Equal(new[] { "/Level_00_The_Endless_Tree.bank" }, LevelBanks());
+    }
+
+    /// <summary>Holds the skip (jump) until the playing story cutscene stops.</summary>
+    private static void SkipCutscene()
+    {
+        RunUntil(() => man.cutsceneManager.GetAStoryCutsceneIsPlaying(), 60);
+        HoldUntil(KeyCode.Space, () => man.cutsceneManager.GetPlayingCutscene() == null);
+    }
+
+    [Fact]
+    public void SkippingTheClosingCutscenesGoesOnToTheEndingTheCreditsAndTheMainMenu()
+    {
+        PlayLevel(SceneNames.Level05TheLongingOfTheStones);
+        SceneManager.GetActiveScene().GetRootGameObjects().First(g => g.name == "Level End").GetComponent<EndTrigger>().ManageEndTrigger();
+        RunUntil(() => Scene == (int)SceneNames.LevelXTheYellowRoom, 60);
+        SkipCutscene();
+        RunUntil(() => Scene == (int)SceneNames.LevelXEnding, 20);
+
+        SkipCutscene();
+        Assert.False(man.fmodEventsManager.GetEndingMusicInstance().isValid());
+        RunUntil(() => Scene == (int)SceneNames.LevelXCredits, 20);
+
+        SkipCutscene();
+        RunUntil(() => UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject?.name == "OK Button", 20);
+        InputDevices.Press(KeyCode.Return);
+        RunUntil(() => Scene == (int)SceneNames.MainMenu, 60);
+        Assert.Empty(LevelBanks());
+    }
+
+    [Fact]
+    public void ACutsceneSeenInTheGamePlusIsMarkedSeenThereNotInTheFirstGame()
+    {
+        PlayLevel(SceneNames.Level01Birth);
+        man.levelsManager.UnloadActiveSceneAndLoadScene((int)SceneNames.MainMenu, (int)SceneNames.Level01Birth);
+        RunToMainMenu();
+        man.gameDataManager.SetPlayingPlusGame(true);
+        PlayLevel(SceneNames.Level01Birth);
+
+        HoldUntil(KeyCode.S, () => man.player.transform.position.z < -3.5f);
+        HoldUntil(KeyCode.D, () => man.cutsceneManager.GetPlayingCutscene()?.name == "Birth Voice Cutscene");
+        RunUntil(() => man.cutsceneManager.GetPlayingCutscene() == null, 10);
+        Assert.True(man.gameDataManager.SeenCutscene(1, false));
+        Assert.False(man.gameDataManager.gameData.levelGameStates[(int)SceneNames.Level01Birth].seenCutscenes[1]);
+    }
+
+    [Fact]
+    public void ALevelsCutsceneClipPlaysItsEventAndItsVoiceInTheVoiceLanguage()
+    {
+        RunToMainMenu();
+        man.optionsManager.SetAndSaveSavedLanguageVoice(LocalizationManager.VoiceLanguage.Spanish);
+        man.levelsManager.UnloadActiveSceneAndLoadScene((int)SceneNames.Level01Birth, (int)SceneNames.MainMenu);
+        EventInstance spanish = Playing("event:/Voice/Spanish/es_story01Birth01");
+        Assert.Contains("event:/birth/playerInspire", Played());
+
+        man.optionsManager.SetAndSaveSavedLanguageVoice(LocalizationManager.VoiceLanguage.Catalan);
+        Assert.False(spanish.isValid());
+        Playing("event:/Voice/Catalan/cat_story01Birth01");
+    }
+}
