@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Globalization;
 using System.Threading;
+using Steamworks;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -10,28 +12,40 @@ namespace Host
 {
     /// <summary>
     /// Launches the game as the engine does: registers the build scenes, loads scene 0 and runs the frame loop at 60 frames
-    /// a second until Application.Quit. Each line typed on standard input names a key (a KeyCode name such as DownArrow,
-    /// Return, Escape, Space, W) that is pressed for one frame, or holds it ("hold W") until it is let go ("release W").
-    /// Scene loads and the selected menu item are printed.
+    /// a second until Application.Quit. Each line typed on standard input is one input: a key (a KeyCode name such as
+    /// DownArrow, Return, Escape, Space, W) pressed for one frame, or held ("hold W") until it is let go ("release W"); the
+    /// gamepad plugged in or out ("pad connect", "pad disconnect"), a pad button ("pad A") or a stick or trigger pushed
+    /// ("pad LeftStick 0 1", "pad RightTrigger 1") for one frame, or held and let go the same way ("hold pad A",
+    /// "release pad LeftStick"); the mouse moved during a frame ("mouse 5 0"); the Steam overlay opened or closed
+    /// ("overlay on", "overlay off"). Scene loads and the selected menu item are printed.
     /// </summary>
     public static class Program
     {
         /// <summary>Frames between two typed keys, so that the menus see each key as a separate press.</summary>
         private const int FramesBetweenKeys = 12;
 
+        /// <summary>The pad's buttons by name, in the order of their JoystickButton key codes.</summary>
+        private static readonly string[] PadButtons = { "A", "B", "X", "Y", "LB", "RB", "Back", "Start", "LS", "RS", "Up", "Right", "Down", "Left" };
+
+        /// <summary>The pad's sticks and triggers by name, with their first axis (a stick's y follows its x).</summary>
+        private static readonly (string name, int axis, int count)[] PadAxes =
+            { ("LeftStick", 0, 2), ("RightStick", 2, 2), ("LeftTrigger", 4, 1), ("RightTrigger", 5, 1) };
+
+        /// <summary>What ends a one-frame input at the next frame (a stick pushed for a frame goes back to rest).</summary>
+        private static Action nextFrame;
+
         public static void Main(string[] args)
         {
-            // Each typed key with what to do with it: press for a frame (null), hold (true) or let go (false).
-            var keys = new ConcurrentQueue<(KeyCode, bool?)>();
+            // Each typed input, as what it does at its frame.
+            var inputs = new ConcurrentQueue<Action>();
             var reader = new Thread(() =>
             {
                 string line;
                 while ((line = Console.ReadLine()) != null)
                 {
-                    string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                    bool? hold = words.Length == 2 && words[0] == "hold" ? true : words.Length == 2 && words[0] == "release" ? false : null;
-                    if ((words.Length == 1 || hold != null) && Enum.TryParse(words[words.Length - 1], true, out KeyCode key)) keys.Enqueue((key, hold));
-                    else if (words.Length > 0) Console.WriteLine("Unknown key: " + line.Trim());
+                    Action input = Parse(line.Trim());
+                    if (input != null) inputs.Enqueue(input);
+                    else if (line.Trim().Length > 0) Console.WriteLine("Unknown input: " + line.Trim());
                 }
             }) { IsBackground = true };
             reader.Start();
@@ -39,10 +53,12 @@ namespace Host
             int lastKeyFrame = -FramesBetweenKeys;
             EngineLoop.BeforeFrame += () =>
             {
-                if (Time.frameCount - lastKeyFrame >= FramesBetweenKeys && keys.TryDequeue(out (KeyCode key, bool? hold) typed))
+                Action ending = nextFrame;
+                nextFrame = null;
+                ending?.Invoke();
+                if (Time.frameCount - lastKeyFrame >= FramesBetweenKeys && inputs.TryDequeue(out Action input))
                 {
-                    if (typed.hold == null) InputDevices.Press(typed.key);
-                    else InputDevices.SetKey(typed.key, typed.hold.Value);
+                    input();
                     lastKeyFrame = Time.frameCount;
                 }
             };
@@ -61,6 +77,49 @@ namespace Host
             }
             Console.WriteLine("Quit");
         }
+
+        /// <summary>What a typed line does, or null when it names no input.</summary>
+        private static Action Parse(string line)
+        {
+            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            // Pressed for a frame (null), held (true) or let go (false).
+            bool? hold = words.Length > 1 && words[0] == "hold" ? true : words.Length > 1 && words[0] == "release" ? false : null;
+            if (hold != null) words = words[1..];
+            if (words.Length == 0) return null;
+            if (words[0] == "pad") return Pad(words[1..], hold);
+            if (hold == null && words.Length == 3 && words[0] == "mouse" && Number(words[1], out float x) && Number(words[2], out float y))
+                return () => InputDevices.MoveMouse(new Vector2(x, y));
+            if (hold == null && words.Length == 2 && words[0] == "overlay" && (words[1] == "on" || words[1] == "off"))
+                return () => SteamAPI.RaiseGameOverlayActivated(words[1] == "on");
+            return words.Length == 1 && Enum.TryParse(words[0], true, out KeyCode key) ? Key(key, hold) : null;
+        }
+
+        private static Action Key(KeyCode key, bool? hold)
+            => hold == null ? () => InputDevices.Press(key) : () => InputDevices.SetKey(key, hold.Value);
+
+        /// <summary>A pad line: connect or disconnect, a button by name, or a stick or trigger with its values (none to let go).</summary>
+        private static Action Pad(string[] words, bool? hold)
+        {
+            if (words.Length == 0) return null;
+            if (words.Length == 1 && hold == null && (words[0] == "connect" || words[0] == "disconnect"))
+                return () => InputDevices.GamepadConnected = words[0] == "connect";
+            int button = Array.FindIndex(PadButtons, b => string.Equals(b, words[0], StringComparison.OrdinalIgnoreCase));
+            if (button >= 0) return words.Length == 1 ? Key(KeyCode.JoystickButton0 + button, hold) : null;
+            int a = Array.FindIndex(PadAxes, p => string.Equals(p.name, words[0], StringComparison.OrdinalIgnoreCase));
+            if (a < 0) return null;
+            (string _, int axis, int count) = PadAxes[a];
+            var values = new float[count];
+            if (words.Length != (hold == false ? 1 : count + 1)) return null;
+            for (int i = 1; i < words.Length; i++)
+                if (!Number(words[i], out values[i - 1])) return null;
+            return () =>
+            {
+                for (int i = 0; i < count; i++) InputDevices.SetPadAxis(axis + i, values[i]);
+                if (hold == null) nextFrame = () => { for (int i = 0; i < count; i++) InputDevices.SetPadAxis(axis + i, 0f); };
+            };
+        }
+
+        private static bool Number(string word, out float value) => float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 
         /// <summary>The text the selected item shows, as the screen would.</summary>
         private static string Label(GameObject selected)

@@ -107,11 +107,11 @@ public class ControlsManager : MonoBehaviour
                         man.platformManager.CallOnControllerTypeChangedEvent();
                         
 
-                        // se siamo su PC (KEYBOARD) e il controller è cambiato,
+                        // se siamo su android e il controller è cambiato,
                         // se siamo nelle opzioni, se eravamo sulla categoria controlli
                         // cambiamo gli schemi della categoria controlli
 
-                            if (((int)man.platformManager.buildPlatform).Equals((int)PlatformButtonsManager.PlatformType.KEYBOARD))
+                            if (((int)man.platformManager.buildPlatform).Equals((int)PlatformButtonsManager.PlatformType.ANDROID))
                             {
                                 if (man.menuManager.IsInOptions)
                                 {

@@ -323,7 +323,7 @@ public class LevelsManager : MonoBehaviour
 
         if (man.rumbleManager != null)
         {
-            man.rumbleManager.StopVibration();
+            man.rumbleManager.StopVibration(false);
         }
         if (comesFromScene < (int)SceneNames.LevelXTheYellowRoom && comesFromScene > (int)SceneNames.MainMenu)
         {

@@ -8,7 +8,8 @@ public class PlatformButtonsManager : MonoBehaviour {
         KEYBOARD,
         PS4,
         XBOXONE,
-        SWITCH
+        SWITCH,
+        ANDROID
     }
     public PlatformType platformUI = PlatformType.KEYBOARD;
     public enum KeyboardButtonType

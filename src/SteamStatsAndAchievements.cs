@@ -117,6 +117,7 @@ public class SteamStatsAndAchievements : MonoBehaviour {
 		// Cache the GameID for use in the Callbacks
 		m_UserStatsReceived = Callback<UserStatsReceived_t>.Create(OnUserStatsReceived);
 		m_UserAchievementStored = Callback<UserAchievementStored_t>.Create(OnAchievementStored);
+		m_UserStatsStored = Callback<UserStatsStored_t>.Create(OnUserStatsStored);
 
 		// These need to be reset to get the stats upon an Assembly reload in the Editor.
 		m_bRequestedStats = false;
@@ -445,6 +446,7 @@ public class SteamStatsAndAchievements : MonoBehaviour {
 
     protected Callback<UserStatsReceived_t> m_UserStatsReceived;
     protected Callback<UserAchievementStored_t> m_UserAchievementStored;
+    protected Callback<UserStatsStored_t> m_UserStatsStored;
 
     #endregion //Achievements
 

@@ -20,6 +20,7 @@ namespace Host
             Transform r = root.transform;
 
             global.platformButtonsManager = Kit.Add<PlatformButtonsManager>("Platform Buttons Manager", r);
+            ButtonSprites(global.platformButtonsManager);
             global.levelsManager = Kit.Add<LevelsManager>("Levels Manager", r);
             global.inputManager = Kit.Add<InputManager>("Input Manager", r);
             global.platformManager = Kit.Add<PlatformManager>("Platform Manager", r);
@@ -34,6 +35,7 @@ namespace Host
             global.screenshotManager = Kit.Add<ScreenshotManager>("Screenshot Manager", r);
             global.cutsceneManager = Kit.Add<CutsceneManager>("Cutscene Manager", r);
             global.rumbleManager = Kit.Add<RumbleManager>("Rumble Manager", r);
+            RumbleAssets(global.rumbleManager);
             global.spawnManager = Kit.Add<SpawnManager>("Spawn Manager", r);
             global.cameraManager = Kit.Add<CameraManager>("Camera Manager", r);
             global.menuManager = Kit.Add<MenuManager>("Menu Manager", r);
@@ -45,6 +47,7 @@ namespace Host
             LevelsUI(global.levelsManager);
             Menus.Build(global);
             CutsceneUI(global.cutsceneManager);
+            SkipPrompt(global.cutsceneManager.skipPanel, global.platformButtonsManager);
 
             GameObject events = Kit.Go("EventSystem");
             Kit.Add<EventSystem>(events);
@@ -75,6 +78,44 @@ namespace Host
                     if (sound.FieldType == typeof(string)) sound.SetValue(paths, "event:/" + group.Name + "/" + sound.Name);
                 group.SetValue(events, paths);
             }
+        }
+
+        /// <summary>The button sprites the manager looks up, each a blank placeholder named after its field.</summary>
+        private static void ButtonSprites(PlatformButtonsManager buttons)
+        {
+            foreach (FieldInfo field in typeof(PlatformButtonsManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
+                if (field.FieldType == typeof(Sprite)) field.SetValue(buttons, new Sprite { name = field.Name });
+        }
+
+        /// <summary>
+        /// A rumble asset (RumbleScriptableObject) for each rumble the manager names, named after it, as the project's assets
+        /// hold them: plain curves, every motor at full for a second, the portal's for the three seconds of its entering and
+        /// the level's load.
+        /// </summary>
+        private static void RumbleAssets(RumbleManager rumble)
+        {
+            foreach (FieldInfo group in typeof(RumbleManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            {
+                if (!group.FieldType.IsValueType || group.FieldType.DeclaringType != typeof(RumbleManager)) continue;
+                object assets = group.GetValue(rumble);
+                foreach (FieldInfo field in group.FieldType.GetFields(BindingFlags.Instance | BindingFlags.Public))
+                {
+                    RumbleScriptableObject asset = ScriptableObject.CreateInstance<RumbleScriptableObject>();
+                    asset.name = field.Name;
+                    field.SetValue(assets, asset);
+                }
+                group.SetValue(rumble, assets);
+            }
+            rumble.RumbleGeneral.rumbleLevelPortal.duration = 3f;
+        }
+
+        /// <summary>The button held to skip a cutscene, on its skip panel: a pad icon (PlatformButton), the jump button's as the
+        /// prefab holds it until the bindings change.</summary>
+        private static void SkipPrompt(GameObject skipPanel, PlatformButtonsManager buttons)
+        {
+            Image icon = Kit.Add<Image>("Skip Button", skipPanel.transform);
+            icon.sprite = buttons.aButton_xb;
+            Kit.Add<PlatformButton>(icon.gameObject).buttonAction = PlatformButtonsManager.GamePadButtonType.Jump;
         }
 
         private static void LevelsUI(LevelsManager levels)

@@ -37,7 +37,7 @@ namespace Host
 
         private static readonly Dictionary<SceneNames, Spec> Specs = new Dictionary<SceneNames, Spec>
         {
-            [SceneNames.Level01Birth] = Level(1, LevelHazards.PoisonWater, new Vector3(0f, 0f, 2f)),
+            [SceneNames.Level01Birth] = Level(1, (Action<SceneMiniSetup, Cutscene[]>)LevelHazards.PoisonWater + LevelPrompts.Build, new Vector3(0f, 0f, 2f)),
             [SceneNames.Level00TheEndlessTree] = new Spec
             {
                 Story = new[] { "Overworld Intro Cutscene", "Branch Cutscene 1", "Branch Cutscene 2", "Branch Cutscene 3" },

@@ -164,12 +164,17 @@ namespace Host
             controls.cameraJoy = Binding("Camera Joy", pad, "options_control_camera", Pad, 45, Pole.Positive, AxisRange.Full);
             controls.cameraVertJoy = Binding("Camera Vertical Joy", pad, "options_control_camera_vertical", Pad, 2, Pole.Positive, AxisRange.Full);
             controls.cameraHoriJoy = Binding("Camera Horizontal Joy", pad, "options_control_camera_horizontal", Pad, 3, Pole.Positive, AxisRange.Full);
-            controls.horiJoy.complementaryAxis = controls.vertJoy;
-            controls.horiJoy.oppositeJoy = controls.cameraHoriJoy;
-            controls.cameraHoriJoy.complementaryAxis = controls.cameraVertJoy;
-            controls.cameraHoriJoy.oppositeJoy = controls.horiJoy;
-            Selectable[] joys = Values(controls.vertJoy, controls.horiJoy, controls.runJoy, controls.jumpJoy,
-                controls.actionJoy, controls.cameraJoy, controls.cameraVertJoy, controls.cameraHoriJoy);
+            // A stick rebound on a vertical row takes the stick's Y and hands its X to the row's horizontal partner, and
+            // gives the other stick to the opposite vertical row (KeyBindingOption.AutoassignJoysticks).
+            controls.vertJoy.complementaryAxis = controls.horiJoy;
+            controls.vertJoy.oppositeJoy = controls.cameraVertJoy;
+            controls.cameraVertJoy.complementaryAxis = controls.cameraHoriJoy;
+            controls.cameraVertJoy.oppositeJoy = controls.vertJoy;
+            KeyBindingOption[] padRows = { controls.vertJoy, controls.horiJoy, controls.runJoy, controls.jumpJoy,
+                controls.actionJoy, controls.cameraJoy, controls.cameraVertJoy, controls.cameraHoriJoy };
+            // Pad rows show the bound button's icon.
+            foreach (KeyBindingOption row in padRows) Kit.Set(row, "valueImage", Kit.Add<Image>("Value Image", row.myselectable.transform));
+            Selectable[] joys = Values(padRows);
             Chain(schemeValue, goBack, joys);
             controls.joystickOnDown = joys[0];
             controls.joystickOnUp = joys[joys.Length - 1];

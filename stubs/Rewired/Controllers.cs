@@ -1,4 +1,4 @@
-// Stand-in for Rewired's Controller, Keyboard and Joystick (Rewired input library: the host's one keyboard and one gamepad, read through InputDevices).
+// Stand-in for Rewired's Controller, Keyboard, Mouse and Joystick (Rewired input library: the host's one keyboard, mouse and gamepad, read through InputDevices).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -78,6 +78,24 @@ namespace Rewired
         internal override bool WentDown(int elementId) => InputDevices.WentDown((KeyCode)elementId);
         internal override bool WentUp(int elementId) => InputDevices.WentUp((KeyCode)elementId);
         internal override bool active => InputDevices.HeldKeys.Any(k => k > KeyCode.None && k < KeyCode.Mouse0);
+    }
+
+    /// <summary>The mouse: its two axes (0 horizontal, 1 vertical) give how far it moves this frame.</summary>
+    public sealed class Mouse : Controller
+    {
+        private static readonly ControllerElementIdentifier[] axes =
+        {
+            new ControllerElementIdentifier(0, "Mouse Horizontal", ControllerElementType.Axis),
+            new ControllerElementIdentifier(1, "Mouse Vertical", ControllerElementType.Axis)
+        };
+
+        internal Mouse() : base(0, ControllerType.Mouse, "Mouse", Array.AsReadOnly(axes)) { }
+
+        internal override float Value(int elementId) => elementId == 0 ? InputDevices.MouseDelta.x : elementId == 1 ? InputDevices.MouseDelta.y : 0f;
+        internal override bool Pressed(int elementId) => Value(elementId) != 0f;
+        internal override bool WentDown(int elementId) => Pressed(elementId);
+        internal override bool WentUp(int elementId) => false;
+        internal override bool active => InputDevices.MouseDelta != Vector2.zero;
     }
 
     /// <summary>The gamepad. Elements 0-5 are the host's pad axes (left stick x/y, right stick x/y, left and right trigger);

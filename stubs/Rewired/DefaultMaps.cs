@@ -55,6 +55,15 @@ namespace Rewired
             ("Debug Start", 100, "", "11"),                                 // Debug Start Right Shoulder
         };
 
+        /// <summary>Category, action id, mouse axis (Mouse element id): the mouse camera actions, in play and in the menus.</summary>
+        private static readonly (string category, int action, int axis)[] MouseBindings =
+        {
+            ("Default", 43, 0),                                             // Mouse Camera Horizontal: mouse horizontal
+            ("Default", 42, 1),                                             // Mouse Camera Vertical: mouse vertical
+            ("Menu", 43, 0),
+            ("Menu", 42, 1),
+        };
+
         internal static int CategoryId(string name) => Categories.Where(c => c.name == name).Select(c => c.id).DefaultIfEmpty(-1).First();
 
         /// <summary>Replaces the controller's maps with the default ones, one per category, enabled as the player's categories are.</summary>
@@ -70,6 +79,11 @@ namespace Rewired
                     else if (category.name == "MenuInverted" && b.category == "Menu")
                         Bind(map, b.action, controller, b.keys, b.action == 53 ? "7" : b.action == 14 ? "6" : b.pad);
                 }
+                foreach (var m in MouseBindings)
+                {
+                    if (controller.type == ControllerType.Mouse && (m.category == category.name || category.name == "MenuInverted" && m.category == "Menu"))
+                        map.Add(m.action, m.axis, ControllerElementType.Axis, Pole.Positive, AxisRange.Full);
+                }
                 controller.maps.Add(map);
             }
         }
@@ -77,7 +91,8 @@ namespace Rewired
         private static void Bind(ControllerMap map, int action, Controller controller, string keys, string pad)
         {
             bool keyboard = controller.type == ControllerType.Keyboard;
-            foreach (string entry in (keyboard ? keys : pad).Split(' ', StringSplitOptions.RemoveEmptyEntries))
+            string elements = keyboard ? keys : controller.type == ControllerType.Joystick ? pad : "";
+            foreach (string entry in elements.Split(' ', StringSplitOptions.RemoveEmptyEntries))
             {
                 string element = entry.TrimEnd('+', '-');
                 int id = keyboard ? (int)Enum.Parse<KeyCode>(element) : int.Parse(element);

@@ -1,4 +1,4 @@
-// Stand-in for Rewired's ReInput (Rewired input library: small working replacement with one player, the host's keyboard and gamepad read through InputDevices).
+// Stand-in for Rewired's ReInput (Rewired input library: small working replacement with one player, the host's keyboard, mouse and gamepad read through InputDevices).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +25,7 @@ namespace Rewired
 
         internal static Player player;
         internal static Keyboard keyboard;
+        internal static Mouse mouse;
         internal static Joystick joystick;          // null while the host has no gamepad connected
         internal static Controller lastActive;
         internal static bool keyboardUsed;
@@ -76,7 +77,7 @@ namespace Rewired
             }
         }
 
-        internal static IEnumerable<Controller> Connected => joystick != null ? new Controller[] { keyboard, joystick } : new Controller[] { keyboard };
+        internal static IEnumerable<Controller> Connected => joystick != null ? new Controller[] { keyboard, mouse, joystick } : new Controller[] { keyboard, mouse };
 
         internal static void EnsureStarted()
         {
@@ -89,6 +90,8 @@ namespace Rewired
             player = new Player(0, DefaultMaps.Categories.ToDictionary(c => c.id, c => c.enabled));
             keyboard = new Keyboard();
             DefaultMaps.Load(keyboard, player.categoryEnabled);
+            mouse = new Mouse();
+            DefaultMaps.Load(mouse, player.categoryEnabled);
             joystick = null;
             if (InputDevices.GamepadConnected) joystick = NewJoystick();
             lastActive = null;
@@ -116,11 +119,12 @@ namespace Rewired
             if (pad) lastJoystick = joystick;
             if (pad && !keys) lastActive = joystick;
             else if (keys && (!pad || lastActive == null)) lastActive = keyboard;
+            else if (!keys && !pad && mouse.active) lastActive = mouse;
             player.Refresh();
         }
 
         /// <summary>Adds or removes the gamepad when the host connects or disconnects it (a new one has the default maps)
-        /// and raises the matching event. The keyboard is always connected.</summary>
+        /// and raises the matching event. The keyboard and the mouse are always connected.</summary>
         private static void CheckConnection()
         {
             EnsureStarted();

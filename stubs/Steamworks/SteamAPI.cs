@@ -15,13 +15,13 @@ namespace Steamworks
         internal static bool initialized;
         internal static ulong userId;
 
-        /// <summary>Starts a session as the local user (STEAM_STUB_USER_ID, or DefaultUserId), with no stats or
-        /// achievements yet. Always succeeds.</summary>
+        /// <summary>Starts a session as the local user (STEAM_STUB_USER_ID, or DefaultUserId), with the achievements that
+        /// user has stored before (received once the stats are requested). Always succeeds.</summary>
         public static bool Init()
         {
             string setting = Environment.GetEnvironmentVariable("STEAM_STUB_USER_ID");
             userId = string.IsNullOrEmpty(setting) ? DefaultUserId : ulong.Parse(setting);
-            SteamUserStats.Reset();
+            SteamUserStats.Load();
             initialized = true;
             return true;
         }

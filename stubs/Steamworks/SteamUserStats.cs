@@ -1,5 +1,7 @@
-// Stand-in for Steamworks.NET's SteamUserStats (the Steam client: plain stand-in): achievements are kept for the run; results come as callbacks on SteamAPI.RunCallbacks.
+// Stand-in for Steamworks.NET's SteamUserStats (the Steam client: plain stand-in): stored achievements are kept per user across runs; results come as callbacks on SteamAPI.RunCallbacks.
 using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
 
 namespace Steamworks
 {
@@ -10,11 +12,32 @@ namespace Steamworks
         private static readonly List<string> unstoredAchievements = new List<string>();
         private static bool statsReceived;
 
-        internal static void Reset()
+        /// <summary>The stand-in's own record of what the user has stored, as Steam keeps it for the user: one achievement name a line
+        /// in persistentDataPath/Steam/user id/achievements.txt.</summary>
+        private static string StoredFile
+        {
+            get { return Path.Combine(Application.persistentDataPath, "Steam", SteamAPI.userId.ToString(), "achievements.txt"); }
+        }
+
+        /// <summary>A new session: the user's stored achievements, none set since, stats not yet received.</summary>
+        internal static void Load()
         {
             achievements.Clear();
             unstoredAchievements.Clear();
             statsReceived = false;
+            if (File.Exists(StoredFile))
+            {
+                foreach (string name in File.ReadAllLines(StoredFile))
+                {
+                    achievements[name] = true;
+                }
+            }
+        }
+
+        private static void Store()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(StoredFile));
+            File.WriteAllLines(StoredFile, achievements.Keys);
         }
 
         private static ulong GameId
@@ -82,12 +105,13 @@ namespace Steamworks
                 CallbackDispatcher.Queue(new UserAchievementStored_t { m_nGameID = GameId, m_rgchAchievementName = name });
             }
             unstoredAchievements.Clear();
+            Store();
             CallbackDispatcher.Queue(new UserStatsStored_t { m_nGameID = GameId, m_eResult = EResult.k_EResultOK });
             return true;
         }
 
-        /// <summary>Resets the stats (no other stat is kept: the game uses none) and the achievements too when asked.
-        /// False until the stats have been received.</summary>
+        /// <summary>Resets the stats (no other stat is kept: the game uses none) and the achievements too when asked, and
+        /// stores the result, as Steam does. False until the stats have been received.</summary>
         public static bool ResetAllStats(bool bAchievementsToo)
         {
             SteamAPI.TestIfAvailable();
@@ -100,6 +124,7 @@ namespace Steamworks
                 achievements.Clear();
                 unstoredAchievements.Clear();
             }
+            Store();
             return true;
         }
 

@@ -20,8 +20,9 @@ namespace UnityEngine
         JoystickButton14, JoystickButton15, JoystickButton16, JoystickButton17, JoystickButton18, JoystickButton19
     }
 
-    /// <summary>Not Unity API: the one keyboard (with mouse buttons) and the one gamepad that the host feeds. Pad buttons are the
-    /// JoystickButton key codes; pad axes are numbered (0 left stick x, 1 left stick y, 2 right stick x, 3 right stick y, 4 left trigger, 5 right trigger).</summary>
+    /// <summary>Not Unity API: the one keyboard (with mouse buttons and the mouse's movement) and the one gamepad that the host
+    /// feeds. Pad buttons are the JoystickButton key codes; pad axes are numbered (0 left stick x, 1 left stick y, 2 right stick
+    /// x, 3 right stick y, 4 left trigger, 5 right trigger).</summary>
     public static class InputDevices
     {
         private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
@@ -29,6 +30,7 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> tapped = new HashSet<KeyCode>();
         private static readonly float[] padAxes = new float[6];
+        private static Vector2 mouseDelta;
 
         public static bool GamepadConnected { get; set; }
 
@@ -49,6 +51,12 @@ namespace UnityEngine
 
         public static float GetPadAxis(int axis) => padAxes[axis];
 
+        /// <summary>Moves the mouse by this much during the coming frame only.</summary>
+        public static void MoveMouse(Vector2 delta) => mouseDelta = delta;
+
+        /// <summary>How far the mouse moves this frame.</summary>
+        public static Vector2 MouseDelta => mouseDelta;
+
         public static bool IsHeld(KeyCode key) => held.Contains(key);
         public static bool WentDown(KeyCode key) => down.Contains(key);
         public static bool WentUp(KeyCode key) => up.Contains(key);
@@ -63,6 +71,7 @@ namespace UnityEngine
             foreach (KeyCode key in tapped)
                 if (held.Remove(key)) up.Add(key);
             tapped.Clear();
+            mouseDelta = Vector2.zero;
         }
 
         internal static void Reset()
@@ -72,6 +81,7 @@ namespace UnityEngine
             up.Clear();
             tapped.Clear();
             for (int i = 0; i < padAxes.Length; i++) padAxes[i] = 0f;
+            mouseDelta = Vector2.zero;
             GamepadConnected = false;
         }
     }
