@@ -42,7 +42,7 @@ namespace Host
             {
                 Story = new[] { "Overworld Intro Cutscene", "Branch Cutscene 1", "Branch Cutscene 2", "Branch Cutscene 3" },
                 PlayIntro = true,
-                Build = Overworld,
+                Build = (Action<SceneMiniSetup, Cutscene[]>)Overworld + LevelScenery.Build,
             },
             [SceneNames.Level02ShapesOfAMemory] = Level(2, (Action<SceneMiniSetup, Cutscene[]>)LevelHazards.PatrollingEnemy + LevelItems.Build),
             [SceneNames.Level03DesertOfTheMind] = Level(2, LevelPlatforms.Build),
