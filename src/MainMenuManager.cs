@@ -143,7 +143,7 @@ public class MainMenuManager : MonoBehaviour {
 			if (timer >= timeOut) {																									// and finally, if it has been timeOut seconds, and we're still in the main menu, go to attract mode
 				// Disabled before loading so the idle load fires only once.
 				timeOutEnabled = false;
-				man.levelsManager.LoadLevelFunction(1);
+				LoadLevel(1);
 			}
 		}
 		#endregion

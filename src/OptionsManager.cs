@@ -442,6 +442,7 @@ public class OptionsManager : MonoBehaviour
         optionsDictionary.serializableDictionary[VERTICAL_SYNC_KEY] = DEFAULT_VSYNC_INDEX.ToString();
 
         SetVideoOptions();
+        ApplyQualityOptions(false);
 
         ThrowOptionsChangedEvent();
 

@@ -19,13 +19,15 @@ public class OptionsTests : Boot
         EngineLoop.Run(frames);
     }
 
-    private void OpenOptions()
+    /// <summary>Opens the options from the main menu, then goes that many categories to the right.</summary>
+    private void OpenOptions(int category = 0)
     {
         RunToMainMenu();
         Key(KeyCode.DownArrow);
         Assert.Equal("Options Button", Selected());
         Key(KeyCode.Return);
         RunUntil(() => Selected() == "Text Language Value", 5);
+        for (int i = 0; i < category; i++) Key(KeyCode.E);
     }
 
     private string OptionsFile => Path.Combine(SaveFolder, man.optionsManager.GetFileName());
@@ -68,10 +70,8 @@ public class OptionsTests : Boot
     [Fact]
     public void AReboundKeyComesBackAtTheNextStartAndAKeyTakenFromAnotherActionLeavesItUnbound()
     {
-        OpenOptions();
-        Key(KeyCode.E);
-        Key(KeyCode.E);
-        Key(KeyCode.E);
+        OpenOptions(3);
+        Key(KeyCode.DownArrow);
         Assert.Equal("Scheme Value", Selected());
         Key(KeyCode.RightArrow);
         Key(KeyCode.DownArrow);
@@ -93,6 +93,54 @@ public class OptionsTests : Boot
         maps.GetElementMapsWithAction(man.inputManager.rewiredInput.controllers.Keyboard, 0, false, horizontal);
         Assert.Contains(horizontal, binding => binding.elementIdentifierId == (int)KeyCode.LeftShift);
         Assert.True(maps.GetFirstElementMapWithAction(ControllerType.Keyboard, 5, false).elementIdentifierId < 0);
+    }
+
+    [Fact]
+    public void TheInterfaceButtonsRowChangesThePromptsPlatformAndIsSaved()
+    {
+        OpenOptions(3);
+        Assert.Equal("Interface Buttons Value", Selected());
+        Key(KeyCode.RightArrow);
+        Assert.Equal(PlatformButtonsManager.PlatformType.XBOXONE, man.platformButtonsManager.platformUI);
+        RunUntil(() => File.Exists(OptionsFile) && File.ReadAllText(OptionsFile).Contains("\"platform_interface\": \"3\""), 5);
+
+        Restart();
+        RunToMainMenu();
+        Assert.Equal(PlatformButtonsManager.PlatformType.XBOXONE, man.platformButtonsManager.platformUI);
+    }
+
+    [Fact]
+    public void TheTextsFontFollowsTheTextLanguage()
+    {
+        OpenOptions();
+        UnityEngine.UI.Text label = GameObject.Find("Go Back Button").GetComponentInChildren<UnityEngine.UI.Text>();
+        Assert.Equal("defaultFont", label.font.name);
+        while (man.optionsManager.GetSavedLanguageText() != LocalizationManager.TextLanguage.Russian) Key(KeyCode.RightArrow);
+        Assert.Equal("russianFont", label.font.name);
+    }
+
+    [Fact]
+    public void AVideoResetPutsTheDefaultFrameCapAndVSyncInForce()
+    {
+        OpenOptions(5);
+        Key(KeyCode.DownArrow);
+        Key(KeyCode.DownArrow);
+        Assert.Equal("Max FPS Value", Selected());
+        Key(KeyCode.RightArrow);
+        Key(KeyCode.RightArrow);
+        Assert.Equal(60, Application.targetFrameRate);
+        Assert.Equal(0, QualitySettings.vSyncCount);
+
+        Key(KeyCode.DownArrow);
+        Key(KeyCode.DownArrow);
+        Key(KeyCode.RightArrow);
+        Assert.Equal("Reset To Defaults Button", Selected());
+        Key(KeyCode.Return);
+        Key(KeyCode.UpArrow);
+        Assert.Equal("Dialog Yes", Selected());
+        Key(KeyCode.Return);
+        Assert.Equal(-1, Application.targetFrameRate);
+        Assert.Equal(1, QualitySettings.vSyncCount);
     }
 
     [Fact]

@@ -29,6 +29,7 @@ namespace Host
             global.audioManager = Kit.Add<AudioManager>("Audio Manager", r);
             global.gameDataManager = Kit.Add<GameDataManager>("Game Data Manager", r);
             global.optionsManager = Kit.Add<OptionsManager>("Options Manager", r);
+            Fonts(global.optionsManager);
             global.localizationManager = Kit.Add<LocalizationManager>("Localization Manager", r);
             global.controlsManager = Kit.Add<ControlsManager>("Controls Manager", r);
             global.screenshotManager = Kit.Add<ScreenshotManager>("Screenshot Manager", r);
@@ -77,13 +78,23 @@ namespace Host
             }
         }
 
+        /// <summary>The fonts OptionsManager picks by text language and scene (placeholders, named after their fields).</summary>
+        private static void Fonts(OptionsManager options)
+        {
+            foreach (string font in new[] { "splashscreenFont", "defaultFont", "subsFont", "russianFont", "chineseFont", "chineseSubsFont",
+                         "japaneseFont", "japaneseSubsFont", "koreanFont", "koreanSubsFont" })
+                Kit.Set(options, font, new Font(font));
+        }
+
         private static void LevelsUI(LevelsManager levels)
         {
             Transform canvas = Kit.Add<Canvas>("Fader Canvas").transform;
             RawImage fader = Kit.Add<RawImage>("Screen Fader", canvas);
             fader.color = Color.black;
             levels.fader = fader;
-            Kit.Set(levels, "loadingPanel", Kit.Go("Loading Panel", canvas, false));
+            GameObject loading = Kit.Go("Loading Panel", canvas, false);
+            Kit.Add<LoadingCircle>(Kit.Add<Image>("Loading Circle", loading.transform).gameObject);
+            Kit.Set(levels, "loadingPanel", loading);
         }
 
         private static void CutsceneUI(CutsceneManager cutscenes)

@@ -15,6 +15,7 @@ namespace Host
             Kit.Set(menu, "graphicRaycaster", Kit.Add<GraphicRaycaster>(canvas));
             GameObject panel = Kit.Go("Menu", canvas.transform);
             menu.menuPanel = panel;
+            Kit.Set(menu, "timeOutEnabled", true);
 
             OnSelectPointerClear game = Menus.Button("Start Game Button", panel.transform, "menu_newgame");
             OnSelectPointerClear gamePlus = Menus.Button("Start Game Plus Button", panel.transform, "menu_newgameplus");

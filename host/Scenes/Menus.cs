@@ -48,13 +48,22 @@ namespace Host
             GameObject gamePlusCanvas = Kit.Go("Game Plus Message Canvas", null, false);
             menu.gamePlusMessageCanvas = gamePlusCanvas;
             menu.gamePlusMessagePanel = Kit.Go("Game Plus Message Panel", gamePlusCanvas.transform);
+            Text messageText = Kit.Label("Message Text", menu.gamePlusMessagePanel.transform);
+            LocalizedTextCombined message = Kit.Add<LocalizedTextCombined>(messageText.gameObject);
+            message.valueTextComp = messageText;
+            message.locKeys = new[] { "gameplus_finished", "gameplus_unlocked" };
+            message.separatorString = " ";
             Button ok = Kit.Add<Button>("OK Button", menu.gamePlusMessagePanel.transform);
             Kit.LocalizedLabel("Text", ok.transform, "gameplus_ok");
-            ok.onClick.AddListener(global.gameDataManager.BackToMainMenu);
+            Kit.Set(Kit.Add<OkButton>(ok.gameObject), "mySelectable", ok);
             menu.gamePlusMessageOKButton = ok;
 
             GameObject versionPanel = Kit.Go("Build Version Panel", canvas);
-            menu.buildVersionText = Kit.Label("Build Version Text", Kit.Go("Build Version Background", versionPanel.transform).transform);
+            Image versionBackground = Kit.Add<Image>("Build Version Background", versionPanel.transform);
+            ExpandForChildren expand = Kit.Add<ExpandForChildren>(versionBackground.gameObject);
+            expand.adaptX = true;
+            expand.marginX = 20f;
+            menu.buildVersionText = Kit.Label("Build Version Text", versionBackground.transform);
 
             menu.optionsComp = OptionsWindow.Build(canvas, global);
         }
@@ -66,6 +75,16 @@ namespace Host
             Kit.Add<Image>(go);
             OnSelectPointerClear button = Kit.Add<OnSelectPointerClear>(go);
             button.myTextComp = Kit.LocalizedLabel("Text", go.transform, key).locText;
+            return button;
+        }
+
+        /// <summary>The go back button of the options window and of the levels panel (GoBackButton: submit and cancel go back).</summary>
+        public static GoBackButton GoBack(string name, Transform parent, string key)
+        {
+            GameObject go = Kit.Go(name, parent);
+            GoBackButton button = Kit.Add<GoBackButton>(go);
+            button.myImage = Kit.Add<Image>(go);
+            button.myText = Kit.LocalizedLabel("Text", go.transform, key).locText;
             return button;
         }
 
@@ -94,21 +113,30 @@ namespace Host
             lower.navigation = up;
         }
 
+        /// <summary>
+        /// The levels panel: a NullPreventionImage that hands the selection to its first level, a LevelButton a level (an
+        /// Image, the Text on a child) and the go back button under them. Down runs through the hidden levels to it.
+        /// </summary>
         private static GameObject LevelsPanel(Transform canvas)
         {
             GameObject panel = Kit.Go("Levels Panel", canvas, false);
+            Kit.Add<Image>(panel);
+            Kit.Add<NullPreventionImage>(panel).navigation = new Navigation { mode = Navigation.Mode.None };
             var buttons = new LevelButton[6];
             for (int i = 0; i < buttons.Length; i++)
             {
                 int scene = (int)LevelsManager.SceneNames.Level01Birth + i;
                 GameObject go = Kit.Go("Level Button " + scene, panel.transform);
-                Text text = Kit.Add<Text>(go);
-                text.text = ((LevelsManager.SceneNames)scene).ToString();
+                Kit.Add<Image>(go);
+                Text text = Kit.Label("Text", go.transform, ((LevelsManager.SceneNames)scene).ToString());
                 buttons[i] = Kit.Add<LevelButton>(go);
                 buttons[i].myTextComp = text;
                 buttons[i].levelIndexToLoad = scene;
             }
+            GoBackButton back = GoBack("Levels Go Back Button", panel.transform, "options_goback");
             Column(buttons);
+            back.transform.localPosition = new Vector3(0f, -60f * buttons.Length, 0f);
+            OptionsRows.Chain(null, back, buttons);
             return panel;
         }
 
@@ -117,6 +145,11 @@ namespace Host
             GameObject holder = Kit.Go("Dialogue Holder", canvas, false);
             GameObject panelObject = Kit.Go("Dialogue Panel", holder.transform);
             LocalizedText message = Kit.LocalizedLabel("Dialogue Text", panelObject.transform, "dialog_message");
+            Kit.Add<Image>(panelObject);
+            ExpandForGivenText expand = Kit.Add<ExpandForGivenText>(panelObject);
+            expand.adaptToThisText = message;
+            expand.adaptY = true;
+            expand.marginY = 120f;
             DialogOptionYes yes = Kit.Add<DialogOptionYes>("Dialog Yes", panelObject.transform);
             Kit.Set(yes, "myImage", Kit.Add<Image>(yes.gameObject));
             yes.texts = Kit.Add<LocalizedTextMultiple>(yes.gameObject);

@@ -105,6 +105,15 @@ namespace Host
             return option.mainValue;
         }
 
+        /// <summary>The interface buttons row: the platform whose button prompts are shown (ControlOptions).</summary>
+        public static Selectable PlatformInterface(Transform panel, OptionsManager manager)
+        {
+            ControlOptions option = Row<ControlOptions>("Interface Buttons Option", panel, "options_interface", "platform_interface");
+            option.valueTextComp = Stepper(option);
+            option.actionToLaunch.AddListener(manager.SetSandSavePlatformInterface);
+            return option.mainValue;
+        }
+
         /// <summary>A check box: submit or left/right flips it; the "Check" image shows the value.</summary>
         public static Selectable Bool(string name, Transform panel, string labelKey, string dictionaryKey, UnityEngine.Events.UnityAction<object> action)
         {

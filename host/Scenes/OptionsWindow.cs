@@ -28,7 +28,7 @@ namespace Host
             panels.localPosition = new Vector3(0f, -200f, 0f);
 
             // Tabs above, panels below, the two buttons at the bottom: away from the dialogue's buttons, which may navigate by position.
-            OnSelectPointerClear goBack = Menus.Button("Go Back Button", window.transform, "options_goback");
+            GoBackButton goBack = Menus.GoBack("Go Back Button", window.transform, "options_goback");
             goBack.transform.localPosition = new Vector3(-150f, -800f, 0f);
             // Reset asks through the dialogue, then resets the current category (MenuManager.ResetCurrentCategoryToDefaultValues).
             DialogueOption reset = Dialogue("Reset To Defaults Button", window.transform, "options_reset", "options_reset_message", 0,
@@ -70,7 +70,7 @@ namespace Host
 
             // Control
             panel = Panel(options, panels, OptionsCategories.Control, "options_category_control");
-            ControlPanel(panel, options, controls, goBack);
+            ControlPanel(panel, options, controls, goBack, PlatformInterface(panel, manager));
 
             // Data: deleting the progress is offered from the main menu only.
             panel = Panel(options, panels, OptionsCategories.Data, "options_category_data");
@@ -99,6 +99,8 @@ namespace Host
         private static Transform Panel(OptionsWindowManager options, Transform panels, OptionsCategories category, string labelKey)
         {
             GameObject panel = Kit.Go(category + " Panel", panels, false);
+            Kit.Add<Image>(panel);
+            Kit.Add<NullPreventionImage>(panel).navigation = new Navigation { mode = Navigation.Mode.None };
             GameObject tab = Kit.Go(category + " Category", options.categoriesParent.transform);
             tab.transform.localPosition = new Vector3(160f * options.categories.Count, 0f, 0f);
             Kit.Add<Image>(tab);
@@ -119,15 +121,16 @@ namespace Host
         }
 
         /// <summary>
-        /// The scheme selector and, on the schemes canvas, one panel of key bindings per controller type (keyboard first, then
-        /// pad, as ControlsManager indexes them). With the default scheme, Down from the selector goes to the go back button;
-        /// with the custom one, ControlsManager links it to the first binding and the go back button to the last.
+        /// The scheme selector under the row above it (the interface buttons) and, on the schemes canvas, one panel of key bindings
+        /// per controller type (keyboard first, then pad, as ControlsManager indexes them). With the default scheme, Down from the
+        /// selector goes to the go back button; with the custom one, ControlsManager links it to the first binding and the go back
+        /// button to the last.
         /// </summary>
-        private static void ControlPanel(Transform panel, OptionsWindowManager options, ControlsManager controls, Selectable goBack)
+        private static void ControlPanel(Transform panel, OptionsWindowManager options, ControlsManager controls, Selectable goBack, Selectable above)
         {
             SchemeOption scheme = Scheme(panel);
             Selectable schemeValue = scheme.mainValue;
-            Chain(null, goBack, Last(options, schemeValue));
+            Chain(null, goBack, above, Last(options, schemeValue));
             options.schemeOption = schemeValue;
             controls.schemeOption = scheme;
             controls.flexibleNavigationGO = schemeValue;

@@ -1,0 +1,51 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>The menus around the levels: the hub's levels panel in the pause menu, and the main menu left idle.</summary>
+[Collection("Engine")]
+public class MenuTests : LevelBoot
+{
+    private static string Selected() => EventSystem.current?.currentSelectedGameObject?.name;
+
+    private static void Key(KeyCode key)
+    {
+        InputDevices.Press(key);
+        EngineLoop.Run(12);
+    }
+
+    [Fact]
+    public void TheHubsLevelsPanelMovesOverTheVisitedLevelsAndLoadsTheChosenOne()
+    {
+        PlayLevel(LevelsManager.SceneNames.Level00TheEndlessTree);
+        man.gameDataManager.gameData.higherSceneVisited = (int)LevelsManager.SceneNames.Level02ShapesOfAMemory;
+        Key(KeyCode.Escape);
+        Key(KeyCode.DownArrow);
+        Key(KeyCode.Return);
+        Assert.Equal("Level Button 3", Selected());
+
+        Key(KeyCode.DownArrow);
+        Key(KeyCode.DownArrow);
+        Assert.Equal("Level Button 5", Selected());
+        Key(KeyCode.DownArrow);
+        Assert.Equal("Levels Go Back Button", Selected());
+        Key(KeyCode.UpArrow);
+        Assert.Equal("Level Button 5", Selected());
+
+        Key(KeyCode.Return);
+        RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.Level02ShapesOfAMemory
+                       && man.playerManager != null, 60);
+    }
+
+    [Fact]
+    public void LeftIdleTheMainMenuGoesToTheSplashAndBackWithOneMenuLoaded()
+    {
+        RunToMainMenu();
+        RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.SplashScreen, 40);
+        RunToMainMenu();
+        EngineLoop.Run(60);
+        Assert.Equal(2, SceneManager.sceneCount);
+        Assert.Single(Object.FindObjectsOfType<MainMenuManager>());
+    }
+}
