@@ -44,7 +44,7 @@ public class MenuTests : LevelBoot
         RunToMainMenu();
         RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.SplashScreen, 40);
         RunToMainMenu();
-        EngineLoop.Run(60);
+        EngineLoop.Run(300);
         Assert.Equal(2, SceneManager.sceneCount);
         Assert.Single(Object.FindObjectsOfType<MainMenuManager>());
     }
