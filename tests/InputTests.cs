@@ -38,6 +38,7 @@ public class InputTests : LevelBoot
         Key(ok);
         RunUntil(() => Selected() == "Text Language Value", 5);
         for (int i = 0; i < 3; i++) Key(nextTab);
+        Key(down);
         Assert.Equal("Scheme Value", Selected());
         Key(right);
     }
@@ -96,6 +97,7 @@ public class InputTests : LevelBoot
         Key(KeyCode.Return);
         RunUntil(() => Selected() == "Text Language Value", 5);
         for (int i = 0; i < 3; i++) Key(KeyCode.E);
+        Key(KeyCode.DownArrow);
         Key(KeyCode.RightArrow);
         for (int i = 0; i < 6; i++) Key(KeyCode.DownArrow);
         Assert.Equal("Jump Key Value", Selected());
