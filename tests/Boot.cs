@@ -53,6 +53,16 @@ public abstract class Boot : IDisposable
 
     protected static void RunUntil(Func<bool> condition, int seconds = 30) => Assert.True(EngineLoop.RunUntil(condition, 60 * seconds));
 
+    /// <summary>The name of the menu item selected now.</summary>
+    protected static string Selected() => UnityEngine.EventSystems.EventSystem.current?.currentSelectedGameObject?.name;
+
+    /// <summary>Presses a key or pad button and lets the menus take it.</summary>
+    protected static void Key(KeyCode key, int frames = 12)
+    {
+        InputDevices.Press(key);
+        EngineLoop.Run(frames);
+    }
+
     /// <summary>Runs until the main menu is up, the save is read and the screen has faded in, as a player would wait.</summary>
     protected static void RunToMainMenu()
         => RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2 && man.gameDataManager.loadedFile

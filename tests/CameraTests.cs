@@ -17,12 +17,6 @@ public class CameraTests : LevelBoot
 
     private static void AssertNear(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 0.1f, expected + " expected, " + actual);
 
-    private static void Key(KeyCode key)
-    {
-        InputDevices.Press(key);
-        EngineLoop.Run(12);
-    }
-
     [Fact]
     public void InvertXChosenInTheMainMenuTurnsTheLevelsCameraTheOtherWay()
     {

@@ -16,14 +16,6 @@ public class InputTests : LevelBoot
     private const KeyCode PadA = KeyCode.JoystickButton0, PadRB = KeyCode.JoystickButton5, PadUp = KeyCode.JoystickButton10,
         PadRight = KeyCode.JoystickButton11, PadDown = KeyCode.JoystickButton12;
 
-    private static string Selected() => EventSystem.current?.currentSelectedGameObject?.name;
-
-    /// <summary>Presses a key or pad button and lets the menus take it.</summary>
-    private static void Key(KeyCode key, int frames = 12)
-    {
-        InputDevices.Press(key);
-        EngineLoop.Run(frames);
-    }
 
     private static Joystick Pad => ReInput.players.GetPlayer(0).controllers.Joysticks[0];
 

@@ -7,14 +7,6 @@ using Xunit;
 [Collection("Engine")]
 public class MenuTests : LevelBoot
 {
-    private static string Selected() => EventSystem.current?.currentSelectedGameObject?.name;
-
-    private static void Key(KeyCode key)
-    {
-        InputDevices.Press(key);
-        EngineLoop.Run(12);
-    }
-
     [Fact]
     public void TheHubsLevelsPanelMovesOverTheVisitedLevelsAndLoadsTheChosenOne()
     {

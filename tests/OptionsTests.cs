@@ -10,15 +10,6 @@ using Xunit;
 [Collection("Engine")]
 public class OptionsTests : Boot
 {
-    private static string Selected() => EventSystem.current?.currentSelectedGameObject?.name;
-
-    /// <summary>Presses a key and lets the menus take it.</summary>
-    private static void Key(KeyCode key, int frames = 12)
-    {
-        InputDevices.Press(key);
-        EngineLoop.Run(frames);
-    }
-
     /// <summary>Opens the options from the main menu, then goes that many categories to the right.</summary>
     private void OpenOptions(int category = 0)
     {
@@ -151,10 +142,7 @@ public class OptionsTests : Boot
         man.gameDataManager.Save();
         RunUntil(() => PCGameDataEngine.TheresGamedataSaveFile(), 5);
         EngineLoop.Run(10);
-        Key(KeyCode.DownArrow);
-        Key(KeyCode.Return);
-        RunUntil(() => Selected() == "Text Language Value", 5);
-        for (int i = 0; i < 4; i++) Key(KeyCode.E);
+        OpenOptions(4);
         Assert.Equal("Delete Progress Option", Selected());
 
         Key(KeyCode.Return);

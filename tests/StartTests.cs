@@ -7,8 +7,6 @@ using Xunit;
 [Collection("Engine")]
 public class StartTests : Boot
 {
-    private static string Selected() => EventSystem.current?.currentSelectedGameObject?.name;
-
     [Fact]
     public void TheGameStartsAtTheMainMenuAndItsButtonsAnswerTheKeys()
     {
