@@ -1,7 +1,6 @@
 // Stand-in for FMODUnity's RuntimeManager (FMOD audio engine: plain stand-in, nothing is heard): banks load by name and are recorded, buses keep their state, one-shots are recorded.
 using System;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using UnityEngine;
 
 namespace FMODUnity
@@ -30,12 +29,6 @@ namespace FMODUnity
         public static IReadOnlyCollection<string> LoadedBanks
         {
             get { return loadedBanks.Keys; }
-        }
-
-        /// <summary>Every PlayOneShot so far, in order.</summary>
-        public static IReadOnlyList<OneShot> OneShots
-        {
-            get { return oneShots; }
         }
 
         /// <summary>Every event instance created so far, in order (a destroyed one reports isValid() false).</summary>
@@ -109,35 +102,6 @@ namespace FMODUnity
         public static void PlayOneShot(string path, Vector3 position = new Vector3())
         {
             oneShots.Add(new OneShot { path = path, position = position });
-        }
-
-        /// <summary>Test hook: the instance's timeline reaches a marker. Its position becomes the marker's and, if the
-        /// instance is playing and has a callback for TIMELINE_MARKER, the callback receives the marker as FMOD passes it.</summary>
-        public static void FireTimelineMarker(FMOD.Studio.EventInstance instance, string name, int position)
-        {
-            FMOD.Studio.EventState state = FMOD.Studio.Registry.Get(instance.handle);
-            if (state == null || state.playbackState != FMOD.Studio.PLAYBACK_STATE.PLAYING)
-            {
-                return;
-            }
-            state.timelinePosition = position;
-            if (state.callback == null || (state.callbackMask & FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER) == 0)
-            {
-                return;
-            }
-            IntPtr namePtr = Marshal.StringToCoTaskMemUTF8(name);
-            IntPtr propertiesPtr = Marshal.AllocHGlobal(Marshal.SizeOf<FMOD.Studio.TIMELINE_MARKER_PROPERTIES>());
-            try
-            {
-                var properties = new FMOD.Studio.TIMELINE_MARKER_PROPERTIES { name = new FMOD.StringWrapper(namePtr), position = position };
-                Marshal.StructureToPtr(properties, propertiesPtr, false);
-                state.callback(FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER, instance, propertiesPtr);
-            }
-            finally
-            {
-                Marshal.FreeHGlobal(propertiesPtr);
-                Marshal.FreeCoTaskMem(namePtr);
-            }
         }
     }
 }

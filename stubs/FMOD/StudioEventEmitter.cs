@@ -86,23 +86,5 @@ namespace FMODUnity
             instance = default(FMOD.Studio.EventInstance);
         }
 
-        public void SetParameter(string name, float value)
-        {
-            if (instance.isValid())
-            {
-                instance.setParameterValue(name, value);
-            }
-        }
-
-        public bool IsPlaying()
-        {
-            if (instance.isValid())
-            {
-                FMOD.Studio.PLAYBACK_STATE state;
-                instance.getPlaybackState(out state);
-                return state != FMOD.Studio.PLAYBACK_STATE.STOPPED;
-            }
-            return false;
-        }
     }
 }

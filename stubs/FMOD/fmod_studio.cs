@@ -280,8 +280,7 @@ namespace FMOD.Studio
             return Registry.Get(handle) == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
 
-        /// <summary>Stores the callback and its mask (a null callback removes it). Only a timeline marker raised through
-        /// FMODUnity.RuntimeManager.FireTimelineMarker calls it.</summary>
+        /// <summary>Stores the callback and its mask (a null callback removes it); no timeline plays here, so it is not called.</summary>
         public RESULT setCallback(EVENT_CALLBACK callback, EVENT_CALLBACK_TYPE callbackmask) => Change(s =>
         {
                 s.callback = callback;
@@ -467,10 +466,5 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT getMute(out bool mute)
-        {
-            mute = state != null && state.mute;
-            return state == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-        }
     }
 }

@@ -60,7 +60,6 @@ namespace UnityEngine
         public static bool IsHeld(KeyCode key) => held.Contains(key);
         public static bool WentDown(KeyCode key) => down.Contains(key);
         public static bool WentUp(KeyCode key) => up.Contains(key);
-        public static bool AnyHeld => held.Count > 0;
         public static bool AnyDown => down.Count > 0;
         public static IEnumerable<KeyCode> HeldKeys => held;
 
@@ -88,16 +87,10 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static Vector3 mousePosition => Vector3.zero;
-        public static bool anyKey => InputDevices.AnyHeld;
-        public static bool anyKeyDown => InputDevices.AnyDown;
 
         public static bool GetKey(KeyCode key) => InputDevices.IsHeld(key);
         public static bool GetKeyDown(KeyCode key) => InputDevices.WentDown(key);
-        public static bool GetKeyUp(KeyCode key) => InputDevices.WentUp(key);
         public static bool GetMouseButton(int button) => InputDevices.IsHeld(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => InputDevices.WentDown(KeyCode.Mouse0 + button);
-        public static string[] GetJoystickNames() => InputDevices.GamepadConnected ? new[] { "Gamepad" } : new string[0];
 
         /// <summary>The default input axes: Horizontal and Vertical from the arrows, WASD and the left stick; the mouse does not move.</summary>
         public static float GetAxis(string axisName) => GetAxisRaw(axisName);

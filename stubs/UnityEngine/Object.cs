@@ -18,8 +18,6 @@ namespace UnityEngine
         public virtual string name { get => objectName; set => objectName = value; }
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() => instanceId;
-
         private static bool IsAlive(Object o) => (object)o != null && !o.destroyed;
 
         public static bool operator ==(Object a, Object b)

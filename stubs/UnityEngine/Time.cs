@@ -16,8 +16,6 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta;
-        public static float smoothDeltaTime => frameDelta;
-        public static float timeSinceLevelLoad => time;
 
         internal static void BeginFrame()
         {

@@ -74,16 +74,6 @@ namespace UnityEngine
 
         public int length { get { return m_Keys.Count; } }
 
-        // Adds the key in time order and returns its index; -1 when a key is already at that time.
-        public int AddKey(Keyframe key)
-        {
-            int index = 0;
-            while (index < m_Keys.Count && m_Keys[index].time < key.time) index++;
-            if (index < m_Keys.Count && m_Keys[index].time == key.time) return -1;
-            m_Keys.Insert(index, key);
-            return index;
-        }
-
         // An ease-in and ease-out curve from (timeStart, valueStart) to (timeEnd, valueEnd).
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {

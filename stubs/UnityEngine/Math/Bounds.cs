@@ -83,29 +83,6 @@ namespace UnityEngine
                 Mathf.Clamp(point.z, aMin.z, aMax.z));
         }
 
-        public float SqrDistance(Vector3 point)
-        {
-            return (ClosestPoint(point) - point).sqrMagnitude;
-        }
-
-        // Slab test. distance is where the ray enters the box along its direction; negative when the
-        // ray starts inside the box.
-        public bool IntersectRay(Ray ray, out float distance)
-        {
-            Vector3 o = ray.origin, d = ray.direction, aMin = min, aMax = max;
-            float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
-            if (!Slab(o.x, d.x, aMin.x, aMax.x, ref tMin, ref tMax)
-                || !Slab(o.y, d.y, aMin.y, aMax.y, ref tMin, ref tMax)
-                || !Slab(o.z, d.z, aMin.z, aMax.z, ref tMin, ref tMax)
-                || tMax < 0f)
-            {
-                distance = 0f;
-                return false;
-            }
-            distance = tMin;
-            return true;
-        }
-
         private static bool Slab(float origin, float dir, float lo, float hi, ref float tMin, ref float tMax)
         {
             if (Math.Abs(dir) < 1e-12f) return origin >= lo && origin <= hi;

@@ -66,7 +66,6 @@ namespace UnityEngine
         public Vector2 GetTextureOffset(int nameID) => textureOffsets.TryGetValue(nameID, out Vector2 v) ? v : default;
 
         public void EnableKeyword(string keyword) => keywords.Add(keyword);
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
     }
 
     /// <summary>Stand-in for UnityEngine.MaterialPropertyBlock: values kept by property id, nothing is drawn.</summary>

@@ -22,8 +22,6 @@ namespace UnityEngine.SceneManagement
         public string path => Data == null ? "" : "Assets/Scenes/" + Data.Name + ".unity";
         public int buildIndex => Data?.BuildIndex ?? -1;
         public bool isLoaded => Data != null && Data.Loaded;
-        public bool isDirty => false;
-        public int rootCount => GetRootGameObjects().Length;
 
         public bool IsValid() => Data != null && Data.Loaded;
 

@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     /// <summary>The renderer of a UI graphic; it keeps the alpha that is set.</summary>

@@ -19,8 +19,6 @@ namespace UnityEngine.UI
 
         public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>();
 
-        public RectTransform rectTransform => transform as RectTransform;
-
         /// <summary>Sets the renderer's alpha to the target at once (no fade is drawn here).</summary>
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => canvasRenderer.SetAlpha(alpha);
     }

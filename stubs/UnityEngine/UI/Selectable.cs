@@ -22,8 +22,6 @@ namespace UnityEngine.UI
 
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
 
-        public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
-
         public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
 
         protected override void Awake()

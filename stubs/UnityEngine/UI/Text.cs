@@ -13,8 +13,6 @@ namespace UnityEngine.UI
 
         public Font font { get => m_Font; set => m_Font = value; }
 
-        public int fontSize { get => m_FontSize; set => m_FontSize = value; }
-
         public TextAnchor alignment { get => m_Alignment; set => m_Alignment = value; }
 
         public bool resizeTextForBestFit { get => m_BestFit; set => m_BestFit = value; }
