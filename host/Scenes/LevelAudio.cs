@@ -29,8 +29,8 @@ namespace Host
         {
             IntroClips(story[0]);
             Transform parent = story[0].transform.parent;
-            Cutscene voice = StoryCutscene("Birth Voice Cutscene", parent, 3f);
-            Cutscene lake = StoryCutscene("Birth Lake Cutscene", parent, 2f);
+            Cutscene voice = LevelRig.StoryCutscene("Birth Voice Cutscene", parent, 3f);
+            Cutscene lake = LevelRig.StoryCutscene("Birth Lake Cutscene", parent, 2f);
             setup.storyCutscenes = setup.storyCutscenes.Append(voice).Append(lake).ToArray();
             VoiceCutscene(voice);
             LakeCutscene(lake);
@@ -165,14 +165,6 @@ namespace Host
 
             GameObject reeds = LevelRig.Trigger("Reeds", null, new Vector3(24f, 1f, 6f), new Vector3(4f, 2f, 6f));
             Kit.Add<MovementSound>(reeds).movementSound = MovementSound.MovementSoundType.Bush;
-        }
-
-        /// <summary>A story cutscene of scene 3's own, beside the others.</summary>
-        private static Cutscene StoryCutscene(string name, Transform parent, float length)
-        {
-            Cutscene cutscene = Kit.Add<Cutscene>(name, parent);
-            cutscene.length = length;
-            return cutscene;
         }
     }
 }

@@ -36,7 +36,7 @@ namespace Host
                 Kit.Add<Light>("Switch Solution Light", lamp.transform);
                 Kit.Add<MeshRenderer>(lamp).sharedMaterial = LevelRig.Material("Switch Solution");
                 Kit.Add<Animator>(lamp);
-                Sound(lamp, "Switch Solution");
+                LevelRig.Sound(lamp, "Switch Solution");
                 SwitchSolution element = Kit.Add<SwitchSolution>(lamp);
                 element.colorOFF = Color.grey;
                 element.colorON = Color.cyan;
@@ -64,8 +64,8 @@ namespace Host
                 Kit.Go("Shape Part Glow", parts[i].transform);
                 ItemPart part = Kit.Add<ItemPart>(parts[i]);
                 part.itemNumber = i + 1;
-                part.itemSound = Sound(parts[i], "Item");
-                part.itemSoundBad = Sound(parts[i], "Item Bad");
+                part.itemSound = LevelRig.Sound(parts[i], "Item");
+                part.itemSoundBad = LevelRig.Sound(parts[i], "Item Bad");
             }
 
             GameObject itemsGo = Kit.Go("Item Manager");
@@ -103,7 +103,7 @@ namespace Host
             animations.itemPositionsGO = GameObject.Find("Player").transform.Find("Item Positions");
 
             GameObject shard = Pickup("Memory Shard", null, new Vector3(19f, 1f, 0f));
-            Kit.Add<ItemCollect>(shard).itemSound = Sound(shard, "Shard");
+            Kit.Add<ItemCollect>(shard).itemSound = LevelRig.Sound(shard, "Shard");
         }
 
         /// <summary>
@@ -151,14 +151,6 @@ namespace Host
             Kit.Add<SphereCollider>(item).isTrigger = true;
             Kit.Add<MeshRenderer>(item).sharedMaterial = LevelRig.Material(name);
             return item;
-        }
-
-        /// <summary>An audio source with a blank clip of half a second.</summary>
-        private static AudioSource Sound(GameObject go, string name)
-        {
-            AudioSource source = Kit.Add<AudioSource>(go);
-            source.clip = AudioClip.Create(name + " Sound", 22050, 1, 44100, false);
-            return source;
         }
     }
 }

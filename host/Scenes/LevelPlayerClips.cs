@@ -30,8 +30,9 @@ namespace Host
             phase = animator.GetBool("IsMoving")
                 ? phase + Time.deltaTime * cyclesPerSecond * (animator.GetFloat("Speed") + animator.GetFloat("RunSprintParameter"))
                 : 0f;
-            animator.SetFloat("FootstepLeft", Mathf.Sin(phase * 2f * Mathf.PI));
-            animator.SetFloat("FootstepRight", Mathf.Sin(phase * 2f * Mathf.PI));
+            float curve = Mathf.Sin(phase * 2f * Mathf.PI);
+            animator.SetFloat("FootstepLeft", curve);
+            animator.SetFloat("FootstepRight", curve);
 
             if (!animator.GetBool("IsDead") && !animator.GetBool("IsDeadByFall"))
             {

@@ -171,10 +171,17 @@ namespace Host
             var cutscenes = new Cutscene[names.Length];
             for (int i = 0; i < names.Length; i++)
             {
-                cutscenes[i] = Kit.Add<Cutscene>(names[i], parent);
-                cutscenes[i].length = length;
+                cutscenes[i] = StoryCutscene(names[i], parent, length);
             }
             return cutscenes;
+        }
+
+        /// <summary>A story cutscene of the given length under the parent.</summary>
+        public static Cutscene StoryCutscene(string name, Transform parent, float length)
+        {
+            Cutscene cutscene = Kit.Add<Cutscene>(name, parent);
+            cutscene.length = length;
+            return cutscene;
         }
 
         /// <summary>A Send Message clip at the end of the cutscene: the event that hands the scene's flow on to its manager.</summary>
@@ -194,6 +201,14 @@ namespace Host
             box.size = size;
             box.isTrigger = true;
             return go;
+        }
+
+        /// <summary>An AudioSource on the object with a blank clip of half a second (the sound's placeholder).</summary>
+        public static AudioSource Sound(GameObject go, string name)
+        {
+            AudioSource source = Kit.Add<AudioSource>(go);
+            source.clip = AudioClip.Create(name + " Sound", 22050, 1, 44100, false);
+            return source;
         }
 
         public static Material Material(string name) => new Material(Shader.Find("Standard")) { name = name };

@@ -51,7 +51,7 @@ namespace Host
             scale.scaleLerpSpeedNear = 2f;
             scale.scaleLerpSpeedFar = 2f;
             scale.scaleCurve = Curve();
-            scale.cubeEndSound = Sound(scaling);
+            scale.cubeEndSound = LevelRig.Sound(scaling, scaling.name);
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace Host
             lift.nearDistance = 3.5f;
             lift.positionLerpSpeedNear = 3f;
             lift.positionLerpSpeedFar = 1.5f;
-            Sound(lifting);
+            LevelRig.Sound(lifting, lifting.name);
 
             GameObject sliding = Volume("Maze Transforms Edit", 24f, 12f);
             MazeMatrixTransforms_Edit slide = Kit.Add<MazeMatrixTransforms_Edit>(sliding);
@@ -100,7 +100,7 @@ namespace Host
             slide.positionLerpSpeedNear = 3f;
             slide.positionLerpSpeedFar = 1.5f;
             slide.nearStartPosition = true;
-            Sound(sliding);
+            LevelRig.Sound(sliding, sliding.name);
 
             GameObject scaling = Volume("Maze Transforms Scale", -24f, 24f);
             MazeMatrixTransforms_Scale scale = Kit.Add<MazeMatrixTransforms_Scale>(scaling);
@@ -121,7 +121,7 @@ namespace Host
             matrix.offsetCerca = new Vector3(0f, 1f, 0f);
             matrix.positionLerpSpeedNear = 3f;
             matrix.positionLerpSpeedFar = 1.5f;
-            Sound(maze);
+            LevelRig.Sound(maze, maze.name);
         }
 
         /// <summary>
@@ -332,14 +332,6 @@ namespace Host
             spin.rotationY = true;
             spin.rotationSpeed = new Vector3(0f, 9f, 0f);
             return spin;
-        }
-
-        /// <summary>The piece's AudioSource, with a blank clip of half a second.</summary>
-        private static AudioSource Sound(GameObject go)
-        {
-            AudioSource source = Kit.Add<AudioSource>(go);
-            source.clip = AudioClip.Create(go.name + " Sound", 22050, 1, 44100, false);
-            return source;
         }
 
         /// <summary>Local points 2 apart along z, centred, at x and y.</summary>
