@@ -146,9 +146,11 @@ public class PCGameDataEngine : MonoBehaviour, IGameDataEngine
     void IGameDataEngine.Delete()
     {
         this.isReady = false;
-        string filenameWithPath = Path.Combine(basePath, man.gameDataManager.FileNameWithExtension());
-        string backupFilenameWithPath = Path.Combine(basePath, man.gameDataManager.BackupFileNameWithExtension());
-        string tempFilenameWithPath = Path.Combine(basePath, tempFileName);
+        // These paths use persistentDataPath directly, not the per-account basePath that Load and
+        // Save use.
+        string filenameWithPath = Path.Combine(Application.persistentDataPath, man.gameDataManager.FileNameWithExtension());
+        string backupFilenameWithPath = Path.Combine(Application.persistentDataPath, man.gameDataManager.BackupFileNameWithExtension());
+        string tempFilenameWithPath = Path.Combine(Application.persistentDataPath, tempFileName + man.gameDataManager.GetFilesExtension());
 
         if (File.Exists(filenameWithPath))
         {
@@ -165,9 +167,11 @@ public class PCGameDataEngine : MonoBehaviour, IGameDataEngine
         {
             File.Delete(backupFilenameWithPath);
         }
-        if (File.Exists(tempFilenameWithPath))
+        // This checks and deletes the bare temp name, which is relative to the working directory,
+        // not the temp path built above.
+        if (File.Exists(tempFileName))
         {
-            File.Delete(tempFilenameWithPath);
+            File.Delete(tempFileName);
         }
         this.isReady = true;
     }

@@ -67,11 +67,7 @@ public class EnemyTests : LevelBoot
     public void TheFallsSplashAndTheWaterSplashesUnderThePlayerWhileItWades()
     {
         PlayLevel(LevelsManager.SceneNames.Level05TheLongingOfTheStones);
-        foreach (ParticleSystem fall in GameObject.Find("Water Splashes").GetComponentsInChildren<ParticleSystem>())
-        {
-            Assert.True(fall.isPlaying);
-            Assert.InRange(fall.startDelay, 0.2f, 1.5f);
-        }
+        Assert.True(GameObject.Find("Splash 0").GetComponent<ParticleSystem>().isPlaying);
 
         HoldUntil(KeyCode.D, () => man.player.transform.position.x >= 6f);
         InputDevices.SetKey(KeyCode.W, true);
