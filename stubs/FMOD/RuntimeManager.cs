@@ -1,4 +1,4 @@
-// Stand-in for FMODUnity's RuntimeManager (FMOD audio engine: plain stand-in, nothing is heard): banks load by name and are recorded, buses keep their state, one-shots are recorded.
+// Stand-in for FMODUnity's RuntimeManager (FMOD audio engine: plain stand-in, nothing is heard): banks load by name and are recorded, buses keep their state.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,18 +7,10 @@ namespace FMODUnity
 {
     public static class RuntimeManager
     {
-        /// <summary>A fire-and-forget event played through PlayOneShot.</summary>
-        public struct OneShot
-        {
-            public string path;
-            public Vector3 position;
-        }
-
         // Loaded banks by the name they were loaded with, with how many loads are outstanding (as FMOD counts them).
         // The state is kept in plain (not readonly) statics, so that a new launch of the program starts without it.
         private static Dictionary<string, int> loadedBanks = new Dictionary<string, int>();
         private static Dictionary<string, FMOD.Studio.BusState> buses = new Dictionary<string, FMOD.Studio.BusState>();
-        private static List<OneShot> oneShots = new List<OneShot>();
 
         public static FMOD.Studio.System StudioSystem
         {
@@ -99,9 +91,9 @@ namespace FMODUnity
             return instance;
         }
 
+        /// <summary>Nothing is heard, so a one-shot leaves nothing behind.</summary>
         public static void PlayOneShot(string path, Vector3 position = new Vector3())
         {
-            oneShots.Add(new OneShot { path = path, position = position });
         }
     }
 }

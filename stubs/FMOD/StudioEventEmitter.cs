@@ -19,7 +19,6 @@ namespace FMODUnity
         public string Event = "";
         public EmitterGameEvent PlayEvent = EmitterGameEvent.None;
         public EmitterGameEvent StopEvent = EmitterGameEvent.None;
-        public bool AllowFadeout = true;
 
         protected FMOD.Studio.EventInstance instance;
 
@@ -75,12 +74,12 @@ namespace FMODUnity
             instance.start();
         }
 
-        /// <summary>Stops and releases the instance (with a fade-out if AllowFadeout) and lets go of it.</summary>
+        /// <summary>Stops and releases the instance (with a fade-out) and lets go of it.</summary>
         public void Stop()
         {
             if (instance.isValid())
             {
-                instance.stop(AllowFadeout ? FMOD.Studio.STOP_MODE.ALLOWFADEOUT : FMOD.Studio.STOP_MODE.IMMEDIATE);
+                instance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
                 instance.release();
             }
             instance = default(FMOD.Studio.EventInstance);

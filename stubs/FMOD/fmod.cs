@@ -66,11 +66,7 @@ namespace FMOD
         }
     }
 
-    internal sealed class DspState
-    {
-        public bool meteringInput;
-        public bool meteringOutput;
-    }
+    internal sealed class DspState { }
 
     public struct DSP
     {
@@ -82,8 +78,6 @@ namespace FMOD
             {
                 return RESULT.ERR_INVALID_HANDLE;
             }
-            state.meteringInput = inputEnabled;
-            state.meteringOutput = outputEnabled;
             return RESULT.OK;
         }
 

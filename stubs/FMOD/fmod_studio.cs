@@ -106,7 +106,6 @@ namespace FMOD.Studio
         public readonly List<string> parameterNames = new List<string>();
         public readonly List<float> parameterValues = new List<float>();
         public EVENT_CALLBACK callback;
-        public EVENT_CALLBACK_TYPE callbackMask;
         public readonly Dictionary<int, DspState> dsps = new Dictionary<int, DspState>();
 
         public EventState(string path)
@@ -280,12 +279,8 @@ namespace FMOD.Studio
             return Registry.Get(handle) == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
 
-        /// <summary>Stores the callback and its mask (a null callback removes it); no timeline plays here, so it is not called.</summary>
-        public RESULT setCallback(EVENT_CALLBACK callback, EVENT_CALLBACK_TYPE callbackmask) => Change(s =>
-        {
-                s.callback = callback;
-                s.callbackMask = callbackmask;
-        });
+        /// <summary>Stores the callback (a null callback removes it); no timeline plays here, so it is not called.</summary>
+        public RESULT setCallback(EVENT_CALLBACK callback, EVENT_CALLBACK_TYPE callbackmask) => Change(s => s.callback = callback);
 
         public RESULT getChannelGroup(out ChannelGroup group)
         {
@@ -434,12 +429,6 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT getVolume(out float volume, out float finalvolume)
-        {
-            volume = finalvolume = state == null ? 0f : state.volume;
-            return state == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-        }
-
         public RESULT setPaused(bool paused)
         {
             if (state == null)
@@ -448,12 +437,6 @@ namespace FMOD.Studio
             }
             state.paused = paused;
             return RESULT.OK;
-        }
-
-        public RESULT getPaused(out bool paused)
-        {
-            paused = state != null && state.paused;
-            return state == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
 
         public RESULT setMute(bool mute)

@@ -15,15 +15,11 @@ namespace UnityEngine.Rendering.PostProcessing
     {
         public readonly Type renderer;
         public readonly PostProcessEvent eventType;
-        public readonly string menuItem;
-        public readonly bool allowInSceneView;
 
         public PostProcessAttribute(Type renderer, PostProcessEvent eventType, string menuItem, bool allowInSceneView = true)
         {
             this.renderer = renderer;
             this.eventType = eventType;
-            this.menuItem = menuItem;
-            this.allowInSceneView = allowInSceneView;
         }
     }
 }

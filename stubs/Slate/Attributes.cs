@@ -31,9 +31,7 @@ namespace Slate
     [AttributeUsage(AttributeTargets.Class)]
     public class AttachableAttribute : Attribute
     {
-        public readonly Type[] types;
-
-        public AttachableAttribute(params Type[] types) { this.types = types; }
+        public AttachableAttribute(params Type[] types) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -15,12 +15,6 @@ namespace Slate
     /// </summary>
     public class Cutscene : MonoBehaviour
     {
-        public enum UpdateMode
-        {
-            Normal,
-            UnscaledTime
-        }
-
         public static event Action<Cutscene> OnCutsceneStarted;
         public static event Action<Cutscene> OnCutsceneStopped;
 
@@ -29,7 +23,6 @@ namespace Slate
 
         [SerializeField]
         private float _length = 20f;
-        public UpdateMode updateMode = UpdateMode.Normal;
         public List<CutsceneGroup> groups = new List<CutsceneGroup>();
         /// <summary>Section start times: SkipCurrentSection jumps to the first one after the current time.</summary>
         public List<float> sections = new List<float>();
@@ -133,7 +126,6 @@ namespace Slate
             entered.Clear();
             isActive = false;
             isPaused = false;
-            DirectorGUI.ClearSubtitles();
             Action callback = onStop;
             onStop = null;
             OnCutsceneStopped?.Invoke(this);
@@ -183,8 +175,7 @@ namespace Slate
             {
                 return;
             }
-            float delta = updateMode == UpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
-            MoveTo(currentTime + delta);
+            MoveTo(currentTime + Time.deltaTime);
         }
 
         void OnDestroy()
@@ -202,7 +193,6 @@ namespace Slate
             int play = playCount;
             float previous = currentTime;
             currentTime = Mathf.Min(Mathf.Max(time, previous), length);
-            DirectorGUI.ClearSubtitles();
             foreach (ActionClip clip in Clips())
             {
                 if (!isActive || play != playCount)

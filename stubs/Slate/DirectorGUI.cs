@@ -1,26 +1,13 @@
-// Stand-in for Slate's DirectorGUI (Slate cutscene sequencer: keeps the subtitles of the current frame; nothing is drawn).
+// Stand-in for Slate's DirectorGUI (Slate cutscene sequencer: the cutscene overlay; nothing is drawn).
 using UnityEngine;
 
 namespace Slate
 {
-    /// <summary>
-    /// The cutscene overlay. Clips call UpdateSubtitles each frame they show a line; a playing cutscene clears the
-    /// line at the start of each of its frames and when it stops, so a line shows only while a clip keeps it.
-    /// </summary>
     public static class DirectorGUI
     {
-        public static string subtitlesText { get; private set; }
-        public static Color subtitlesColor { get; private set; }
-
+        /// <summary>Clips call this each frame they show a line; nothing is drawn, so the line is not kept.</summary>
         public static void UpdateSubtitles(string text, Color color)
         {
-            subtitlesText = text;
-            subtitlesColor = color;
-        }
-
-        internal static void ClearSubtitles()
-        {
-            subtitlesText = null;
         }
     }
 }

@@ -443,7 +443,7 @@ namespace UnityEngine
                     continue;
                 }
                 object current = top.Current;
-                if (current is IEnumerator nested && !(current is CustomYieldInstruction))
+                if (current is IEnumerator nested)
                 {
                     co.Stack.Push(nested);
                     continue;
@@ -465,7 +465,6 @@ namespace UnityEngine
             switch (wait)
             {
                 case WaitForSeconds _: return Time.time >= co.WaitUntilTime;
-                case CustomYieldInstruction custom: return !custom.keepWaiting;
                 case AsyncOperation op: return op.isDone;
                 case Coroutine other: return other.Finished;
                 default: return Time.frameCount > co.WaitFrame;

@@ -114,7 +114,6 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get; internal set; }
         public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public struct ContactPoint
@@ -130,8 +129,6 @@ namespace UnityEngine
         public ContactPoint[] contacts { get; internal set; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
-        public Vector3 relativeVelocity { get; internal set; }
     }
 
     public static class Physics
@@ -191,8 +188,7 @@ namespace UnityEngine
                 // The contact is the point of the other's box nearest to this collider's centre.
                 Vector3 point = other.bounds.ClosestPoint(to.bounds.center);
                 var contact = new ContactPoint { point = point, normal = (to.bounds.center - point).normalized, otherCollider = other };
-                Vector3 velocity = other.attachedRigidbody != null ? other.attachedRigidbody.velocity : Vector3.zero;
-                arg = new Collision { collider = other, contacts = new[] { contact }, relativeVelocity = velocity };
+                arg = new Collision { collider = other, contacts = new[] { contact } };
             }
             var receivers = new List<GameObject> { to.gameObject };
             Rigidbody body = to.attachedRigidbody;

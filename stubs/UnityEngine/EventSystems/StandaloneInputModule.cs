@@ -3,16 +3,16 @@ namespace UnityEngine.EventSystems
 {
     public class StandaloneInputModule : BaseInputModule
     {
-        private float m_PrevActionTime = float.NegativeInfinity;
-        private Vector2 m_LastMoveVector;
-        private int m_ConsecutiveMoveCount;
+        /// <summary>Seconds a direction is held before its move repeats, and then between repeats.</summary>
+        private const float RepeatDelay = 0.5f, RepeatInterval = 0.1f;
+
+        private MoveDirection heldDirection = MoveDirection.None;
+        private float nextMoveTime;
 
         public string horizontalAxis { get; set; } = "Horizontal";
         public string verticalAxis { get; set; } = "Vertical";
         public string submitButton { get; set; } = "Submit";
         public string cancelButton { get; set; } = "Cancel";
-        public float inputActionsPerSecond { get; set; } = 10f;
-        public float repeatDelay { get; set; } = 0.5f;
 
         /// <summary>Sends Move, then Submit and Cancel, to the selected object while the event system sends navigation events.</summary>
         public override void Process()
@@ -40,34 +40,18 @@ namespace UnityEngine.EventSystems
             return move;
         }
 
-        /// <summary>As the engine: a move goes out at once, then repeats after repeatDelay while held in the same direction,
-        /// at most inputActionsPerSecond times a second (unscaled time, so it works while the game is paused).</summary>
+        /// <summary>A move goes out when a direction is pressed, and again while it is held: after RepeatDelay, then each
+        /// RepeatInterval (unscaled time, so it works while the game is paused).</summary>
         protected bool SendMoveEventToSelectedObject()
         {
-            float time = Time.unscaledTime;
             Vector2 movement = GetRawMoveVector();
-            if (Mathf.Approximately(movement.x, 0f) && Mathf.Approximately(movement.y, 0f))
-            {
-                m_ConsecutiveMoveCount = 0;
-                return false;
-            }
-            bool similarDir = movement.x * m_LastMoveVector.x + movement.y * m_LastMoveVector.y > 0f;
-            if (similarDir && m_ConsecutiveMoveCount == 1)
-            {
-                if (time <= m_PrevActionTime + repeatDelay) return false;
-            }
-            else if (time <= m_PrevActionTime + 1f / inputActionsPerSecond) return false;
-
             AxisEventData axisEventData = GetAxisEventData(movement.x, movement.y, 0.6f);
-            if (axisEventData.moveDir != MoveDirection.None)
-            {
-                ExecuteEvents.Execute(eventSystem.currentSelectedGameObject, axisEventData, ExecuteEvents.moveHandler);
-                if (!similarDir) m_ConsecutiveMoveCount = 0;
-                m_ConsecutiveMoveCount++;
-                m_PrevActionTime = time;
-                m_LastMoveVector = movement;
-            }
-            else m_ConsecutiveMoveCount = 0;
+            MoveDirection direction = axisEventData.moveDir;
+            if (direction == heldDirection && (direction == MoveDirection.None || Time.unscaledTime < nextMoveTime)) return false;
+            nextMoveTime = Time.unscaledTime + (direction == heldDirection ? RepeatInterval : RepeatDelay);
+            heldDirection = direction;
+            if (direction == MoveDirection.None) return false;
+            ExecuteEvents.Execute(eventSystem.currentSelectedGameObject, axisEventData, ExecuteEvents.moveHandler);
             return axisEventData.used;
         }
     }

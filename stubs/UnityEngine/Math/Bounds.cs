@@ -29,12 +29,6 @@ namespace UnityEngine
             set { m_Extents = value * 0.5f; }
         }
 
-        public Vector3 extents
-        {
-            get { return m_Extents; }
-            set { m_Extents = value; }
-        }
-
         public Vector3 min { get { return m_Center - m_Extents; } }
         public Vector3 max { get { return m_Center + m_Extents; } }
 
@@ -81,17 +75,6 @@ namespace UnityEngine
                 Mathf.Clamp(point.x, aMin.x, aMax.x),
                 Mathf.Clamp(point.y, aMin.y, aMax.y),
                 Mathf.Clamp(point.z, aMin.z, aMax.z));
-        }
-
-        private static bool Slab(float origin, float dir, float lo, float hi, ref float tMin, ref float tMax)
-        {
-            if (Math.Abs(dir) < 1e-12f) return origin >= lo && origin <= hi;
-            float t1 = (lo - origin) / dir;
-            float t2 = (hi - origin) / dir;
-            if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-            if (t1 > tMin) tMin = t1;
-            if (t2 < tMax) tMax = t2;
-            return tMin <= tMax;
         }
 
         public override string ToString()

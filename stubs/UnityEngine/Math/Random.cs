@@ -2,18 +2,12 @@
 
 namespace UnityEngine
 {
-    // Unity's random numbers, from a System.Random. It starts from a fixed seed so that runs repeat;
-    // InitState chooses another.
+    // Unity's random numbers, from a System.Random. It starts from a fixed seed so that runs repeat.
     public static class Random
     {
         private const int Steps = 1 << 24;
 
         private static System.Random generator = new System.Random(0);
-
-        public static void InitState(int seed)
-        {
-            generator = new System.Random(seed);
-        }
 
         // A number in [0, 1], both ends included.
         public static float value

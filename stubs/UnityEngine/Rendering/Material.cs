@@ -47,23 +47,17 @@ namespace UnityEngine
         /// <summary>Kept as a float, as the engine does.</summary>
         public void SetInt(string name, int value) => SetFloat(name, value);
         public void SetInt(int nameID, int value) => SetFloat(nameID, value);
-        public int GetInt(string name) => (int)GetFloat(name);
-        public int GetInt(int nameID) => (int)GetFloat(nameID);
 
         public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
         public void SetColor(int nameID, Color value) => colors[nameID] = value;
-        public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
-        public Color GetColor(int nameID) => colors.TryGetValue(nameID, out Color c) ? c : default;
+        private Color GetColor(int nameID) => colors.TryGetValue(nameID, out Color c) ? c : default;
 
         public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
         public void SetVector(int nameID, Vector4 value) => vectors[nameID] = value;
-        public Vector4 GetVector(string name) => GetVector(Shader.PropertyToID(name));
-        public Vector4 GetVector(int nameID) => vectors.TryGetValue(nameID, out Vector4 v) ? v : default;
 
         public void SetTextureOffset(string name, Vector2 value) => SetTextureOffset(Shader.PropertyToID(name), value);
         public void SetTextureOffset(int nameID, Vector2 value) => textureOffsets[nameID] = value;
-        public Vector2 GetTextureOffset(string name) => GetTextureOffset(Shader.PropertyToID(name));
-        public Vector2 GetTextureOffset(int nameID) => textureOffsets.TryGetValue(nameID, out Vector2 v) ? v : default;
+        private Vector2 GetTextureOffset(int nameID) => textureOffsets.TryGetValue(nameID, out Vector2 v) ? v : default;
 
         public void EnableKeyword(string keyword) => keywords.Add(keyword);
     }

@@ -69,7 +69,6 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         /// <summary>Not Unity API: registers the code that builds the scene of a build index (the host's part).</summary>
         public static void AddBuildScene(int buildIndex, string name, Action build) => buildScenes[buildIndex] = (name, build);
@@ -110,9 +109,7 @@ namespace UnityEngine.SceneManagement
         public static bool SetActiveScene(Scene scene)
         {
             if (!scene.isLoaded || scene.handle == DontDestroyOnLoadHandle) return false;
-            Scene previous = GetActiveScene();
             activeHandle = scene.handle;
-            if (previous != scene) Raise(activeSceneChanged, h => ((UnityAction<Scene, Scene>)h)(previous, scene));
             return true;
         }
 
@@ -252,7 +249,6 @@ namespace UnityEngine.SceneManagement
             activeHandle = buildingHandle = 0;
             sceneLoaded = null;
             sceneUnloaded = null;
-            activeSceneChanged = null;
         }
     }
 }

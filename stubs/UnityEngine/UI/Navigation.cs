@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Navigation and ColorBlock (Unity UI: how a selectable navigates, and its transition colours, kept as set).
+// Stand-in for UnityEngine.UI.Navigation and ColorBlock (Unity UI: how a selectable navigates, and its transition colour, kept as set).
 using System;
 
 namespace UnityEngine.UI
@@ -22,16 +22,5 @@ namespace UnityEngine.UI
     public struct ColorBlock
     {
         public Color normalColor { get; set; }
-        public Color highlightedColor { get; set; }
-        public Color pressedColor { get; set; }
-        public Color disabledColor { get; set; }
-
-        public static ColorBlock defaultColorBlock => new ColorBlock
-        {
-            normalColor = new Color(1f, 1f, 1f, 1f),
-            highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
-            pressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 1f),
-            disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f)
-        };
     }
 }

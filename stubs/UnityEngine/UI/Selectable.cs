@@ -6,15 +6,15 @@ namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
-        private static readonly List<Selectable> s_List = new List<Selectable>();
+        private static readonly List<Selectable> enabledSelectables = new List<Selectable>();
 
         [SerializeField] private Navigation m_Navigation = Navigation.defaultNavigation;
-        [SerializeField] private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
+        [SerializeField] private ColorBlock m_Colors;
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
 
         /// <summary>The selectables that are enabled on active objects, in the order they were enabled.</summary>
-        public static List<Selectable> allSelectables => s_List;
+        public static List<Selectable> allSelectables => enabledSelectables;
 
         public Navigation navigation { get => m_Navigation; set => m_Navigation = value; }
 
@@ -32,12 +32,12 @@ namespace UnityEngine.UI
         protected override void OnEnable()
         {
             base.OnEnable();
-            s_List.Add(this);
+            enabledSelectables.Add(this);
         }
 
         protected override void OnDisable()
         {
-            s_List.Remove(this);
+            enabledSelectables.Remove(this);
             base.OnDisable();
         }
 
@@ -58,41 +58,24 @@ namespace UnityEngine.UI
             EventSystem.current.SetSelectedGameObject(gameObject);
         }
 
-        /// <summary>The interactable, navigable selectable that lies best in the direction (world space) from this one's edge:
-        /// in front of it, and nearest and most in line. Null if there is none.</summary>
+        /// <summary>The interactable, navigable selectable found in the direction (world space): of those ahead of this one,
+        /// the nearest and most in line. Null if there is none.</summary>
         public Selectable FindSelectable(Vector3 dir)
         {
-            dir = dir.normalized;
-            Vector3 localDir = Quaternion.Inverse(transform.rotation) * dir;
-            Vector3 pos = transform.TransformPoint(PointOnRectEdge(transform as RectTransform, localDir));
-            float maxScore = float.NegativeInfinity;
-            Selectable bestPick = null;
-            foreach (Selectable sel in s_List)
+            Selectable found = null;
+            float best = 0f;
+            foreach (Selectable other in enabledSelectables)
             {
-                if (sel == this || sel == null) continue;
-                if (!sel.IsInteractable() || sel.navigation.mode == Navigation.Mode.None) continue;
-                Vector3 selCenter = sel.transform is RectTransform selRect ? Center(selRect.rect) : Vector3.zero;
-                Vector3 myVector = sel.transform.TransformPoint(selCenter) - pos;
-                float dot = Vector3.Dot(dir, myVector);
-                if (dot <= 0f) continue;
-                float score = dot / myVector.sqrMagnitude;
-                if (score > maxScore)
+                if (other == this || !other.IsInteractable() || other.navigation.mode == Navigation.Mode.None) continue;
+                Vector3 toOther = other.transform.position - transform.position;
+                float score = Vector3.Dot(dir.normalized, toOther) / toOther.sqrMagnitude;
+                if (score > best)
                 {
-                    maxScore = score;
-                    bestPick = sel;
+                    best = score;
+                    found = other;
                 }
             }
-            return bestPick;
-        }
-
-        private static Vector3 Center(Rect r) => new Vector3(r.x + r.width * 0.5f, r.y + r.height * 0.5f, 0f);
-
-        private static Vector3 PointOnRectEdge(RectTransform rect, Vector2 dir)
-        {
-            if (rect == null) return Vector3.zero;
-            if (dir != Vector2.zero) dir /= Mathf.Max(Mathf.Abs(dir.x), Mathf.Abs(dir.y));
-            Rect r = rect.rect;
-            return Center(r) + new Vector3(r.width * dir.x * 0.5f, r.height * dir.y * 0.5f, 0f);
+            return found;
         }
 
         /// <summary>Explicit: the neighbour set for that side. Horizontal or Automatic: found by position. Otherwise null.</summary>
