@@ -1,17 +1,14 @@
 using System.Linq;
 using FMOD.Studio;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using static LevelsManager;
 
-/// <summary>Sound and cutscenes: each scene's music and bank, skipping the closing cutscenes, a cutscene's seen flag in the
+/// <summary>Sound and cutscenes: each scene's music and bank, skipping the ending's cutscene, a cutscene's seen flag in the
 /// game plus, and a cutscene's voice in the voice language.</summary>
 [Collection("Engine")]
 public class AudioTests : LevelBoot
 {
-    private static int Scene => SceneManager.GetActiveScene().buildIndex;
-
     /// <summary>Waits until an event plays and gives its instance.</summary>
     private static EventInstance Playing(string path)
     {
@@ -38,37 +35,23 @@ public class AudioTests : LevelBoot
         Assert.False(room.isValid());
         Assert.Equal(new[] { "/Level_01_Birth.bank" }, LevelBanks());
 
-        SceneManager.GetActiveScene().GetRootGameObjects().First(g => g.name == "Level End").GetComponent<EndTrigger>().ManageEndTrigger();
+        EndLevel();
         Playing("event:/music/level00TheEndlessTree01");
         Assert.False(birth.isValid());
         Assert.Equal(new[] { "/Level_00_The_Endless_Tree.bank" }, LevelBanks());
     }
 
-    /// <summary>Holds the skip (jump) until the playing story cutscene stops.</summary>
-    private static void SkipCutscene()
-    {
-        RunUntil(() => man.cutsceneManager.GetAStoryCutsceneIsPlaying(), 60);
-        HoldUntil(KeyCode.Space, () => man.cutsceneManager.GetPlayingCutscene() == null);
-    }
-
     [Fact]
-    public void SkippingTheClosingCutscenesGoesOnToTheEndingTheCreditsAndTheMainMenu()
+    public void SkippingTheEndingsCutsceneEndsItAtOnceAndItsEndStillStopsTheMusicAndGoesOnToTheCredits()
     {
-        PlayLevel(SceneNames.Level05TheLongingOfTheStones);
-        SceneManager.GetActiveScene().GetRootGameObjects().First(g => g.name == "Level End").GetComponent<EndTrigger>().ManageEndTrigger();
-        RunUntil(() => Scene == (int)SceneNames.LevelXTheYellowRoom, 60);
-        SkipCutscene();
-        RunUntil(() => Scene == (int)SceneNames.LevelXEnding, 20);
-
-        SkipCutscene();
+        RunToMainMenu();
+        man.levelsManager.UnloadActiveSceneAndLoadScene((int)SceneNames.LevelXEnding, (int)SceneNames.MainMenu);
+        RunUntil(() => man.cutsceneManager.GetAStoryCutsceneIsPlaying(), 60);
+        // The skip (jump) held for its 1.5 seconds, short of the cutscene's 2.
+        Hold(KeyCode.Space, 95);
+        Assert.Null(man.cutsceneManager.GetPlayingCutscene());
         Assert.False(man.fmodEventsManager.GetEndingMusicInstance().isValid());
         RunUntil(() => Scene == (int)SceneNames.LevelXCredits, 20);
-
-        SkipCutscene();
-        RunUntil(() => UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject?.name == "OK Button", 20);
-        InputDevices.Press(KeyCode.Return);
-        RunUntil(() => Scene == (int)SceneNames.MainMenu, 60);
-        Assert.Empty(LevelBanks());
     }
 
     [Fact]

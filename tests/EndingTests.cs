@@ -1,25 +1,17 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>The end of the game: the last level's end leads through the yellow room, the ending and the credits back to
 /// the main menu, with the game marked finished.</summary>
 [Collection("Engine")]
-public class EndingTests : Boot
+public class EndingTests : LevelBoot
 {
-    private static int Scene => SceneManager.GetActiveScene().buildIndex;
-
     [Fact]
     public void TheLastLevelsEndLeadsThroughTheEndingAndCreditsToTheMainMenu()
     {
-        RunToMainMenu();
-        man.levelsManager.UnloadActiveSceneAndLoadScene((int)LevelsManager.SceneNames.Level05TheLongingOfTheStones, 2);
-        RunUntil(() => Scene == 8 && man.playerManager != null && !LevelsManager.loadingScene, 60);
-
-        GameObject end = SceneManager.GetActiveScene().GetRootGameObjects().First(g => g.name == "Level End");
-        end.GetComponent<EndTrigger>().ManageEndTrigger();
+        PlayLevel(LevelsManager.SceneNames.Level05TheLongingOfTheStones);
+        EndLevel();
 
         RunUntil(() => Scene == (int)LevelsManager.SceneNames.LevelXTheYellowRoom, 60);
         RunUntil(() => Scene == (int)LevelsManager.SceneNames.LevelXEnding, 60);

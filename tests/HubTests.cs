@@ -1,14 +1,10 @@
-using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>The hub: its portals' animation into a branch level, and the road a branch cutscene opens.</summary>
 [Collection("Engine")]
 public class HubTests : LevelBoot
 {
-    private static int Scene => SceneManager.GetActiveScene().buildIndex;
-
     [Fact]
     public void APortalPlaysItsAnimationThenLoadsItsLevel()
     {
@@ -28,7 +24,7 @@ public class HubTests : LevelBoot
     public void TheBranchCutsceneAfterALevelTakesItsBlockerAway()
     {
         PlayLevel(LevelsManager.SceneNames.Level02ShapesOfAMemory);
-        SceneManager.GetActiveScene().GetRootGameObjects().First(g => g.name == "Level End").GetComponent<EndTrigger>().ManageEndTrigger();
+        EndLevel();
         RunUntil(() => Scene == (int)LevelsManager.SceneNames.Level00TheEndlessTree && man.playerManager != null, 60);
         GameObject blocker = GameObject.Find("Branch Blocker 1");
         RunUntil(() => man.cutsceneManager.GetAStoryCutsceneIsPlaying(), 10);

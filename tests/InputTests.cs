@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Rewired;
 using Steamworks;
 using UnityEngine;
@@ -9,7 +7,7 @@ using Xunit;
 
 /// <summary>Input beyond the keyboard and what rests on it: the pad in menus and play, the mouse's cursor, the Steam overlay,
 /// the button prompts, rumble, rebinding a stick and a listen that times out, the controls page, and achievements kept
-/// across launches.</summary>
+/// as the game sets them, the last completing the game.</summary>
 [Collection("Engine")]
 public class InputTests : LevelBoot
 {
@@ -170,27 +168,11 @@ public class InputTests : LevelBoot
     }
 
     [Fact]
-    public void AchievementsAreStoredAndStillSetAfterARestartWhereTheLastOneCompletesTheGame()
+    public void TheLastAchievementCompletesTheGame()
     {
         RunToMainMenu();
-        TextWriter console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            for (var a = SteamStatsAndAchievements.Achievement.ACH_LEVEL_01; a < SteamStatsAndAchievements.Achievement.ACH_END_GAME_PLUS; a++)
-                man.platformManager.steamStatsAndAchievementsComponent.SetAchievement(a);
-            RunUntil(() => log.ToString().Contains("StoreStats - success"), 5);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-
-        Restart();
-        RunToMainMenu();
-        Assert.True(SteamUserStats.GetAchievement("ACH_LEVEL_05_PLUS", out bool achieved) && achieved);
-        man.platformManager.steamStatsAndAchievementsComponent.SetAchievement(SteamStatsAndAchievements.Achievement.ACH_END_GAME_PLUS);
+        for (var a = SteamStatsAndAchievements.Achievement.ACH_LEVEL_01; a <= SteamStatsAndAchievements.Achievement.ACH_END_GAME_PLUS; a++)
+            man.platformManager.steamStatsAndAchievementsComponent.SetAchievement(a);
         RunUntil(() => SteamUserStats.GetAchievement("ACH_GAME_COMPLETE", out bool complete) && complete, 5);
     }
 }

@@ -6,12 +6,13 @@ using UnityEngine.SceneManagement;
 /// <summary>Boot, then into a level: a new game or a level loaded from the main menu, and the player's keys held for frames.</summary>
 public abstract class LevelBoot : Boot
 {
+    protected static int Scene => SceneManager.GetActiveScene().buildIndex;
+
     protected void NewGame()
     {
         RunToMainMenu();
         InputDevices.Press(KeyCode.Return);
-        RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.Level01Birth
-                       && man.playerManager != null && !LevelsManager.loadingScene, 60);
+        RunUntil(() => Scene == (int)LevelsManager.SceneNames.Level01Birth && man.playerManager != null && !LevelsManager.loadingScene, 60);
     }
 
     protected static void Hold(KeyCode key, int frames)
@@ -34,9 +35,13 @@ public abstract class LevelBoot : Boot
     {
         RunToMainMenu();
         man.levelsManager.UnloadActiveSceneAndLoadScene((int)level, 2);
-        RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)level && man.playerManager != null && !LevelsManager.loadingScene, 60);
+        RunUntil(() => Scene == (int)level && man.playerManager != null && !LevelsManager.loadingScene, 60);
         RunUntil(() => man.playerManager.States.isGrounded && !man.cutsceneManager.GetAStoryCutsceneIsPlaying() && !man.levelsManager.IsFading());
     }
+
+    /// <summary>The level's end as the player reaching it sets it off.</summary>
+    protected static void EndLevel()
+        => SceneManager.GetActiveScene().GetRootGameObjects().First(g => g.name == "Level End").GetComponent<EndTrigger>().ManageEndTrigger();
 
     /// <summary>Holds a key until the condition holds, then lets go.</summary>
     protected static void HoldUntil(KeyCode key, System.Func<bool> condition)

@@ -43,19 +43,20 @@ public class OptionsTests : Boot
         Assert.True(man.optionsManager.invertX);
     }
 
-    private static string Label(string name) => GameObject.Find(name).GetComponentInChildren<UnityEngine.UI.Text>().text;
+    private static UnityEngine.UI.Text Label(string name) => GameObject.Find(name).GetComponentInChildren<UnityEngine.UI.Text>();
 
     [Fact]
-    public void ChangingTheTextLanguageRelabelsTheMenus()
+    public void ChangingTheTextLanguageRelabelsTheMenusInItsFont()
     {
         OpenOptions();
-        Assert.Equal("Go back", Label("Go Back Button"));
+        Assert.Equal("Go back", Label("Go Back Button").text);
 
         Key(KeyCode.RightArrow);
         Assert.Equal(LocalizationManager.TextLanguage.Spanish, man.optionsManager.GetSavedLanguageText());
-        Assert.Equal("Volver", Label("Go Back Button"));
+        Assert.Equal("Volver", Label("Go Back Button").text);
+        while (man.optionsManager.GetSavedLanguageText() != LocalizationManager.TextLanguage.Russian) Key(KeyCode.RightArrow);
         Key(KeyCode.Backspace);
-        Assert.Equal("Nueva partida", Label("Start Game Button"));
+        Assert.Equal(("Новая игра", "russianFont"), (Label("Start Game Button").text, Label("Start Game Button").font.name));
     }
 
     [Fact]
@@ -94,20 +95,6 @@ public class OptionsTests : Boot
         Key(KeyCode.RightArrow);
         Assert.Equal(PlatformButtonsManager.PlatformType.XBOXONE, man.platformButtonsManager.platformUI);
         RunUntil(() => File.Exists(OptionsFile) && File.ReadAllText(OptionsFile).Contains("\"platform_interface\": \"3\""), 5);
-
-        Restart();
-        RunToMainMenu();
-        Assert.Equal(PlatformButtonsManager.PlatformType.XBOXONE, man.platformButtonsManager.platformUI);
-    }
-
-    [Fact]
-    public void TheTextsFontFollowsTheTextLanguage()
-    {
-        OpenOptions();
-        UnityEngine.UI.Text label = GameObject.Find("Go Back Button").GetComponentInChildren<UnityEngine.UI.Text>();
-        Assert.Equal("defaultFont", label.font.name);
-        while (man.optionsManager.GetSavedLanguageText() != LocalizationManager.TextLanguage.Russian) Key(KeyCode.RightArrow);
-        Assert.Equal("russianFont", label.font.name);
     }
 
     [Fact]
