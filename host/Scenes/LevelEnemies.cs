@@ -27,21 +27,10 @@ namespace Host
         /// </summary>
         private static void Enemy()
         {
-            Vector3[] points = { new Vector3(8f, 0f, -6f), new Vector3(16f, 0f, -6f) };
-            Transform patrol = Kit.Go("Enemy Patrol Points").transform;
-            for (int i = 0; i < points.Length; i++)
-            {
-                Kit.Go("Patrol Point " + i, patrol).transform.position = points[i];
-            }
-
-            GameObject enemy = Kit.Go("Enemy");
-            enemy.transform.position = points[0];
+            SphereCollider sphere = LevelRig.Enemy(new[] { new Vector3(8f, 0f, -6f), new Vector3(16f, 0f, -6f) }, 1.5f, 90f);
+            GameObject enemy = sphere.gameObject;
             Kit.Add<MeshRenderer>("Enemy Body", enemy.transform).sharedMaterial = LevelRig.Material("Enemy");
             Kit.Add<Rigidbody>(enemy).useGravity = false;
-            SphereCollider sphere = Kit.Add<SphereCollider>(enemy);
-            sphere.isTrigger = true;
-            sphere.radius = 1.5f;
-            Kit.Add<Danger>(enemy).damage = 90f;
             EnemyManager manager = Kit.Add<EnemyManager>(enemy);
             manager.detectionRadius = 4f;
             manager.dangerRadius = sphere.radius;

@@ -23,20 +23,9 @@ namespace Host
         /// </summary>
         public static void PatrollingEnemy(SceneMiniSetup setup, Cutscene[] story)
         {
-            Vector3[] points = { new Vector3(-9f, 0f, -3f), new Vector3(-9f, 0f, 3f) };
-            Transform patrol = Kit.Go("Enemy Patrol Points").transform;
-            for (int i = 0; i < points.Length; i++)
-            {
-                Kit.Go("Patrol Point " + i, patrol).transform.position = points[i];
-            }
-
-            GameObject enemy = Kit.Go("Enemy");
-            enemy.transform.position = points[0];
+            SphereCollider sphere = LevelRig.Enemy(new[] { new Vector3(-9f, 0f, -3f), new Vector3(-9f, 0f, 3f) }, 5.5f, 10f);
+            GameObject enemy = sphere.gameObject;
             Kit.Add<NavMeshAgent>(enemy);
-            SphereCollider sphere = Kit.Add<SphereCollider>(enemy);
-            sphere.isTrigger = true;
-            sphere.radius = 5.5f;
-            Kit.Add<Danger>(enemy).damage = 10f;
             GameObject blob = Kit.Go("Enemy Blob", enemy.transform);
             Kit.Add<MeshRenderer>(blob).sharedMaterial = LevelRig.Material("Enemy");
             GameObject waves = Kit.Go("Enemy Waves", enemy.transform);

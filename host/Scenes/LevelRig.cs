@@ -203,6 +203,39 @@ namespace Host
             return go;
         }
 
+        /// <summary>"Item Part N" under the parent at a world position: a spinning item in a trigger sphere, part number N.</summary>
+        public static GameObject ItemPart(Transform parent, int number, Vector3 position)
+        {
+            GameObject item = Kit.Go("Item Part " + number, parent);
+            item.transform.position = position;
+            Kit.Add<SphereCollider>(item).isTrigger = true;
+            Kit.Add<MeshRenderer>(item).sharedMaterial = Material("Item");
+            ItemFloatSpin spin = Kit.Add<ItemFloatSpin>(item);
+            spin.rotationY = true;
+            spin.rotationSpeed = new Vector3(0f, 9f, 0f);
+            Kit.Add<SwitchItemPart>(item).itemNumber = number;
+            return item;
+        }
+
+        /// <summary>"Enemy Patrol Points" (a child a point) and "Enemy" on the first point with its danger sphere: a trigger
+        /// of that radius and a Danger of that damage.</summary>
+        public static SphereCollider Enemy(Vector3[] points, float radius, float damage)
+        {
+            Transform patrol = Kit.Go("Enemy Patrol Points").transform;
+            for (int i = 0; i < points.Length; i++)
+            {
+                Kit.Go("Patrol Point " + i, patrol).transform.position = points[i];
+            }
+
+            GameObject enemy = Kit.Go("Enemy");
+            enemy.transform.position = points[0];
+            SphereCollider sphere = Kit.Add<SphereCollider>(enemy);
+            sphere.isTrigger = true;
+            sphere.radius = radius;
+            Kit.Add<Danger>(enemy).damage = damage;
+            return sphere;
+        }
+
         /// <summary>An AudioSource on the object with a blank clip of half a second (the sound's placeholder).</summary>
         public static AudioSource Sound(GameObject go, string name)
         {

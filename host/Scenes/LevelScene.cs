@@ -117,15 +117,7 @@ namespace Host
             var items = new GameObject[count];
             for (int i = 0; i < count; i++)
             {
-                GameObject item = Kit.Go("Item Part " + (i + 1), itemsParent);
-                item.transform.position = new Vector3(1.5f * i, 1f, 2.5f);
-                Kit.Add<SphereCollider>(item).isTrigger = true;
-                Kit.Add<MeshRenderer>(item).sharedMaterial = LevelRig.Material("Item");
-                ItemFloatSpin spin = Kit.Add<ItemFloatSpin>(item);
-                spin.rotationY = true;
-                spin.rotationSpeed = new Vector3(0f, 9f, 0f);
-                Kit.Add<SwitchItemPart>(item).itemNumber = i + 1;
-                items[i] = item;
+                items[i] = LevelRig.ItemPart(itemsParent, i + 1, new Vector3(1.5f * i, 1f, 2.5f));
             }
             SwitchItemsManager itemsManager = Kit.Add<SwitchItemsManager>(itemsGo);
             itemsManager.itemParts = items;

@@ -109,15 +109,7 @@ namespace Host
         /// <summary>An item part added to the level's items manager, next in number after its parts, on the row at x.</summary>
         private static void ItemPart(SwitchItemsManager items, float x)
         {
-            int number = items.itemParts.Length + 1;
-            GameObject item = Kit.Go("Item Part " + number, items.transform.Find("Items"));
-            item.transform.position = new Vector3(x, 1f, 0f);
-            Kit.Add<SphereCollider>(item).isTrigger = true;
-            Kit.Add<MeshRenderer>(item).sharedMaterial = LevelRig.Material("Item");
-            ItemFloatSpin spin = Kit.Add<ItemFloatSpin>(item);
-            spin.rotationY = true;
-            spin.rotationSpeed = new Vector3(0f, 9f, 0f);
-            Kit.Add<SwitchItemPart>(item).itemNumber = number;
+            GameObject item = LevelRig.ItemPart(items.transform.Find("Items"), items.itemParts.Length + 1, new Vector3(x, 1f, 0f));
             items.itemParts = new List<GameObject>(items.itemParts) { item }.ToArray();
         }
     }

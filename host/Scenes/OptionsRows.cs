@@ -54,65 +54,59 @@ namespace Host
             return multiple;
         }
 
-        public static Selectable Language(Transform panel, OptionsManager manager)
+        /// <summary>A row stepped with left/right whose changes go to the action; the fields take the option and its value text.</summary>
+        private static Selectable StepperRow<T>(string name, Transform panel, string labelKey, string dictionaryKey,
+            UnityEngine.Events.UnityAction<object> action, System.Action<T, Text> fields) where T : GameOption
         {
-            LanguageOptions option = Row<LanguageOptions>("Text Language Option", panel, "options_language_text", "text_language");
-            Text text = Stepper(option);
-            option.textOptionComp = text;
-            LocalizedText name = Kit.Add<LocalizedText>(text.gameObject);
-            name.key = "language_name";
-            name.locText = text;
-            option.localizedLanguagesKey = name;
-            option.actionToLaunch.AddListener(manager.SetAndSaveSavedLanguageText);
+            T option = Row<T>(name, panel, labelKey, dictionaryKey);
+            fields(option, Stepper(option));
+            option.actionToLaunch.AddListener(action);
             return option.mainValue;
         }
+
+        public static Selectable Language(Transform panel, OptionsManager manager)
+            => StepperRow<LanguageOptions>("Text Language Option", panel, "options_language_text", "text_language", manager.SetAndSaveSavedLanguageText,
+                (option, text) =>
+                {
+                    option.textOptionComp = text;
+                    LocalizedText name = Kit.Add<LocalizedText>(text.gameObject);
+                    name.key = "language_name";
+                    name.locText = text;
+                    option.localizedLanguagesKey = name;
+                });
 
         public static Selectable Voice(Transform panel, OptionsManager manager)
-        {
-            LanguageOptions option = Row<LanguageOptions>("Voice Language Option", panel, "options_language_voice", "voice_language");
-            Text text = Stepper(option);
-            option.textOptionComp = text;
-            option.isVoice = true;
-            option.localizedValues = Keys(text, "options_voice_english", "options_voice_spanish", "options_voice_catalan");
-            option.actionToLaunch.AddListener(manager.SetAndSaveSavedLanguageVoice);
-            return option.mainValue;
-        }
+            => StepperRow<LanguageOptions>("Voice Language Option", panel, "options_language_voice", "voice_language", manager.SetAndSaveSavedLanguageVoice,
+                (option, text) =>
+                {
+                    option.textOptionComp = text;
+                    option.isVoice = true;
+                    option.localizedValues = Keys(text, "options_voice_english", "options_voice_spanish", "options_voice_catalan");
+                });
 
         public static Selectable Movement(Transform panel, OptionsManager manager)
-        {
-            DefaultMovementOption option = Row<DefaultMovementOption>("Movement Option", panel, "options_movement", "player_movement_default_mode");
-            Text text = Stepper(option);
-            option.textOptionComp = text;
-            option.myLocalizedOptionKeys = Keys(text, "options_movement_walk", "options_movement_run");
-            option.actionToLaunch.AddListener(manager.SetAndSavePlayerMovementMode);
-            return option.mainValue;
-        }
+            => StepperRow<DefaultMovementOption>("Movement Option", panel, "options_movement", "player_movement_default_mode", manager.SetAndSavePlayerMovementMode,
+                (option, text) =>
+                {
+                    option.textOptionComp = text;
+                    option.myLocalizedOptionKeys = Keys(text, "options_movement_walk", "options_movement_run");
+                });
 
         public static Selectable Resolution(Transform panel, OptionsManager manager)
-        {
-            ResolutionOption option = Row<ResolutionOption>("Resolution Option", panel, "options_resolution", "saved_Resolution_Index");
-            option.valueTextComp = Stepper(option);
-            option.actionToLaunch.AddListener(manager.SetResolutionOnly);
-            manager.resolutionOption = option;
-            return option.mainValue;
-        }
+            => StepperRow<ResolutionOption>("Resolution Option", panel, "options_resolution", "saved_Resolution_Index", manager.SetResolutionOnly,
+                (option, text) =>
+                {
+                    option.valueTextComp = text;
+                    manager.resolutionOption = option;
+                });
 
         public static Selectable MaxFPS(Transform panel, OptionsManager manager)
-        {
-            MaxFPSOption option = Row<MaxFPSOption>("Max FPS Option", panel, "options_maxfps", "maxFramerate");
-            option.valueTextComp = Stepper(option);
-            option.actionToLaunch.AddListener(manager.SetMaxFramerate);
-            return option.mainValue;
-        }
+            => StepperRow<MaxFPSOption>("Max FPS Option", panel, "options_maxfps", "maxFramerate", manager.SetMaxFramerate, (option, text) => option.valueTextComp = text);
 
         /// <summary>The interface buttons row: the platform whose button prompts are shown (ControlOptions).</summary>
         public static Selectable PlatformInterface(Transform panel, OptionsManager manager)
-        {
-            ControlOptions option = Row<ControlOptions>("Interface Buttons Option", panel, "options_interface", "platform_interface");
-            option.valueTextComp = Stepper(option);
-            option.actionToLaunch.AddListener(manager.SetSandSavePlatformInterface);
-            return option.mainValue;
-        }
+            => StepperRow<ControlOptions>("Interface Buttons Option", panel, "options_interface", "platform_interface", manager.SetSandSavePlatformInterface,
+                (option, text) => option.valueTextComp = text);
 
         /// <summary>A check box: submit or left/right flips it; the "Check" image shows the value.</summary>
         public static Selectable Bool(string name, Transform panel, string labelKey, string dictionaryKey, UnityEngine.Events.UnityAction<object> action)
