@@ -1152,7 +1152,7 @@ public class PlayerManager : MonoBehaviour {
         float turnSpeed = states.isGrounded ? Mathf.Lerp(lastWalkingForwardLerpSpeed, lastRunningForwardLerpSpeed, sprintBlend) : lastGroundedForwardLerpSpeed;
         float momentum = states.isGrounded ? Mathf.Lerp(walkMomentum, sprintMomentum, sprintBlend) : airMomentum;
         Vector3 direction = IsMoving() ? Vector3.Lerp(lastRunningForward, movement.normalized, turnSpeed * cappedDeltaTime) : lastRunningForward;
-        lastRunningForward = Vector3.ProjectOnPlane(direction, movementNormal).normalized;
+        lastRunningForward = Vector3.ProjectOnPlane(direction, movementNormal);
         dampedInputMagnitude = IsMoving() ? movement.magnitude * (states.isGrounded ? 1f : airSpeed) : Mathf.MoveTowards(dampedInputMagnitude, 0f, cappedDeltaTime / momentum);
         relativeMovementProjected = lastRunningForward * dampedInputMagnitude;
 
@@ -1181,6 +1181,9 @@ public class PlayerManager : MonoBehaviour {
             DoJump();
         }
         jump = false;
+        // A cancelled jump input (a pause closing) ends the hold, as letting go does, and lets the next jump in.
+        jumpHold &= !cancelJumpInput;
+        cancelJumpInput = false;
         // Letting go of the jump button ends the rise.
         if (states.isJumping && !jumpHold && verticalSpeed > 0f)
         {
