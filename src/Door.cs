@@ -18,7 +18,7 @@ public class Door : MonoBehaviour
         // door teleports whatever entered.
         if(this.name == "DoorTop")
         {
-            man.levelsManager.EndSceneTrigger(nextLevel, fadeType, false, -1, 1f);
+            man.levelsManager.EndSceneTrigger(nextLevel, fadeType, false, man.levelsManager.GetActiveSceneIndex(), 1f);
         }
         else
         {

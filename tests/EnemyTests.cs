@@ -57,7 +57,11 @@ public class EnemyTests : LevelBoot
         bool Patrol(NavMeshAgent agent) => Mathf.Abs(agent.destination.z) == 10f && (agent.destination.x == 0f || agent.destination.x == -10f);
         Assert.True(Patrol(chaser) && Patrol(fish) && fish.destination.y == -0.3f);
 
-        RunUntil(() => chaser.destination == man.player.transform.position && fish.destination == man.player.transform.position, 10);
+        // The fish patrols in its pool.
+        Bounds pool = GameObject.Find("Water").GetComponent<Collider>().bounds;
+        bool InPool() => Mathf.Abs(fish.transform.position.x - pool.center.x) <= pool.extents.x && Mathf.Abs(fish.transform.position.z - pool.center.z) <= pool.extents.z;
+        RunUntil(() => !InPool() || chaser.destination == man.player.transform.position && fish.destination == man.player.transform.position, 10);
+        Assert.True(InPool());
         InputDevices.SetKey(KeyCode.Space, true);
         RunUntil(() => Patrol(chaser) && Patrol(fish), 2);
         InputDevices.SetKey(KeyCode.Space, false);
@@ -73,17 +77,18 @@ public class EnemyTests : LevelBoot
             Assert.InRange(fall.startDelay, 0.2f, 1.5f);
         }
 
-        HoldUntil(KeyCode.D, () => man.player.transform.position.x >= 6f);
-        InputDevices.SetKey(KeyCode.W, true);
+        // The player starts at the pool's edge.
+        HoldUntil(KeyCode.D, () => !man.playerManager.States.isInWater);
+        InputDevices.SetKey(KeyCode.A, true);
         RunUntil(() => man.playerManager.States.isInWater, 5);
         EngineLoop.Run(10);
         ParticleSystem splash = man.player.GetComponentsInChildren<ParticleSystem>().Single(p => p.name.StartsWith("Water Splash Player"));
         Assert.True(splash.emission.enabled);
-        InputDevices.SetKey(KeyCode.W, false);
+        InputDevices.SetKey(KeyCode.A, false);
         RunUntil(() => !splash.emission.enabled, 3);
         Assert.True(man.playerManager.States.isInWater);
 
-        HoldUntil(KeyCode.S, () => !man.playerManager.States.isInWater);
+        HoldUntil(KeyCode.D, () => !man.playerManager.States.isInWater);
         Assert.False(splash.emission.enabled);
     }
 

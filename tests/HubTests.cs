@@ -38,4 +38,16 @@ public class HubTests : LevelBoot
         Assert.True(man.gameDataManager.gameData.openOverworldRoads[(int)LevelsManager.SceneNames.Level02ShapesOfAMemory]);
         Assert.True(GameObject.Find("Branch Blocker 2").activeSelf);
     }
+
+    [Fact]
+    public void WalkingRoundAClosedBlockerDoesNotReachItsPortal()
+    {
+        PlayLevel(LevelsManager.SceneNames.Level00TheEndlessTree);
+        HoldUntil(KeyCode.A, () => man.player.transform.position.x <= -5.8f);
+        HoldUntil(KeyCode.W, () => man.player.transform.position.z >= 4f);
+        Hold(KeyCode.D, 60);
+        EngineLoop.Run(60);
+        Assert.False(man.playerManager.States.isEnteringPortal);
+        Assert.Equal((int)LevelsManager.SceneNames.Level00TheEndlessTree, Scene);
+    }
 }

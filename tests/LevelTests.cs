@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -177,6 +178,7 @@ public class LevelTests : LevelBoot
         HoldUntil(KeyCode.A, () => LevelsManager.loadingScene);
         InputDevices.SetKey(KeyCode.S, false);
         RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.Level00TheEndlessTree, 60);
+        Assert.DoesNotContain("/Level_01_Birth.bank", FMODUnity.RuntimeManager.LoadedBanks);
     }
 
     [Fact]
@@ -192,5 +194,72 @@ public class LevelTests : LevelBoot
         RunUntil(() => man.playerManager.States.isGrounded, 5);
         EngineLoop.Run(5);
         Assert.Contains("event:/player/landingGround", Played());
+    }
+
+    [Fact]
+    public void HoldingTheOppositeKeyTurnsThePlayerRoundAtOnce()
+    {
+        Play();
+        InputDevices.SetKey(KeyCode.W, true);
+        EngineLoop.Run(60);
+        InputDevices.SetKey(KeyCode.W, false);
+        InputDevices.SetKey(KeyCode.S, true);
+        EngineLoop.Run(6);
+        float z = man.player.transform.position.z;
+        EngineLoop.Run(3);
+        Assert.True(man.player.transform.position.z < z);
+    }
+
+    /// <summary>How high the player rises on a held jump from standing.</summary>
+    private static float JumpHeight()
+    {
+        float ground = man.player.transform.position.y, top = ground;
+        InputDevices.SetKey(KeyCode.Space, true);
+        for (int i = 0; i < 40; i++)
+        {
+            EngineLoop.Run(1);
+            top = Mathf.Max(top, man.player.transform.position.y);
+        }
+        InputDevices.SetKey(KeyCode.Space, false);
+        RunUntil(() => man.playerManager.States.isGrounded, 5);
+        EngineLoop.Run(30);
+        return top - ground;
+    }
+
+    [Fact]
+    public void AfterPauseAndContinueThePlayerJumpsAsHighAsBefore()
+    {
+        Play();
+        float before = JumpHeight();
+        Key(KeyCode.Escape);
+        Key(KeyCode.Return);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(before, JumpHeight(), 1);
+    }
+
+    [Fact]
+    public void AFallFromTheLedgeLandsAliveWithTheHighFallsLanding()
+    {
+        Play();
+        HoldUntil(KeyCode.S, () => man.player.transform.position.z <= -8f);
+        HoldUntil(KeyCode.A, () => man.player.transform.position.x <= -28.5f);
+        HoldUntil(KeyCode.S, () => man.player.transform.position.z <= -10.5f);
+        InputDevices.SetKey(KeyCode.D, true);
+        RunUntil(() => man.player.transform.position.x >= -4f, 10);
+        Assert.True(man.player.transform.position.y > 15f && man.playerManager.States.isGrounded);
+
+        RunUntil(() => man.playerManager.States.isFallingHigh, 5);
+        InputDevices.SetKey(KeyCode.D, false);
+        RunUntil(() => man.playerManager.States.isGrounded, 5);
+        EngineLoop.Run(5);
+        Assert.False(man.playerManager.States.isDead);
+        Assert.Equal(0f, man.player.transform.position.y, 2);
+        FMOD.Studio.EventInstance fall = FMODUnity.RuntimeManager.CreatedInstances[Played().ToList().IndexOf("event:/player/fallToVoid")];
+        fall.getParameter("Falls", out FMOD.Studio.ParameterInstance falls);
+        falls.getValue(out float value);
+        Assert.Equal(1f, value);
+        Assert.Contains("event:/player/landingGround", Played());
+        Assert.True(man.playerManager.States.isFallingHigh);
+        RunUntil(() => !man.playerManager.States.isFallingHigh, 1);
     }
 }

@@ -5,9 +5,9 @@ using UnityEngine.AI;
 namespace Host
 {
     /// <summary>
-    /// Scene 8's enemies and water, right of the start and far ahead: the enemy (EnemyManager) patrolling its "Enemy Patrol
-    /// Points", the spider (SpiderManager), the chaser (EnemyMovement), and a pool that splashes under the wading player, with
-    /// its fish and the splashes of its falls.
+    /// Scene 8's enemies right of the start and ahead, and its water left of it: the enemy (EnemyManager) patrolling its "Enemy
+    /// Patrol Points", the spider (SpiderManager), the chaser (EnemyMovement), and a pool that splashes under the wading player,
+    /// with its fish and the splashes of its falls.
     /// </summary>
     internal static class LevelEnemies
     {
@@ -58,13 +58,13 @@ namespace Host
         }
 
         /// <summary>
-        /// Far ahead right (x 4 to 10, z 14 to 20): still water whose trigger splashes under the wading player
-        /// (WaterPlayerSplashes, with its splash prefab), its fish (FishManager) and, at its far side, the splashes of its falls
-        /// (WaterSplashes, a particle system a splash).
+        /// On the fish's square left of the start (x -10 to 0, z -10 to 10, the corners FishManager patrols): still water whose
+        /// trigger splashes under the wading player (WaterPlayerSplashes, with its splash prefab), its fish (FishManager) and,
+        /// at its far side, the splashes of its falls (WaterSplashes, a particle system a splash).
         /// </summary>
         private static void Water()
         {
-            GameObject water = LevelRig.Trigger("Water", null, new Vector3(7f, 0.25f, 17f), new Vector3(6f, 0.5f, 6f));
+            GameObject water = LevelRig.Trigger("Water", null, new Vector3(-5f, 0.25f, 0f), new Vector3(11f, 0.5f, 21f));
             Kit.Add<MeshRenderer>(water).sharedMaterial = LevelRig.Material("Water");
             WaterPlayerSplashes splashes = Kit.Add<WaterPlayerSplashes>(water);
             splashes.waterSplashPlayer = Kit.Add<ParticleSystem>("Water Splash Player", water.transform).gameObject;
@@ -72,10 +72,10 @@ namespace Host
             splashes.positionOffset = new Vector3(0f, 0.25f, 0f);
             splashes.rotationOffset = new Vector3(-90f, 0f, 0f);
 
-            Kit.Add<FishManager>(Agent("Fish", new Vector3(7f, -0.3f, 17f)));
+            Kit.Add<FishManager>(Agent("Fish", new Vector3(-10f, -0.3f, -10f)));
 
             GameObject falls = Kit.Go("Water Splashes");
-            falls.transform.position = new Vector3(7f, 0f, 20f);
+            falls.transform.position = new Vector3(-5f, 0f, 10f);
             for (int i = 0; i < 3; i++)
             {
                 Kit.Add<ParticleSystem>("Splash " + i, falls.transform).transform.localPosition = new Vector3(2f * i - 2f, 0f, 0f);

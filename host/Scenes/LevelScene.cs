@@ -38,7 +38,7 @@ namespace Host
         private static readonly Dictionary<SceneNames, Spec> Specs = new Dictionary<SceneNames, Spec>
         {
             [SceneNames.Level01Birth] = Level(1, (Action<SceneMiniSetup, Cutscene[]>)LevelHazards.PoisonWater + LevelCamera.Build
-                + LevelAudio.Build + LevelPrompts.Build, new Vector3(0f, 0f, 2f)),
+                + LevelAudio.Build + LevelPrompts.Build + Ledge, new Vector3(0f, 0f, 2f)),
             [SceneNames.Level00TheEndlessTree] = new Spec
             {
                 Story = new[] { "Overworld Intro Cutscene", "Branch Cutscene 1", "Branch Cutscene 2", "Branch Cutscene 3" },
@@ -160,10 +160,32 @@ namespace Host
         }
 
         /// <summary>
+        /// Scene 3, behind the start on the left (z -12 to -9): a ramp rising at 35 degrees from x = -29 to a ledge 16 above the
+        /// floor (x -6 to -2); walking on off the ledge falls onto the floor, a high fall that lands.
+        /// </summary>
+        private static void Ledge(SceneMiniSetup setup, Cutscene[] story)
+        {
+            const float height = 16f, angle = 35f, edge = -6f, z = -10.5f, width = 3f;
+            BoxCollider ledge = Kit.Add<BoxCollider>("Ledge", null);
+            ledge.transform.position = new Vector3(edge + 2f, height / 2f, z);
+            ledge.size = new Vector3(4f, height, width);
+            ledge.gameObject.AddComponent<MeshRenderer>().sharedMaterial = LevelRig.Material("Floor");
+
+            // The ramp's top face runs from the floor up to the ledge's edge; its foot goes on under the floor.
+            float length = height / Mathf.Sin(angle * Mathf.Deg2Rad) + 1f;
+            Quaternion tilt = Quaternion.Euler(0f, 0f, angle);
+            BoxCollider ramp = Kit.Add<BoxCollider>("Ramp", ledge.transform);
+            ramp.transform.rotation = tilt;
+            ramp.transform.position = new Vector3(edge, height, z) + tilt * new Vector3(-length / 2f, -0.25f, 0f);
+            ramp.size = new Vector3(length, 0.5f, width);
+            ramp.gameObject.AddComponent<MeshRenderer>().sharedMaterial = LevelRig.Material("Floor");
+        }
+
+        /// <summary>
         /// Scene 4: a portal (level end, entered through its portal animation) a branch level in a row ahead (z = 4), a
-        /// spawn point before each (z = 2) after the start one, blockers on the roads that open after levels 02 to 04 (each
-        /// branch cutscene takes its blocker away), the cave door, the music emitter with the ambience that follows the
-        /// player's height, and TheEndlessTreeManager.
+        /// spawn point before each (z = 2) after the start one, a blocker round each portal of the roads that open after
+        /// levels 02 to 04 (each branch cutscene takes its blocker away), the cave door, the music emitter with the ambience
+        /// that follows the player's height, and TheEndlessTreeManager.
         /// </summary>
         private static void Overworld(SceneMiniSetup setup, Cutscene[] story)
         {
@@ -191,8 +213,9 @@ namespace Host
             for (int i = 0; i < branches.Length; i++)
             {
                 BoxCollider blocker = Kit.Add<BoxCollider>("Branch Blocker " + (i + 1), null);
-                blocker.transform.position = new Vector3(x[i + 1], 1.5f, 3f);
-                blocker.size = new Vector3(2f, 3f, 0.5f);
+                // The blocker closes its portal on every side and above it (the player jumps onto it, not into the portal).
+                blocker.transform.position = new Vector3(x[i + 1], 2f, 4f);
+                blocker.size = new Vector3(2f, 4f, 2f);
                 branches[i] = new LevelBranches { branchGO = blocker.gameObject, unlocksAfterLevel = SceneNames.Level02ShapesOfAMemory + i, cutscene = story[i + 1] };
                 // The branch's cutscene takes its blocker away.
                 LevelRig.ClipAtEnd<Slate.ActionClips.SetActive>(story[i + 1], blocker.gameObject).active = false;
