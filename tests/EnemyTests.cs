@@ -59,7 +59,7 @@ public class EnemyTests : LevelBoot
 
         // The fish patrols in its pool.
         Bounds pool = GameObject.Find("Water").GetComponent<Collider>().bounds;
-        bool InPool() => Mathf.Abs(fish.transform.position.x - pool.center.x) <= pool.extents.x && Mathf.Abs(fish.transform.position.z - pool.center.z) <= pool.extents.z;
+        bool InPool() => pool.Contains(new Vector3(fish.transform.position.x, pool.center.y, fish.transform.position.z));
         RunUntil(() => !InPool() || chaser.destination == man.player.transform.position && fish.destination == man.player.transform.position, 10);
         Assert.True(InPool());
         InputDevices.SetKey(KeyCode.Space, true);
