@@ -3,7 +3,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The menus around the levels: the hub's levels panel in the pause menu, and the main menu left idle.</summary>
+/// <summary>The menus around the levels: the hub's levels panel in the pause menu, the main menu left idle, and the main
+/// menu's levels manager.</summary>
 [Collection("Engine")]
 public class MenuTests : LevelBoot
 {
@@ -39,5 +40,14 @@ public class MenuTests : LevelBoot
         EngineLoop.Run(300);
         Assert.Equal(2, SceneManager.sceneCount);
         Assert.Single(Object.FindObjectsOfType<MainMenuManager>());
+    }
+
+    [Fact]
+    public void TheMainMenusLevelsManagerFadesItsFaderOutAndItsAudioIn()
+    {
+        RunToMainMenu();
+        MainMenuLevelsManager levels = Object.FindObjectOfType<MainMenuLevelsManager>();
+        Assert.Equal(2, levels.loadedLevelIndex);
+        RunUntil(() => levels.fader.color.a == 0f && levels.sceneAudio.volume == 1f, 10);
     }
 }

@@ -35,9 +35,10 @@ namespace Host
         }
 
         /// <summary>
-        /// The camera gliding in to the menu (MainMenuCamera); "Managers" with MainMenuLevelsManager, the older scene
-        /// loader, kept switched off (it fades in from a scene setup, which the menu has not) as the holder of the menu's
-        /// scene index; "Main Menu Animation": the background cubes turning (MainMenuAnimation) and its light (MainMenuAnimationAlt).
+        /// The camera gliding in to the menu (MainMenuCamera); "Managers" with the scene setup (its camera the menu camera,
+        /// its fade colour clear) and MainMenuLevelsManager, the older scene loader, which fades its "Menu Fader" out to the
+        /// setup's colour and its audio source in; "Main Menu Animation": the background cubes turning (MainMenuAnimation)
+        /// while the menu is the scene loaded last, and its light (MainMenuAnimationAlt).
         /// </summary>
         private static void MenuCamera()
         {
@@ -46,9 +47,13 @@ namespace Host
             glide.endPosition = new Vector3(0f, 1f, -10f);
             glide.speed = 0.5f;
 
-            MainMenuLevelsManager levels = Kit.Add<MainMenuLevelsManager>("Managers");
-            levels.loadedLevelIndex = 2;
-            levels.enabled = false;
+            SceneMiniSetup setup = Kit.Add<SceneMiniSetup>("Managers");
+            setup.storyCutscenes = new Slate.Cutscene[0];
+            setup.cam = glide.gameObject;
+            setup.fadeColor = Color.clear;
+            MainMenuLevelsManager levels = Kit.Add<MainMenuLevelsManager>(setup.gameObject);
+            levels.fader = Kit.Add<Image>("Menu Fader", Kit.Add<Canvas>("Menu Fader Canvas").transform);
+            levels.sceneAudio = Kit.Add<AudioSource>(setup.gameObject);
 
             GameObject animation = Kit.Go("Main Menu Animation");
             MainMenuAnimation cubes = Kit.Add<MainMenuAnimation>(animation);
