@@ -29,10 +29,10 @@ namespace Host
         }
 
         /// <summary>
-        /// Straight ahead (x -3 to 3): "Camera Volume Alt" (z 13 to 17: set 1 standing on the floor, set 2 on a left wall)
-        /// with "Camera FOV Volume" (field of view 30); "Camera Volume Global" (z 18 to 23: set 0 on the floor) with "Colorful
-        /// Fog Volume" (a near, darker fog, gone on leaving); "Camera Transition Alt" (z 24 to 29: along z, transition 1 on the
-        /// floor, 2 on a left wall).
+        /// Straight ahead (x -3 to 3): "Camera Volume Alt" (z 13 to 17: set 1 standing on the floor, set 2 on a left wall,
+        /// set 0 again on leaving) with "Camera FOV Volume" (field of view 30); "Camera Volume Global" (z 18 to 23: set 0 on
+        /// the floor) with "Colorful Fog Volume" (a near, darker fog, gone on leaving); "Camera Transition Alt" (z 24 to 29:
+        /// along z, transition 1 on the floor, 2 on a left wall).
         /// </summary>
         private static void Ahead(ColorfulFog fog)
         {
@@ -42,6 +42,7 @@ namespace Host
             alt.firstCameraVolume = 1;
             alt.secondGravity = EtherbornUtils.Direction.X_Negative;
             alt.secondCameraVolume = 2;
+            alt.returnToSetZeroOnExit = true;
             Kit.Add<CameraFOVVolume>(LevelRig.Trigger("Camera FOV Volume", null, new Vector3(0f, 2f, 15f), size)).FOV = 30f;
 
             size = new Vector3(6f, 4f, 5f);
@@ -84,9 +85,9 @@ namespace Host
 
         /// <summary>
         /// Right: a floating "Transparent Block" (x 8 to 12, y 3 to 4, z 15) that clear sight fades while it hides the player
-        /// (CameraTransparentObject); "Camera Limit", a wall high over the floor (x 17 to 23, y 2.5 to 9.5, z 13) that keeps
-        /// the camera in front of it while it stands between the camera and the player; "Billboard" (10, 2, 25) facing the
-        /// camera.
+        /// (CameraTransparentObject); "Camera Limit", a block high over the floor (x 17 to 23, y 2.5 to 9.5, z 10 to 16) that
+        /// keeps the camera 2 in front of its middle (z 15) while it stands between the camera and the player, deep enough
+        /// to hold the camera there; "Billboard" (10, 2, 25) facing the camera.
         /// </summary>
         private static void Right()
         {
@@ -101,7 +102,7 @@ namespace Host
             wall.gameObject.layer = CameraLimitLayer;
             wall.gameObject.tag = "Camera Limit";
             wall.transform.position = new Vector3(20f, 6f, 13f);
-            wall.size = new Vector3(6f, 7f, 0.5f);
+            wall.size = new Vector3(6f, 7f, 6f);
             CameraLimit limit = Kit.Add<CameraLimit>(wall.gameObject);
             limit.limitedAxis = EtherbornUtils.Direction.Z_Negative;
 

@@ -7,12 +7,17 @@ namespace Host
     /// <summary>What kills the player in the levels: Danger volumes, which drain the player's health while it is inside.</summary>
     internal static class LevelHazards
     {
-        /// <summary>Scene 3: a pool of poison water right of the path at the checkpoint (x 2 to 8, z 0 to 4); half a second in it kills.</summary>
+        /// <summary>
+        /// Scene 3: a pool of poison water right of the path at the checkpoint (x 2 to 8, z 0 to 4); half a second in it
+        /// kills, the camera shaking meanwhile.
+        /// </summary>
         public static void PoisonWater(SceneMiniSetup setup, Cutscene[] story)
         {
             GameObject water = LevelRig.Trigger("Poison Water", null, new Vector3(5f, 0.25f, 2f), new Vector3(6f, 0.5f, 4f));
             Kit.Add<MeshRenderer>(water).sharedMaterial = LevelRig.Material("Poison Water");
-            Kit.Add<Danger>(water).damage = 20f;
+            Danger danger = Kit.Add<Danger>(water);
+            danger.damage = 20f;
+            danger.shakeType = Danger.DamageShake.duration;
         }
 
         /// <summary>
