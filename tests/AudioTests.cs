@@ -6,7 +6,7 @@ using Xunit;
 using static LevelsManager;
 
 /// <summary>Sound and cutscenes: each scene's music and bank, skipping the closing cutscenes, a cutscene's seen flag in the
-/// game plus, and a cutscene's voice in the voice language.</summary>
+/// game plus, a cutscene's voice in the voice language, and the older skip of a memory cutscene.</summary>
 [Collection("Engine")]
 public class AudioTests : LevelBoot
 {
@@ -99,5 +99,21 @@ public class AudioTests : LevelBoot
         man.optionsManager.SetAndSaveSavedLanguageVoice(LocalizationManager.VoiceLanguage.Catalan);
         Assert.False(spanish.isValid());
         Playing("event:/Voice/Catalan/cat_story01Birth01");
+    }
+
+    [Fact]
+    public void HoldingJumpASecondSkipsTheMemoryCutsceneThatTheCutsceneManagerDoesNotSkip()
+    {
+        Play();
+        HoldUntil(KeyCode.W, () => man.player.transform.position.z >= 5f);
+        HoldUntil(KeyCode.D, () => man.player.transform.position.x >= 27f);
+        HoldUntil(KeyCode.S, () => man.cutsceneManager.GetPlayingCutscene() != null);
+        Slate.Cutscene memory = man.cutsceneManager.GetPlayingCutscene();
+        Assert.Equal("Birth Memory Cutscene", memory.name);
+
+        InputDevices.SetKey(KeyCode.Space, true);
+        EngineLoop.Run(70);
+        Assert.False(memory.isActive);
+        Assert.False(man.playerManager.States.isInCutscene);
     }
 }

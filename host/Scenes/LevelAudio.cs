@@ -4,6 +4,7 @@ using Slate;
 using Slate.ActionClips;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.UI;
 using static FMODEventsManager;
 
 namespace Host
@@ -85,7 +86,8 @@ namespace Host
         /// <summary>
         /// "Walk To Lake" (x 14.5 to 15.5, z -10 to -8) takes the player into cutscene mode and walks it on to "Lake Trigger"
         /// (x 18), whose children turn on: a light, the mist and "Lake Cutscene Starter" (child 2: story cutscene 2), which
-        /// plays the lake cutscene, an exhale, at whose end the walk's zone goes off and the player is let go.
+        /// plays the lake cutscene, an exhale, at whose end the walk's zone goes off and the player is let go (by the starter's
+        /// onFinish too, for a player that came to the trigger another way).
         /// </summary>
         private static void LakeCutscene(Cutscene lake)
         {
@@ -104,17 +106,28 @@ namespace Host
             PlayCutsceneOnStartEdited starter = Kit.Add<PlayCutsceneOnStartEdited>(Kit.Go("Lake Cutscene Starter", trigger.transform, false));
             starter.cutscene = lake;
             starter.onFinish = new UnityEvent();
+            starter.onFinish.AddListener(() => man.playerManager.SetIsInCutscene(false, true));
 
             lake.directorGroup.AddTrack<DirectorAudioTrack>().AddAction<AMFMODPlayAudio>(0.2f).sfxEvent = SFXEvent.BirthPlayerExhale;
             LevelRig.ClipAtEnd<SetActive>(lake, walkZone).active = false;
         }
 
-        /// <summary>"Memory Trigger" (x 26 to 28, z 0 to 2) plays the middle-story memory cutscene, the bridge's one-shot.</summary>
+        /// <summary>
+        /// "Memory Trigger" (x 26 to 28, z 0 to 2) plays the middle-story memory cutscene, the bridge's one-shot, which Jump
+        /// held for a second skips (SkipCutscene, with its own "Memory Skip Panel": a fill circle whose first child is its
+        /// text).
+        /// </summary>
         private static PlayCutsceneOnTrigger MemoryCutscene()
         {
             Cutscene memory = Kit.Add<Cutscene>("Birth Memory Cutscene", Kit.Go("Middle Story Cutscenes").transform);
             memory.length = 2f;
+            SkipCutscene skip = Kit.Add<SkipCutscene>(memory.gameObject);
+            skip.skipType = SkipCutscene.SkipType.longPress;
+            skip.skipPanel = Kit.Add<Image>("Memory Skip Panel", Kit.Add<Canvas>("Memory Skip Canvas").transform).gameObject;
+            Kit.Label("Skip Text", skip.skipPanel.transform);
             memory.directorGroup.AddTrack<DirectorActionTrack>().AddAction<FMODPlayOneShotEvent>(0.5f).audioEvent = man.fmodEventsManager.birth.bridge;
+            // Its object waits switched off until CutsceneManager plays it, so that its skip listens from then on.
+            memory.gameObject.SetActive(false);
             GameObject trigger = LevelRig.Trigger("Memory Trigger", null, new Vector3(27f, 1.5f, 1f), new Vector3(2f, 3f, 2f));
             PlayCutsceneOnTrigger onTrigger = Kit.Add<PlayCutsceneOnTrigger>(trigger);
             onTrigger.cutscene = memory;

@@ -1,6 +1,8 @@
+using FMODUnity;
 using Slate;
 using UnityEngine;
 using UnityEngine.UI;
+using static FMODEventsManager;
 
 namespace Host
 {
@@ -8,7 +10,8 @@ namespace Host
     /// Scene 4's scenery, ahead of the portals (z 8 to 30, x -28 to 28), reached past them by x = 2 and a cross way at
     /// z = 18. Before the way (z 9 to 15, x = -24, -16, -8, 8, 16, 24) and beyond it (z 21 to 27, x = -24 to 24 by 8)
     /// stand the pieces that answer the player, each its trigger volume (6 wide, 4 high, 6 deep) with its cubes on the far
-    /// side from the way; along the back (z about 29.5) and overhead the pieces that only move or scroll.
+    /// side from the way; along the back (z about 29.5) and overhead the pieces that only move or scroll. Right of the start,
+    /// a lookout to climb above the height where the hub's music changes.
     /// </summary>
     internal static class LevelScenery
     {
@@ -23,7 +26,8 @@ namespace Host
             Panels();
             Pyramid();
             BackCubes();
-            BackSurfaces();
+            BackSurfaces(story[0]);
+            Lookout();
         }
 
         /// <summary>
@@ -222,19 +226,22 @@ namespace Host
 
         /// <summary>
         /// Along the back, surfaces whose materials change by themselves: two extruding stones (NormalExtrusion,
-        /// NormalExtrusionChangeMaterial; nothing triggers their animation here), two crossing planes (PlaneIntersection),
-        /// water (WaterWaves on a plane's four corners, WaterWavesShader) and scrolling textures (ScrollingTexture,
-        /// ScrollingTextureEnemy, ScrollingWaterfallTexture).
+        /// NormalExtrusionChangeMaterial) whose animation the hub's intro cutscene starts at its end, two crossing planes
+        /// (PlaneIntersection), water (WaterWaves on a plane's four corners, WaterWavesShader) and scrolling textures
+        /// (ScrollingTexture, ScrollingTextureEnemy, ScrollingWaterfallTexture).
         /// </summary>
-        private static void BackSurfaces()
+        private static void BackSurfaces(Cutscene intro)
         {
-            Kit.Add<NormalExtrusion>(Shape("Extruding Stone", new Vector3(4f, 1f, 29.5f))).endOffset = 1f;
+            GameObject extruding = Shape("Extruding Stone", new Vector3(4f, 1f, 29.5f));
+            Kit.Add<NormalExtrusion>(extruding).endOffset = 1f;
+            LevelRig.MessageAtEnd(intro, extruding, nameof(NormalExtrusion.TriggerAnimation));
             GameObject rebuilt = Shape("Rebuilt Stone", new Vector3(7f, 1f, 29.5f));
             NormalExtrusionChangeMaterial rebuild = Kit.Add<NormalExtrusionChangeMaterial>(rebuilt);
             rebuild.materialOne = rebuilt.GetComponent<Renderer>().sharedMaterial;
             rebuild.materialTwo = LevelRig.Material("Rebuilt Stone Explosion");
             rebuild.explosionCenter = Kit.Go("Explosion Center", rebuilt.transform).transform;
             rebuild.endOffset = 1f;
+            LevelRig.MessageAtEnd(intro, rebuilt, nameof(NormalExtrusionChangeMaterial.TriggerAnimation));
 
             PlaneIntersection planes = Kit.Add<PlaneIntersection>("Plane Intersection", null);
             planes.transform.position = new Vector3(11f, 2f, 29.5f);
@@ -261,6 +268,27 @@ namespace Host
             Kit.Add<ScrollingTexture>(Shape("Scrolling Stream", new Vector3(0f, 0.02f, 29.5f)));
             Kit.Add<ScrollingTextureEnemy>(Shape("Scrolling Shadow", new Vector3(0f, 4f, 29.9f)));
             Kit.Add<ScrollingWaterfallTexture>(Shape("Waterfall", new Vector3(26f, 3f, 29.9f)));
+        }
+
+        /// <summary>
+        /// "Lookout" right of the start (x 12 to 24, z -8 to -4): three solid steps along x whose tops are 4, 8 and 12 above
+        /// the floor, each a jump up from the one before. Above 10 the hub's music follows the player's height through its
+        /// first parameter (EndlessTreeAmbientVolumeController), "Height", declared for the hub's music events.
+        /// </summary>
+        private static void Lookout()
+        {
+            for (var music = MusicEvent.Level00TheEndlessTree01; music <= MusicEvent.Level00TheEndlessTree04; music++)
+            {
+                RuntimeManager.DeclareParameters(man.fmodEventsManager.GetFMODEventStringFromEnum(music), "Height");
+            }
+            Transform lookout = Kit.Go("Lookout").transform;
+            for (int i = 1; i <= 3; i++)
+            {
+                BoxCollider step = Kit.Add<BoxCollider>("Step " + i, lookout);
+                step.transform.position = new Vector3(10f + 4f * i, 2f * i, -6f);
+                step.size = new Vector3(4f, 4f * i, 4f);
+                Kit.Add<MeshRenderer>(step.gameObject).sharedMaterial = LevelRig.Material("Step");
+            }
         }
 
         /// <summary>A trigger volume (Room) standing on the floor at (x, z).</summary>
