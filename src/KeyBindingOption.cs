@@ -33,7 +33,7 @@ public class KeyBindingOption : GenericOption, ISelectHandler, IPointerEnterHand
     [SerializeField] private int actionId;
     public ControllerType myControllerType;
     /// <summary>
-    /// Set on a vertical axis entry so the matching horizontal axis of the same stick is remapped
+    /// Set on a horizontal axis entry so the matching vertical axis of the same stick is remapped
     /// with it.
     /// </summary>
     public KeyBindingOption complementaryAxis;	//	intended for splitted Joy-Con joysticks
@@ -383,7 +383,7 @@ public class KeyBindingOption : GenericOption, ISelectHandler, IPointerEnterHand
         // Joystick axis ids come in pairs, horizontal then vertical: 0/1 for one stick and 2/3 for
         // the other. Picking either axis of one stick gives this entry the higher id of that stick
         // and gives the opposite entry the higher id of the other stick. For example, picking
-        // element 2 gives leftID 3 and rightID 1, so the horizontal axes become 2 and 0.
+        // element 2 gives leftID 3 and rightID 1, so the vertical axes become 2 and 0.
         int leftID = -1;
         if (man.platformManager.GetControllerType().Equals( ControllerType.Joystick )) {
             int rightID = -1;
@@ -877,8 +877,6 @@ public class KeyBindingOption : GenericOption, ISelectHandler, IPointerEnterHand
         // more than once.
         Rewired.InputMapper.Default.InputMappedEvent -= this.OnInputMapped;
         Rewired.InputMapper.Default.InputMappedEvent += this.OnInputMapped;
-        Rewired.InputMapper.Default.StartedEvent -= this.StartedEvent;
-        Rewired.InputMapper.Default.StartedEvent += this.StartedEvent;
         Rewired.InputMapper.Default.CanceledEvent -= this.CanceledEvent;
         Rewired.InputMapper.Default.CanceledEvent += this.CanceledEvent;
     }

@@ -131,6 +131,7 @@ public class InputTests : LevelBoot
         Key(PadDown);
         Assert.Equal("Move Vertical Joy Value", Selected());
         Key(PadA);
+        Assert.False(GameObject.Find("Move Vertical Joy Value/Value Image").GetComponent<UnityEngine.UI.Image>().enabled);
         InputDevices.SetPadAxis(3, 1f);
         EngineLoop.Run(2);
         InputDevices.SetPadAxis(3, 0f);
@@ -142,20 +143,16 @@ public class InputTests : LevelBoot
     }
 
     [Fact]
-    public void ARebindThatTimesOutEndsAndTheMenuMovesAgain()
+    public void AListeningRowShowsNoValueUntilTheKeyThenTheNewBinding()
     {
         CustomControls(KeyCode.DownArrow, KeyCode.Return, KeyCode.E, KeyCode.RightArrow);
         Key(KeyCode.DownArrow);
-        Assert.Equal("Up Key Value", Selected());
-        InputMapper.Default.options.timeout = 1f;
         Key(KeyCode.Return);
+        UnityEngine.UI.Text value = GameObject.Find("Up Key Value").GetComponentInChildren<UnityEngine.UI.Text>();
         Assert.True(man.platformManager.listening);
-        Assert.Equal("W", GameObject.Find("Up Key Value").GetComponentInChildren<UnityEngine.UI.Text>().text);
-
-        EngineLoop.Run(60);
-        Assert.False(man.platformManager.listening);
-        Key(KeyCode.DownArrow);
-        Assert.Equal("Left Key Value", Selected());
+        Assert.Equal("", value.text);
+        Key(KeyCode.P);
+        Assert.Equal("P", value.text);
     }
 
     [Fact]

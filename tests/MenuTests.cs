@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The menus around the levels: the hub's levels panel in the pause menu, and the main menu left idle.</summary>
+/// <summary>The menus around the levels: the hub's levels panel in the pause menu, and the main menu left idle or in use.</summary>
 [Collection("Engine")]
 public class MenuTests : LevelBoot
 {
@@ -39,5 +39,14 @@ public class MenuTests : LevelBoot
         EngineLoop.Run(300);
         Assert.Equal(2, SceneManager.sceneCount);
         Assert.Single(Object.FindObjectsOfType<MainMenuManager>());
+    }
+
+    [Fact]
+    public void TheMenuKeysKeepTheMainMenuFromGoingIdle()
+    {
+        RunToMainMenu();
+        MainMenuManager menu = Object.FindObjectOfType<MainMenuManager>();
+        for (int i = 0; i < 27; i++) Key(i % 2 == 0 ? KeyCode.DownArrow : KeyCode.UpArrow, 90);
+        Assert.True(menu != null);
     }
 }

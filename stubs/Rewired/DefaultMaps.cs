@@ -47,6 +47,8 @@ namespace Rewired
             ("Menu", 80, "E", "11"),                                        // Menu TabRight: right shoulder
             ("Menu", 92, "RightArrow+ LeftArrow- D+ A-", "0 17+ 19-"),      // Menu Horizontal Fixed
             ("Menu", 89, "UpArrow+ DownArrow- W+ S-", "1 16+ 18-"),         // Menu Vertical Fixed
+            ("Menu", 87, "RightArrow+ LeftArrow- D+ A-", "17+ 19-"),        // Move Horizontal Fixed: the idle timer hears the menu keys
+            ("Menu", 88, "UpArrow+ DownArrow- W+ S-", "16+ 18-"),           // Move Vertical Fixed
             ("Debug Start", 95, "", "10"),                                  // Debug Start Left Shoulder
             ("Debug Start", 96, "", "8"),                                   // Debug Start Left Face Button
             ("Debug Start", 97, "", "9"),                                   // Debug Start Top Face Button

@@ -9,8 +9,7 @@ namespace Rewired
     /// <summary>Start(context) listens on the controller of context.controllerMap. From the next frame on, after the scripts'
     /// Updates, the first element that goes down (and that the options allow) replaces the element of
     /// context.actionElementMapToReplace, or is added to the map as a new binding; listening then ends and InputMappedEvent
-    /// is raised. Stop ends listening early and raises CanceledEvent, as does a listen that outlasts options.timeout (this
-    /// stand-in has no timed-out event of its own).</summary>
+    /// is raised. Stop ends listening early and raises CanceledEvent.</summary>
     public sealed class InputMapper
     {
         private static InputMapper defaultMapper;
@@ -18,7 +17,6 @@ namespace Rewired
         private Context context;
         private bool listening;
         private int startFrame;
-        private float startTime;
 
         private InputMapper() { }
 
@@ -48,7 +46,6 @@ namespace Rewired
             this.context = context;
             listening = true;
             startFrame = Time.frameCount;
-            startTime = Time.unscaledTime;
             modifierDownTimes.Clear();
             StartedEvent?.Invoke(new StartedEventData());
             return true;
@@ -84,11 +81,6 @@ namespace Rewired
         private void Poll()
         {
             if (!listening || Time.frameCount <= startFrame) return;
-            if (options.timeout > 0f && Time.unscaledTime - startTime >= options.timeout)
-            {
-                Stop();
-                return;
-            }
             Controller controller = context.controllerMap.controller;
             if (!ReInput.Connected.Contains(controller)) return;
             foreach (ControllerElementIdentifier e in controller.ElementIdentifiers)
@@ -134,8 +126,8 @@ namespace Rewired
             public ActionElementMap actionElementMapToReplace { get; set; }
         }
 
-        /// <summary>What may be bound. Mouse axes and conflict checks are kept as settings only (there is no mouse, and conflicts
-        /// are not looked for).</summary>
+        /// <summary>What may be bound. Mouse axes and conflict checks are kept as settings only (the game listens on the
+        /// keyboard and the pad only, and conflicts are not looked for).</summary>
         public sealed class Options
         {
             public bool allowAxes { get; set; } = true;
@@ -146,8 +138,6 @@ namespace Rewired
             public bool ignoreMouseXAxis { get; set; } = true;
             public bool ignoreMouseYAxis { get; set; } = true;
             public bool checkForConflicts { get; set; } = true;
-            /// <summary>Seconds a listen waits for an element before it ends; 0 (the stand-in's default) waits on.</summary>
-            public float timeout { get; set; }
         }
 
         public sealed class InputMappedEventData
