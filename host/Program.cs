@@ -121,10 +121,10 @@ namespace Host
 
         private static bool Number(string word, out float value) => float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 
-        /// <summary>The text the selected item shows, as the screen would.</summary>
+        /// <summary>The text the selected item shows, as the screen would: a row's value text, else its first text.</summary>
         private static string Label(GameObject selected)
         {
-            UnityEngine.UI.Text text = selected.GetComponentInChildren<UnityEngine.UI.Text>();
+            UnityEngine.UI.Text text = (selected.transform.Find("Value Text") ?? selected.transform).GetComponentInChildren<UnityEngine.UI.Text>();
             return text != null && text.text.Length > 0 ? " (" + text.text + ")" : "";
         }
 

@@ -20,6 +20,11 @@ namespace Host
 
             GameObject pause = Kit.Go("Pause Panel", canvas);
             OnSelectPointerClear resume = Button("Continue PauseButton", pause.transform, "pause_continue");
+            // Continue reads "Continue+" while Game+ is played (LocalizedTextGamePlus, in place of the button's LocalizedText).
+            Object.DestroyImmediate(resume.myTextComp.GetComponent<LocalizedText>());
+            LocalizedTextGamePlus resumeText = Kit.Add<LocalizedTextGamePlus>(resume.myTextComp.gameObject);
+            resumeText.key = "pause_continue";
+            resumeText.keyGameplus = "menu_continueplus";
             OnSelectPointerClear levels = Button("Levels PauseButton", pause.transform, "pause_levels");
             OnSelectPointerClear overworld = Button("Overworld PauseButton", pause.transform, "pause_overworld");
             OnSelectPointerClear options = Button("Options PauseButton", pause.transform, "pause_options");
@@ -65,9 +70,6 @@ namespace Host
 
             GameObject versionPanel = Kit.Go("Build Version Panel", canvas);
             Image versionBackground = Kit.Add<Image>("Build Version Background", versionPanel.transform);
-            ExpandForChildren expand = Kit.Add<ExpandForChildren>(versionBackground.gameObject);
-            expand.adaptX = true;
-            expand.marginX = 20f;
             menu.buildVersionText = Kit.Label("Build Version Text", versionBackground.transform);
 
             menu.optionsComp = OptionsWindow.Build(canvas, global);

@@ -30,6 +30,10 @@ namespace Host
             // Tabs above, panels below, the two buttons at the bottom: away from the dialogue's buttons, which may navigate by position.
             GoBackButton goBack = Menus.GoBack("Go Back Button", window.transform, "options_goback");
             goBack.transform.localPosition = new Vector3(-150f, -800f, 0f);
+            // Its background fits its label, with a margin, each time it is shown or selected.
+            ExpandForChildren fit = Kit.Add<ExpandForChildren>(goBack.gameObject);
+            fit.adaptX = true;
+            fit.marginX = 20f;
             // Reset asks through the dialogue, then resets the current category (MenuManager.ResetCurrentCategoryToDefaultValues).
             DialogueOption reset = Dialogue("Reset To Defaults Button", window.transform, "options_reset", "options_reset_message", 0,
                 menu.ResetCurrentCategoryToDefaultValues);
@@ -177,7 +181,9 @@ namespace Host
                 controls.actionJoy, controls.cameraJoy, controls.cameraVertJoy, controls.cameraHoriJoy };
             // Pad rows show the bound button's icon.
             foreach (KeyBindingOption row in padRows) Kit.Set(row, "valueImage", Kit.Add<Image>("Value Image", row.myselectable.transform));
-            Selectable[] joys = Values(padRows);
+            // The horizontal rows are filled through their vertical partner: the player neither selects nor rebinds them.
+            controls.horiJoy.myselectable.interactable = controls.cameraHoriJoy.myselectable.interactable = false;
+            Selectable[] joys = Values(controls.vertJoy, controls.runJoy, controls.jumpJoy, controls.actionJoy, controls.cameraJoy, controls.cameraVertJoy);
             Chain(schemeValue, goBack, joys);
             controls.joystickOnDown = joys[0];
             controls.joystickOnUp = joys[joys.Length - 1];
