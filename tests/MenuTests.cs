@@ -3,8 +3,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The menus around the levels: the hub's levels panel in the pause menu, the main menu left idle, and the main
-/// menu's levels manager.</summary>
+/// <summary>The menus around the levels: the hub's levels panel in the pause menu, the main menu left idle or in use, and
+/// the main menu's levels manager.</summary>
 [Collection("Engine")]
 public class MenuTests : LevelBoot
 {
@@ -49,5 +49,14 @@ public class MenuTests : LevelBoot
         MainMenuLevelsManager levels = Object.FindObjectOfType<MainMenuLevelsManager>();
         Assert.Equal(2, levels.loadedLevelIndex);
         RunUntil(() => levels.fader.color.a == 0f && levels.sceneAudio.volume == 1f, 10);
+    }
+
+    [Fact]
+    public void TheMenuKeysKeepTheMainMenuFromGoingIdle()
+    {
+        RunToMainMenu();
+        MainMenuManager menu = Object.FindObjectOfType<MainMenuManager>();
+        for (int i = 0; i < 27; i++) Key(i % 2 == 0 ? KeyCode.DownArrow : KeyCode.UpArrow, 90);
+        Assert.True(menu != null);
     }
 }
