@@ -32,7 +32,6 @@ namespace Rewired
         public Options options { get; } = new Options();
 
         public event Action<InputMappedEventData> InputMappedEvent;
-        public event Action<StartedEventData> StartedEvent;
         public event Action<CanceledEventData> CanceledEvent;
 
         internal static void ResetDefault() => defaultMapper = new InputMapper();
@@ -47,7 +46,6 @@ namespace Rewired
             listening = true;
             startFrame = Time.frameCount;
             modifierDownTimes.Clear();
-            StartedEvent?.Invoke(new StartedEventData());
             return true;
         }
 
@@ -63,7 +61,6 @@ namespace Rewired
         {
             listening = false;
             InputMappedEvent = null;
-            StartedEvent = null;
             CanceledEvent = null;
         }
 
@@ -71,7 +68,6 @@ namespace Rewired
         public void RemoveEventListeners(object owner)
         {
             InputMappedEvent = Without(InputMappedEvent, owner);
-            StartedEvent = Without(StartedEvent, owner);
             CanceledEvent = Without(CanceledEvent, owner);
         }
 
