@@ -64,14 +64,16 @@ namespace Host
             };
             Start();
 
-            GameObject shown = null;
+            string shown = null;
             var clock = Stopwatch.StartNew();
             for (long frame = 1; !EngineLoop.QuitRequested; frame++)
             {
                 EngineLoop.Frame();
                 GameObject selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
-                if (selected != shown && selected != null) Console.WriteLine("Selected: " + selected.name + Label(selected));
-                shown = selected;
+                // Printed again when the selection, or its label or value text, changes.
+                string line = selected != null ? "Selected: " + selected.name + Label(selected) : null;
+                if (line != shown && line != null) Console.WriteLine(line);
+                shown = line;
                 long wait = (long)(frame * 1000 / 60.0) - clock.ElapsedMilliseconds;
                 if (wait > 0) Thread.Sleep((int)wait);
             }

@@ -877,8 +877,6 @@ public class KeyBindingOption : GenericOption, ISelectHandler, IPointerEnterHand
         // more than once.
         Rewired.InputMapper.Default.InputMappedEvent -= this.OnInputMapped;
         Rewired.InputMapper.Default.InputMappedEvent += this.OnInputMapped;
-        Rewired.InputMapper.Default.CanceledEvent -= this.CanceledEvent;
-        Rewired.InputMapper.Default.CanceledEvent += this.CanceledEvent;
     }
 
 

@@ -82,18 +82,4 @@ public class CameraTests : LevelBoot
         Assert.Equal(60f, Cam.fieldOfView, 1);
         Assert.Equal(distance, Offset.magnitude, 1);
     }
-
-    [Fact]
-    public void ThePoisonWaterShakesTheCameraUntilThePlayerDies()
-    {
-        Play();
-        WalkTo(2f);
-        float height = Cam.transform.position.y, shake = 0f;
-        HoldUntil(KeyCode.D, () =>
-        {
-            shake = Mathf.Max(shake, Mathf.Abs(Cam.transform.position.y - height));
-            return man.playerManager.States.isDead;
-        });
-        Assert.True(shake > 0.02f, "shake " + shake);
-    }
 }

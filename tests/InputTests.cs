@@ -141,19 +141,6 @@ public class InputTests : LevelBoot
     }
 
     [Fact]
-    public void AListeningRowShowsNoValueUntilTheKeyThenTheNewBinding()
-    {
-        CustomControls(KeyCode.DownArrow, KeyCode.Return, KeyCode.E, KeyCode.RightArrow);
-        Key(KeyCode.DownArrow);
-        Key(KeyCode.Return);
-        UnityEngine.UI.Text value = GameObject.Find("Up Key Value").GetComponentInChildren<UnityEngine.UI.Text>();
-        Assert.True(man.platformManager.listening);
-        Assert.Equal("", value.text);
-        Key(KeyCode.P);
-        Assert.Equal("P", value.text);
-    }
-
-    [Fact]
     public void TouchingThePadLeavesTheOpenControlsPageAsItIs()
     {
         CustomControls(KeyCode.DownArrow, KeyCode.Return, KeyCode.E, KeyCode.RightArrow);

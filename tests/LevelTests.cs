@@ -82,7 +82,14 @@ public class LevelTests : LevelBoot
         Assert.Equal(1, man.gameDataManager.gameData.levelGameStates[3].lastSafeSpawner);
         RunUntil(() => PCGameDataEngine.TheresGamedataSaveFile(), 5);
 
-        HoldUntil(KeyCode.D, () => man.playerManager.States.isDead);
+        // The poison water shakes the camera until the player dies.
+        float height = Camera.main.transform.position.y, shake = 0f;
+        HoldUntil(KeyCode.D, () =>
+        {
+            shake = Mathf.Max(shake, Mathf.Abs(Camera.main.transform.position.y - height));
+            return man.playerManager.States.isDead;
+        });
+        Assert.True(shake > 0.02f, "shake " + shake);
         RunUntil(() => !man.playerManager.States.isDead, 10);
         Assert.True((man.player.transform.position - new Vector3(0f, 0f, 2f)).magnitude < 0.01f);
         WalkTo(3f);
@@ -235,6 +242,15 @@ public class LevelTests : LevelBoot
         Key(KeyCode.Return);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(before, JumpHeight(), 1);
+
+        // Jump let go of during a pause: at Continue the rise ends.
+        InputDevices.SetKey(KeyCode.Space, true);
+        EngineLoop.Run(5);
+        Key(KeyCode.Escape);
+        float paused = man.player.transform.position.y;
+        InputDevices.SetKey(KeyCode.Space, false);
+        Key(KeyCode.Return);
+        Assert.True(man.player.transform.position.y <= paused, "rose to " + man.player.transform.position.y + " from " + paused);
     }
 
     [Fact]

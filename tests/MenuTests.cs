@@ -45,9 +45,11 @@ public class MenuTests : LevelBoot
     [Fact]
     public void TheMainMenusLevelsManagerFadesItsFaderOutAndItsAudioIn()
     {
-        RunToMainMenu();
+        RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2);
+        EngineLoop.Run(1);
         MainMenuLevelsManager levels = Object.FindObjectOfType<MainMenuLevelsManager>();
         Assert.Equal(2, levels.loadedLevelIndex);
+        Assert.True(levels.fader.color.a > 0f && levels.sceneAudio.volume < 1f);
         RunUntil(() => levels.fader.color.a == 0f && levels.sceneAudio.volume == 1f, 10);
     }
 

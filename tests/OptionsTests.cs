@@ -70,7 +70,11 @@ public class OptionsTests : Boot
         Assert.Equal("Up Key Value", Selected());
 
         Key(KeyCode.Return);
+        UnityEngine.UI.Text value = GameObject.Find("Up Key Value").GetComponentInChildren<UnityEngine.UI.Text>();
+        Assert.True(man.platformManager.listening);
+        Assert.Equal("", value.text);
         Key(KeyCode.P, 30);
+        Assert.Equal("P", value.text);
         RunUntil(() => File.Exists(OptionsFile) && File.ReadAllText(OptionsFile).Contains("112"), 5);
         Key(KeyCode.DownArrow);
         Assert.Equal("Left Key Value", Selected());

@@ -53,7 +53,10 @@ namespace Host
             setup.fadeColor = Color.clear;
             MainMenuLevelsManager levels = Kit.Add<MainMenuLevelsManager>(setup.gameObject);
             levels.fader = Kit.Add<Image>("Menu Fader", Kit.Add<Canvas>("Menu Fader Canvas").transform);
+            // The menu's music: a blank three-minute placeholder clip that plays from the load (play on awake).
             levels.sceneAudio = Kit.Add<AudioSource>(setup.gameObject);
+            levels.sceneAudio.clip = AudioClip.Create("Menu Music", 180 * 44100, 1, 44100, false);
+            levels.sceneAudio.playOnAwake = true;
 
             GameObject animation = Kit.Go("Main Menu Animation");
             MainMenuAnimation cubes = Kit.Add<MainMenuAnimation>(animation);

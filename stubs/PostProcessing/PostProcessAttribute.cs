@@ -13,13 +13,6 @@ namespace UnityEngine.Rendering.PostProcessing
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
     public sealed class PostProcessAttribute : Attribute
     {
-        public readonly Type renderer;
-        public readonly PostProcessEvent eventType;
-
-        public PostProcessAttribute(Type renderer, PostProcessEvent eventType, string menuItem, bool allowInSceneView = true)
-        {
-            this.renderer = renderer;
-            this.eventType = eventType;
-        }
+        public PostProcessAttribute(Type renderer, PostProcessEvent eventType, string menuItem, bool allowInSceneView = true) { }
     }
 }

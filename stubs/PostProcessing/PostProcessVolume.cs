@@ -18,7 +18,6 @@ namespace UnityEngine.Rendering.PostProcessing
     {
         private PostProcessProfile ownProfile;
 
-        public bool isGlobal;
         public float priority;
 
         /// <summary>This volume's own profile, made empty on first read when none was set.</summary>
@@ -48,13 +47,12 @@ namespace UnityEngine.Rendering.PostProcessing
 
         public static PostProcessManager instance => instanceValue ?? (instanceValue = new PostProcessManager());
 
-        /// <summary>A new object "Quick Volume" on that layer with a global volume of that priority whose profile holds the settings.</summary>
+        /// <summary>A new object "Quick Volume" on that layer with a volume of that priority whose profile holds the settings.</summary>
         public PostProcessVolume QuickVolume(int layer, float priority, params PostProcessEffectSettings[] settings)
         {
             var gameObject = new GameObject("Quick Volume") { layer = layer, hideFlags = HideFlags.HideAndDontSave };
             var volume = gameObject.AddComponent<PostProcessVolume>();
             volume.priority = priority;
-            volume.isGlobal = true;
             PostProcessProfile profile = volume.profile;
             foreach (PostProcessEffectSettings s in settings) profile.AddSettings(s);
             return volume;

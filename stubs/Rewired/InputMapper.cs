@@ -9,7 +9,7 @@ namespace Rewired
     /// <summary>Start(context) listens on the controller of context.controllerMap. From the next frame on, after the scripts'
     /// Updates, the first element that goes down (and that the options allow) replaces the element of
     /// context.actionElementMapToReplace, or is added to the map as a new binding; listening then ends and InputMappedEvent
-    /// is raised. Stop ends listening early and raises CanceledEvent.</summary>
+    /// is raised. Stop ends listening early.</summary>
     public sealed class InputMapper
     {
         private static InputMapper defaultMapper;
@@ -32,7 +32,6 @@ namespace Rewired
         public Options options { get; } = new Options();
 
         public event Action<InputMappedEventData> InputMappedEvent;
-        public event Action<CanceledEventData> CanceledEvent;
 
         internal static void ResetDefault() => defaultMapper = new InputMapper();
 
@@ -49,26 +48,19 @@ namespace Rewired
             return true;
         }
 
-        public void Stop()
-        {
-            if (!listening) return;
-            listening = false;
-            CanceledEvent?.Invoke(new CanceledEventData());
-        }
+        public void Stop() => listening = false;
 
         /// <summary>Stops listening, without events, and removes every event listener.</summary>
         public void Clear()
         {
             listening = false;
             InputMappedEvent = null;
-            CanceledEvent = null;
         }
 
         /// <summary>Removes the event listeners that are methods of this object.</summary>
         public void RemoveEventListeners(object owner)
         {
             InputMappedEvent = Without(InputMappedEvent, owner);
-            CanceledEvent = Without(CanceledEvent, owner);
         }
 
         private static T Without<T>(T handlers, object owner) where T : Delegate

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float fixedTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta;
 
         internal static void BeginFrame()

@@ -11,6 +11,10 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
 
+        /// <summary>Plays the clip as the scene loads. Off unless a scene sets it (the engine's default is on, but the
+        /// game's sound sources are played by its own code).</summary>
+        public bool playOnAwake { get; set; }
+
         public bool isPlaying => Time.unscaledTime < playingUntil;
 
         public void Play() => Begin(clip);
@@ -23,6 +27,11 @@ namespace UnityEngine
         {
             if (played == null || !isActiveAndEnabled) return;
             playingUntil = Math.Max(playingUntil, Time.unscaledTime + played.length);
+        }
+
+        private void Awake()
+        {
+            if (playOnAwake) Play();
         }
 
         private void OnDisable() => playingUntil = 0f;

@@ -9,10 +9,7 @@ namespace UnityEngine.EventSystems
         private MoveDirection heldDirection = MoveDirection.None;
         private float nextMoveTime;
 
-        public string horizontalAxis { get; set; } = "Horizontal";
-        public string verticalAxis { get; set; } = "Vertical";
-        public string submitButton { get; set; } = "Submit";
-        public string cancelButton { get; set; } = "Cancel";
+        private const string horizontalAxis = "Horizontal", verticalAxis = "Vertical", submitButton = "Submit", cancelButton = "Cancel";
 
         /// <summary>Sends Move, then Submit and Cancel, to the selected object while the event system sends navigation events.</summary>
         public override void Process()

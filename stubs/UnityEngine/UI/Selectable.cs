@@ -41,15 +41,7 @@ namespace UnityEngine.UI
             base.OnDisable();
         }
 
-        /// <summary>Interactable, and no enabled CanvasGroup above it (or on it) forbids interaction.</summary>
-        public virtual bool IsInteractable()
-        {
-            if (!m_Interactable) return false;
-            for (Transform t = transform; t != null; t = t.parent)
-                foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
-                    if (group.enabled && !group.interactable) return false;
-            return true;
-        }
+        public virtual bool IsInteractable() => m_Interactable;
 
         /// <summary>Makes this the event system's selection, unless a selection is already in progress.</summary>
         public virtual void Select()
@@ -124,13 +116,7 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>A press selects this control when it is interactable and navigable.</summary>
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            if (IsInteractable() && m_Navigation.mode != Navigation.Mode.None && EventSystem.current != null)
-                EventSystem.current.SetSelectedGameObject(gameObject, eventData);
-        }
+        public virtual void OnPointerDown(PointerEventData eventData) { }
 
         public virtual void OnPointerUp(PointerEventData eventData) { }
 
