@@ -15,6 +15,7 @@ public class AM_DOF_Stack_Target : MonoBehaviour
     {
         // With no target set, focus follows the player.
         if(focusTarget == null) { focusTarget = man.player.transform; }
+        if(m_Volume != null) { RuntimeUtilities.DestroyVolume(m_Volume, true, false); }
         m_DepthOfField = ScriptableObject.CreateInstance<AMDepthOfField>();
         m_DepthOfField.enabled.Override(true);
         m_DepthOfField.focusDistance.Override(Vector3.Distance(transform.position, focusTarget.position));
