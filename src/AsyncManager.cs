@@ -82,7 +82,11 @@ public class AsyncManager : MonoBehaviour {
     //Reset queue correctly
     public static void _ResetCalls()
     {
-        // Only pending actions are removed; waitingResponse and waitedTime keep their values.
-        actionsList.Clear();
+        // Only pending actions are removed; a running head stays until it finishes, and
+        // waitingResponse and waitedTime keep their values.
+        if (waitingResponse && actionsList.Count > 0)
+            actionsList.RemoveRange(1, actionsList.Count - 1);
+        else
+            actionsList.Clear();
     }
 }
