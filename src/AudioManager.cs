@@ -260,6 +260,7 @@ public class AudioManager : MonoBehaviour
     public void ChangeMasterVolume(float newVolume, float speed = 1)
     {
         masterVolume = newVolume;
+        masterLerpSpeed = speed;
         lerpingMaster = true;
     }
 
@@ -301,6 +302,7 @@ public class AudioManager : MonoBehaviour
     {
         lerpingVoice = true;
 
+        voiceLerpSpeed = speed;
         if (voiceLerpSpeed <= 0)
             voiceLerpSpeed = lerpSpeed;
 
@@ -312,6 +314,7 @@ public class AudioManager : MonoBehaviour
     {
         lerpingMusic = true;
 
+        musicLerpSpeed = speed;
         if (musicLerpSpeed <= 0)
             musicLerpSpeed = lerpSpeed;
 
