@@ -171,7 +171,7 @@ public class CameraVolumeGlobal : MonoBehaviour
         if (other.CompareTag("Player"))
         {
             // Resets to set 0 on any player exit, even if another volume changed the set since.
-            if (returnToSetZeroOnExit)
+            if (returnToSetZeroOnExit && cam != null)
             {
                 cam.SetCameraVolume(0);
             }
