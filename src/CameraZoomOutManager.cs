@@ -94,6 +94,8 @@ public class CameraZoomOutManager : MonoBehaviour
         man.playerManager.ForceNoSprintingNoJumping(false);
         // This also ends any other coroutine running on this component, not only the FOV blend.
         StopAllCoroutines();
+        camMovement.SetAdaptingZoom(false);
+        camMovement.SetZoomOutState(false);
     }
     private void DoZoom(bool enterZoom, bool exitZoom, bool forceExit = false)
     {
@@ -204,8 +206,8 @@ public class CameraZoomOutManager : MonoBehaviour
     // Coroutine to interpolate FOV over time
     private IEnumerator AdaptMainCameraToOriginalCamera()
     {
-        // SetAdaptingZoom(false) is called only when this blend finishes or in
-        // StopZoomOutCoroutine. The zoom-out blend leaves it true.
+        // SetAdaptingZoom(false) is called when this blend finishes, in StopZoomOutCoroutine and in
+        // ResetZoomOut. The zoom-out blend leaves it true.
         adaptingToOriginal = true;
         float initialCameraFOV = mainCam.fieldOfView;
         if (camMovement != null)
