@@ -263,16 +263,22 @@ public class ColorfulFogVolume : MonoBehaviour
         float t = 1;
         while(t > 0)
         {
-            colorfulFog.gradient = Util.ColorGradientUtils.Lerp(outGradient, inGradient, t);
-            colorfulFog.ApplyGradientChanges();
+            if (changeColors)
+            {
+                colorfulFog.gradient = Util.ColorGradientUtils.Lerp(outGradient, inGradient, t);
+                colorfulFog.ApplyGradientChanges();
+            }
 
-            colorfulFog.startDistance = Mathf.Lerp(outStartDistance, inStartDistance, t);
+            if (changeParameters)
+            {
+                colorfulFog.startDistance = Mathf.Lerp(outStartDistance, inStartDistance, t);
 
-            // All parameters are blended here regardless of changeColors and changeParameters.
-            colorfulFog.fogStart = Mathf.Lerp(outFogStart, inFogStart, t);
-            colorfulFog.fogEnd = Mathf.Lerp(outFogEnd, inFogEnd, t);
+                // Parameters are blended only when changeParameters is set, as in instant mode.
+                colorfulFog.fogStart = Mathf.Lerp(outFogStart, inFogStart, t);
+                colorfulFog.fogEnd = Mathf.Lerp(outFogEnd, inFogEnd, t);
 
-            colorfulFog.fogDensity = Mathf.Lerp(outFogDensity, inFogDensity, t);
+                colorfulFog.fogDensity = Mathf.Lerp(outFogDensity, inFogDensity, t);
+            }
 
             t -= lerpSpeed * Time.deltaTime;
             yield return null;
@@ -280,14 +286,20 @@ public class ColorfulFogVolume : MonoBehaviour
 
         //final frame
         t = 0;
-        colorfulFog.gradient = Util.ColorGradientUtils.Lerp(outGradient, inGradient, t);
-        colorfulFog.ApplyGradientChanges();
+        if (changeColors)
+        {
+            colorfulFog.gradient = Util.ColorGradientUtils.Lerp(outGradient, inGradient, t);
+            colorfulFog.ApplyGradientChanges();
+        }
 
-        colorfulFog.startDistance = Mathf.Lerp(outStartDistance, inStartDistance, t);
+        if (changeParameters)
+        {
+            colorfulFog.startDistance = Mathf.Lerp(outStartDistance, inStartDistance, t);
 
-        colorfulFog.fogStart = Mathf.Lerp(outFogStart, inFogStart, t);
-        colorfulFog.fogEnd = Mathf.Lerp(outFogEnd, inFogEnd, t);
+            colorfulFog.fogStart = Mathf.Lerp(outFogStart, inFogStart, t);
+            colorfulFog.fogEnd = Mathf.Lerp(outFogEnd, inFogEnd, t);
 
-        colorfulFog.fogDensity = Mathf.Lerp(outFogDensity, inFogDensity, t);
+            colorfulFog.fogDensity = Mathf.Lerp(outFogDensity, inFogDensity, t);
+        }
     }
 }
