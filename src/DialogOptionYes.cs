@@ -21,6 +21,7 @@ public class DialogOptionYes : DialogSubOption, ISelectHandler, IDeselectHandler
 		// the highlight.
 		interactable = true;
 		myText.color = OnSelectPointerClear.defaultTextColor;
+		base.OnEnable();
 	}
 
 	void OnDisable()
