@@ -139,7 +139,7 @@ public class EnemyManager : MonoBehaviour
         switchItemsMan = GameObject.Find("Switch Items Manager").GetComponent<SwitchItemsManager>();
 
         //first patrol step
-        SetDestinations(0, 1);
+        SetDestinations(0, patrolPoints.Length > 1 ? 1 : 0);
         target = patrolPoints[nextPoint].position;
         transform.position = patrolPoints[previousPoint].position;
     }
