@@ -189,6 +189,8 @@ public class EnteringPortalTrigger : MonoBehaviour
         // Each stage starts at most once, because its handle is never reset.
         if(burstIntoParticles && burstCoroutine == null)
             burstCoroutine = StartCoroutine(BurstIntoParticles());
+        else if(!burstIntoParticles)
+            TriggerEnd();
         if(doCameraAction && cameraCoroutine == null)
             cameraCoroutine = StartCoroutine(CameraAction());
     }
