@@ -3,8 +3,8 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// Resizes its RectTransform on enable and on select. Each enabled axis gets its current size plus
-/// the margin.
+/// Resizes its RectTransform on enable and on select. Each enabled axis gets the size spanned by its
+/// children plus the margin.
 /// </summary>
 public class ExpandForChildren : MonoBehaviour, ISelectHandler
 {
@@ -38,16 +38,36 @@ public class ExpandForChildren : MonoBehaviour, ISelectHandler
 	{
 		if (parent != null)
 		{
-			// The rect is returned unchanged, so each call grows the enabled axes by the margin
-			// again.
+			// The enabled axes are fitted to the children, so repeated calls give the same size.
 			Rect fittedRect = parent.rect;
             if (parent.childCount > 0)
             {
-                if (adaptX)
+                bool found = false;
+                float xMin = 0f, xMax = 0f, yMin = 0f, yMax = 0f;
+                foreach (Transform child in parent)
                 {
+                    RectTransform childRect = child as RectTransform;
+                    if (childRect == null)
+                        continue;
+                    Vector2 pos = childRect.localPosition;
+                    Rect r = childRect.rect;
+                    float cxMin = pos.x + r.xMin * childRect.localScale.x;
+                    float cxMax = pos.x + r.xMax * childRect.localScale.x;
+                    float cyMin = pos.y + r.yMin * childRect.localScale.y;
+                    float cyMax = pos.y + r.yMax * childRect.localScale.y;
+                    xMin = found ? Mathf.Min (xMin, Mathf.Min (cxMin, cxMax)) : Mathf.Min (cxMin, cxMax);
+                    xMax = found ? Mathf.Max (xMax, Mathf.Max (cxMin, cxMax)) : Mathf.Max (cxMin, cxMax);
+                    yMin = found ? Mathf.Min (yMin, Mathf.Min (cyMin, cyMax)) : Mathf.Min (cyMin, cyMax);
+                    yMax = found ? Mathf.Max (yMax, Mathf.Max (cyMin, cyMax)) : Mathf.Max (cyMin, cyMax);
+                    found = true;
                 }
-                if (adaptY)
+                if (adaptX && found)
                 {
+                    fittedRect.width = xMax - xMin;
+                }
+                if (adaptY && found)
+                {
+                    fittedRect.height = yMax - yMin;
                 }
             }
 

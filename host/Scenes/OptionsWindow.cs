@@ -30,7 +30,7 @@ namespace Host
             // Tabs above, panels below, the two buttons at the bottom: away from the dialogue's buttons, which may navigate by position.
             GoBackButton goBack = Menus.GoBack("Go Back Button", window.transform, "options_goback");
             goBack.transform.localPosition = new Vector3(-150f, -800f, 0f);
-            // Its width grows by the margin each time it is shown or selected (its fit to the label is left empty in the game's code).
+            // Its width is its label's width plus the margin (ExpandForChildren), each time it is shown or selected.
             ExpandForChildren fit = Kit.Add<ExpandForChildren>(goBack.gameObject);
             fit.adaptX = true;
             fit.marginX = 20f;

@@ -22,6 +22,10 @@ namespace UnityEngine
         }
 
         public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
+        public float xMin { get { return x; } }
+        public float yMin { get { return y; } }
+        public float xMax { get { return x + width; } }
+        public float yMax { get { return y + height; } }
 
         public void Set(float x, float y, float width, float height)
         {
