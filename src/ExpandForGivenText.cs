@@ -40,6 +40,7 @@ public class ExpandForGivenText : MonoBehaviour, ISelectHandler
 
     private void OnDisable()
     {
+        adaptToThisText.TextUpdated.RemoveListener(AdaptRectSize);
         man.localizationManager.UpdateLocalizedTexts -= AdaptRectSize;
     }
 

@@ -14,6 +14,7 @@ namespace UnityEngine.Events
         private List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => listeners.Add(call);
+        public void RemoveListener(UnityAction call) => listeners.RemoveAll(l => l == call);
         public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke()
