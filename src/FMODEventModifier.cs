@@ -39,10 +39,9 @@ public class FMODEventModifier : MonoBehaviour
     public Coroutine[] parameterCoroutines;
 
     /// <summary>
-    /// Static, so every modifier shares it. Each Start overwrites it, so all modifiers drive the
-    /// event of whichever Start ran last.
+    /// This modifier's own emitter event, set in Start.
     /// </summary>
-    static FMOD.Studio.EventInstance musicEvent;
+    FMOD.Studio.EventInstance musicEvent;
 
     AnimationCurve lerpCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
 
