@@ -195,7 +195,7 @@ public class FMODEventsManager : MonoBehaviour
     /// </summary>
     public FMOD.Studio.EventInstance GetEventInstanceFromSFXList (string path, bool prefix = false)
     {
-        return sfxInstancesList.Find(x => GetEventPath(x, prefix).Equals(path));
+        return sfxInstancesList.Find(x => x.isValid() && GetEventPath(x, prefix).Equals(path));
     }
     #endregion
 
