@@ -279,8 +279,11 @@ public class GameData
                     }
                 }
             }
-            // If no replay level is finished, -1 becomes -13 here, not -1.
-            higherFinishedScene -= 12;
+            // If no replay level is finished, -1 is kept.
+            if (higherFinishedScene != -1)
+            {
+                higherFinishedScene -= 12;
+            }
         }
         else
         {
