@@ -638,10 +638,8 @@ public partial class GameDataManager : MonoBehaviour
 
         if (man.levelsManager.IsInPlayableScene(man.levelsManager.GetActiveSceneIndex()))
         {
-        // The list is rebuilt only when its count is strictly below the current level. A count
-        // equal to the level index passes this check, and the indexing below then goes out of
-        // range.
-        if (gameData.levelGameStates.Count < man.levelsManager.GetCurrentLevel())
+        // The list is rebuilt when it is too short to hold the current level index.
+        if (gameData.levelGameStates.Count <= man.levelsManager.GetCurrentLevel())
         {
             InitializeGameData();
         }
@@ -1007,11 +1005,12 @@ public partial class GameDataManager : MonoBehaviour
 
     public bool SeenCutscene(int cutscene, bool isMiddleStory)
     {
-        // The bound is only checked against seenCutscenes. The middle-story list has its own
-        // length, so an index can pass here and still be out of range for
-        // seenMiddleStoryCutscenes.
+        // The bound is checked against the list that matches isMiddleStory, since each list has
+        // its own length.
         if (man.levelsManager.GetCurrentLevel() >= gameData.levelGameStates.Count ||
-            cutscene >= gameData.levelGameStates[man.levelsManager.GetCurrentLevel()].seenCutscenes.Count)
+            cutscene >= (isMiddleStory
+                ? gameData.levelGameStates[man.levelsManager.GetCurrentLevel()].seenMiddleStoryCutscenes.Count
+                : gameData.levelGameStates[man.levelsManager.GetCurrentLevel()].seenCutscenes.Count))
         {
             return false;
         }
