@@ -70,9 +70,8 @@ public abstract class GameOption : MonoBehaviour, ICancelHandler, IPointerEnterH
         if (!visible)
         {
             // Before hiding, the row below loses its up link back to this row, so navigation does
-            // not land on an inactive row. This assumes selectOnDown is assigned; otherwise it
-            // throws.
-            if (mainValue.navigation.selectOnDown.navigation.selectOnUp.Equals(mainValue))
+            // not land on an inactive row. Nothing is changed when selectOnDown is not assigned.
+            if (mainValue.navigation.selectOnDown != null && mainValue.navigation.selectOnDown.navigation.selectOnUp == mainValue)
             {
                 var newnav = mainValue.navigation.selectOnDown.navigation;
                 newnav.selectOnUp = null;
