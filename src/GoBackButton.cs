@@ -18,6 +18,7 @@ public class GoBackButton : Selectable, IPointerEnterHandler, IPointerClickHandl
 	/// would otherwise persist.
 	/// </summary>
 	void OnEnable () {
+		base.OnEnable();
 		Deselected();
 	}
 	public void OnPointerEnter(PointerEventData eventData) {
