@@ -417,10 +417,10 @@ public class InputManager : MonoBehaviour {
     public void SetMenuControls(bool enable) {
         if (invertedCrossCircle) {
             rewiredInput.controllers.maps.SetMapsEnabled(enable, "MenuInverted");
-            rewiredInput.controllers.maps.SetMapsEnabled(!enable, "Menu");
+            rewiredInput.controllers.maps.SetMapsEnabled(false, "Menu");
         } else {
             rewiredInput.controllers.maps.SetMapsEnabled(enable, "Menu");
-            rewiredInput.controllers.maps.SetMapsEnabled(!enable, "MenuInverted");
+            rewiredInput.controllers.maps.SetMapsEnabled(false, "MenuInverted");
         }
     }
     public void SetDefaultControls(bool enable) {
