@@ -20,6 +20,7 @@ public class ItemFloatSpin : MonoBehaviour
     public Vector3 rotationSpeed;
     private bool awakeLoop = false;
     private bool updatePosition = false;
+    private Vector3 displacement;
     float t;
 
     private void Awake()
@@ -35,8 +36,8 @@ public class ItemFloatSpin : MonoBehaviour
 
     private void OnEnable()
     {
-        // When re-enabled after the first enable, the current position becomes the new center at
-        // the next LateUpdate.
+        // When re-enabled after the first enable, a position set while it was off becomes the new
+        // center at the next Update.
         if (!awakeLoop)
             updatePosition = true;
     }
@@ -46,6 +47,13 @@ public class ItemFloatSpin : MonoBehaviour
         if (awakeLoop)
         {
             awakeLoop = false;
+            updatePosition = false;
+        }
+        if (updatePosition)
+        {
+            // Left where it was, it keeps its center; moved while off, it bobs around its new place.
+            if (transform.localPosition != center + displacement)
+                center = transform.localPosition;
             updatePosition = false;
         }
         //Rotación
@@ -73,17 +81,9 @@ public class ItemFloatSpin : MonoBehaviour
                 dir.z = 0;
         }
 
-        transform.localPosition = center + new Vector3((movementX ? 1 : 0) * movementAmplitude.x * dir.x, (movementY ? 1 : 0) * movementAmplitude.y * dir.y, (movementZ ? 1 : 0) * movementAmplitude.z * dir.z);
+        displacement = new Vector3((movementX ? 1 : 0) * movementAmplitude.x * dir.x, (movementY ? 1 : 0) * movementAmplitude.y * dir.y, (movementZ ? 1 : 0) * movementAmplitude.z * dir.z);
+        transform.localPosition = center + displacement;
 
         t += Time.deltaTime;
-    }
-
-    private void LateUpdate()
-    {
-        if (updatePosition)
-        {
-            center = transform.localPosition;
-            updatePosition = false;
-        }
     }
 }
