@@ -100,7 +100,7 @@ public class KeyBindingOption : GenericOption, ISelectHandler, IPointerEnterHand
             ChangeMyTextsColor( OnSelectPointerClear.highlightedTextColor );
         }
 
-        // These handlers are added on each enable, and nothing shown removes them on disable.
+        // These handlers are added on each enable and removed again in OnDisable.
         ControllerChanged += OnControllerChanged;
         man.platformManager.OnControllerTypeChanged += OnControllerTypeChanged;
         SchemeOption.OnSchemeChanged += UpdateValueTextComp;
@@ -218,7 +218,7 @@ public class KeyBindingOption : GenericOption, ISelectHandler, IPointerEnterHand
                 // Actions 0-3 are the movement axes. On a single Joy-Con, 0 and 1 show the stick
                 // image and 2 and 3 show none, since that controller has one stick.
                 if (actionId == 0 || actionId == 1) {
-                    SetValueImage( man.platformButtonsManager.GetSpriteForActionElem( myActionElementMap.elementIdentifierId, false ) );
+                    SetValueImage( myActionElementMap != null ? man.platformButtonsManager.GetSpriteForActionElem( myActionElementMap.elementIdentifierId, false ) : null );
                 } else if (actionId == 2 || actionId == 3) {
                     SetValueImage( null );
                 } else if (man.platformManager.myPlatformControl != null) {
@@ -513,7 +513,11 @@ public class KeyBindingOption : GenericOption, ISelectHandler, IPointerEnterHand
         } else {
             ChangeMyTextsColor( OnSelectPointerClear.highlightedTextColor );
         }
+        ControllerChanged -= OnControllerChanged;
+        man.platformManager.OnControllerTypeChanged -= OnControllerTypeChanged;
+        SchemeOption.OnSchemeChanged -= UpdateValueTextComp;
         RemoveListeners();
+        if (listening) Rewired.InputMapper.Default.Stop();
         // Calls SetListening(false) so joystick navigation is not left blocked when the menu
         // closes during a remap.
         SetListening( false );                  // remove eventual blocks for joystick mapping)
