@@ -50,6 +50,7 @@ public class LevelButton : OnSelectPointerClear, IPointerEnterHandler, ISubmitHa
 		man.menuManager.SelectPanel(OptionsWindowManager.ActivePanel);
 		base.OnDisable();
 		selected = false;
+		activeLevels.Remove(this);
 	}
 
 	// on mouse enter:
