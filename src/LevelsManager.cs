@@ -723,7 +723,7 @@ public class LevelsManager : MonoBehaviour
 
     public string GetLevelNameByIndex(int levelIndex)
     {
-        return SceneManager.GetSceneByBuildIndex(levelIndex).name;
+        return System.IO.Path.GetFileNameWithoutExtension(SceneUtility.GetScenePathByBuildIndex(levelIndex));
     }
 
     public static string loadedLevelName = string.Empty;
@@ -740,8 +740,8 @@ public class LevelsManager : MonoBehaviour
             //Try to find were it is in the build
             for (int i = 0; i < SceneManager.sceneCountInBuildSettings; i++)
             {
-                Scene scene = SceneManager.GetSceneByBuildIndex(i);
-                if(scene.name != null && scene.name.Equals(levelName))
+                string buildSceneName = System.IO.Path.GetFileNameWithoutExtension(SceneUtility.GetScenePathByBuildIndex(i));
+                if(buildSceneName != null && buildSceneName.Equals(levelName))
                 {
                     return i;
                 }

@@ -250,5 +250,14 @@ namespace UnityEngine.SceneManagement
             sceneLoaded = null;
             sceneUnloaded = null;
         }
+
+        internal static string BuildScenePath(int buildIndex)
+            => buildScenes.TryGetValue(buildIndex, out var scene) ? "Assets/Scenes/" + scene.name + ".unity" : "";
+    }
+
+    public static class SceneUtility
+    {
+        /// <summary>The build scene's path, as Scene.path gives it; empty when the index is not in the build.</summary>
+        public static string GetScenePathByBuildIndex(int buildIndex) => SceneManager.BuildScenePath(buildIndex);
     }
 }
