@@ -218,6 +218,7 @@ public class MainMenuManager : MonoBehaviour {
 					man.gameDataManager.InitializeGameData();																			// reset the game data, initialize it, and start a new game, going back to the first scene
 					man.levelsManager.UnloadActiveSceneAndLoadScene(9, man.levelsManager.GetActiveSceneIndex(), false, false);
 				}
+				else man.inputManager.SetMenuControls(true);
 			}
 			else {																														// otherwise, if doing saving,
 				// A saved scene of 3 or -1 with the first cutscene unseen goes to scene 9 first.
