@@ -235,14 +235,14 @@ public class MazeMatrixTransforms_Scale : MonoBehaviour
                             {
                                 if (cubesArray[i].transform.GetChild(0).GetComponent<MeshCollider>().enabled)
                                 {
-                                    cubesArray[i].GetComponent<BoxCollider>().enabled = false;
+                                    cubesArray[i].transform.GetChild(0).GetComponent<MeshCollider>().enabled = false;
                                 }
                             }
                             else
                             {
                                 if (!cubesArray[i].transform.GetChild(0).GetComponent<MeshCollider>().enabled)
                                 {
-                                    cubesArray[i].GetComponent<BoxCollider>().enabled = true;
+                                    cubesArray[i].transform.GetChild(0).GetComponent<MeshCollider>().enabled = true;
                                 }
                             }
                         }
