@@ -15,8 +15,9 @@ public class NoDictionaryOption : Selectable, ICancelHandler, ISubmitHandler, IP
     public UnityEvent actionToDo;
     public LocalizedTextMultiple myLocalizedValues;
 
-    void OnEnable()
+    protected override void OnEnable()
     {
+        base.OnEnable();
         // Every enable starts from the first choice, so a reopened prompt never keeps the earlier
         // pick.
         selectedValue = 0;
