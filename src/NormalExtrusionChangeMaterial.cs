@@ -48,10 +48,10 @@ public class NormalExtrusionChangeMaterial : MonoBehaviour
     void Update()
     {
         //init with materialOne
-        if (state == 0)
+        if (state == 0 && !animationIsPlaying)
         {
             // While the state is 0 the renderer is put back to materialOne on every frame,
-            // including during the outward run.
+            // except during the outward run.
             this.gameObject.GetComponent<Renderer>().material = materialOne;
         }
 
