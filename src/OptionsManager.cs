@@ -646,9 +646,8 @@ public class OptionsManager : MonoBehaviour
         {
             if (ChangedResolutionOption != null)
             {
-                // The resolution listener receives the resolutionSteps entry chosen by the rounded
-                // subtitle size index, not the new screen width.
-                ChangedResolutionOption(resolutionSteps[Mathf.RoundToInt(subtitleSizeIndex)]);
+                // The resolution listener receives the new screen width.
+                ChangedResolutionOption(newScreenWidth);
             }
 
             resolutionChanged = false;
@@ -804,40 +803,40 @@ public class OptionsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Clamps the index to 0 through resolutionSteps.Length - 1. With 11 steps, raising it from 10
+    /// Clamps the index to 0 through SUBS_ANCHORS.Length - 1. With 11 steps, raising it from 10
     /// gives 11, which is set back to 10. The result is applied without saving.
     /// </summary>
     public void IncreaseSubtitleSize()
     {
-        subtitleSizeIndex++;
+        float newIndex = subtitleSizeIndex + 1;
 
-        if (subtitleSizeIndex >= resolutionSteps.Length)
+        if (newIndex >= SUBS_ANCHORS.Length)
         {
-            subtitleSizeIndex = byte.Parse((resolutionSteps.Length - 1).ToString());
+            newIndex = byte.Parse((SUBS_ANCHORS.Length - 1).ToString());
         }
-        else if (subtitleSizeIndex < 0)
+        else if (newIndex < 0)
         {
-            subtitleSizeIndex = 0;
+            newIndex = 0;
         }
 
-        ApplySubtitlesSize(subtitleSizeIndex, false);
+        ApplySubtitlesSize(newIndex, false);
     }
 
     public void DecreaseSubtitleSize()
     {
         // The same clamp as in IncreaseSubtitleSize. Lowering the size from 0 stays at 0.
-        subtitleSizeIndex--;
+        float newIndex = subtitleSizeIndex - 1;
 
-        if (subtitleSizeIndex >= resolutionSteps.Length)
+        if (newIndex >= SUBS_ANCHORS.Length)
         {
-            subtitleSizeIndex = byte.Parse((resolutionSteps.Length - 1).ToString());
+            newIndex = byte.Parse((SUBS_ANCHORS.Length - 1).ToString());
         }
-        else if (subtitleSizeIndex < 0)
+        else if (newIndex < 0)
         {
-            subtitleSizeIndex = 0;
+            newIndex = 0;
         }
 
-        ApplySubtitlesSize(subtitleSizeIndex, false);
+        ApplySubtitlesSize(newIndex, false);
     }
 
     public void SetAndSaveMasterVolume(object newVolume)
@@ -1139,9 +1138,8 @@ public class OptionsManager : MonoBehaviour
 
     public void ChangeFullscreen()
     {
-        // Indexes Screen.resolutions directly with savedResolutionIndex. Unlike SetResolution, it
-        // goes through no offered-to-raw mapping here.
-        Resolution actualResolution = Screen.resolutions[savedResolutionIndex];
+        // Maps savedResolutionIndex to the raw Screen.resolutions index, as SetResolution does.
+        Resolution actualResolution = Screen.resolutions[resolutionOption.GetRawIndexResolution(savedResolutionIndex)];
 
         int width = actualResolution.width;
         int height = actualResolution.height;
@@ -1297,7 +1295,7 @@ public class OptionsManager : MonoBehaviour
         platformInterface = (PlatformButtonsManager.PlatformType)((int)platformTypeIndex + 1);
 
         // this assumes the KEYBOARD is the last on the enum
-        if ((int)platformInterface > Enum.GetNames(typeof(PlatformButtonsManager.PlatformType)).Length)
+        if ((int)platformInterface >= Enum.GetNames(typeof(PlatformButtonsManager.PlatformType)).Length)
         {
             platformInterface = PlatformButtonsManager.PlatformType.KEYBOARD;
         }
@@ -1307,7 +1305,7 @@ public class OptionsManager : MonoBehaviour
             platformInterface = PlatformButtonsManager.PlatformType.SWITCH;
         }
 
-        optionsDictionary.serializableDictionary[PLATFORM_INTERFACE_KEY] = ((int)platformTypeIndex).ToString();
+        optionsDictionary.serializableDictionary[PLATFORM_INTERFACE_KEY] = ((int)platformInterface).ToString();
 
         man.platformButtonsManager.platformUI = platformInterface;
         ThrowOptionsChangedEvent();
@@ -1328,7 +1326,7 @@ public class OptionsManager : MonoBehaviour
             platformInterface = PlatformButtonsManager.PlatformType.SWITCH;
         }
 
-        optionsDictionary.serializableDictionary[PLATFORM_INTERFACE_KEY] = ((int)platformTypeIndex).ToString();
+        optionsDictionary.serializableDictionary[PLATFORM_INTERFACE_KEY] = ((int)platformInterface).ToString();
 
         man.platformButtonsManager.platformUI = platformInterface;
         ThrowOptionsChangedEvent();
