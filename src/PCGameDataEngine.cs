@@ -16,8 +16,7 @@ public class PCGameDataEngine : MonoBehaviour, IGameDataEngine
     string basePath;
     string optionsFilename;
     /// <summary>
-    /// This is overwritten by the first byte of every file read in TryToLoadByVersion, so later
-    /// saves write whatever version was last read.
+    /// Version byte written at the start of every binary save.
     /// </summary>
     public byte gamesaveVersion = 1;
     public readonly int[] acceptedSaveVersions = { 1 };
@@ -76,7 +75,7 @@ public class PCGameDataEngine : MonoBehaviour, IGameDataEngine
         isReady = true;
         // A level index beyond the stored level list would overrun the indexing below, so the data
         // is rebuilt first.
-        if (man.gameDataManager.gameData.levelGameStates.Count == 0 || man.gameDataManager.gameData.levelGameStates.Count < man.levelsManager.GetCurrentLevel())
+        if (man.gameDataManager.gameData.levelGameStates.Count == 0 || man.gameDataManager.gameData.levelGameStates.Count <= man.levelsManager.GetCurrentLevel())
         {
             man.gameDataManager.InitializeGameData();
         }
@@ -146,11 +145,11 @@ public class PCGameDataEngine : MonoBehaviour, IGameDataEngine
     void IGameDataEngine.Delete()
     {
         this.isReady = false;
-        // These paths use persistentDataPath directly, not the per-account basePath that Load and
-        // Save use.
-        string filenameWithPath = Path.Combine(Application.persistentDataPath, man.gameDataManager.FileNameWithExtension());
-        string backupFilenameWithPath = Path.Combine(Application.persistentDataPath, man.gameDataManager.BackupFileNameWithExtension());
-        string tempFilenameWithPath = Path.Combine(Application.persistentDataPath, tempFileName + man.gameDataManager.GetFilesExtension());
+        // These paths use the per-account basePath that Load and Save use.
+        this.PreparePaths();
+        string filenameWithPath = Path.Combine(basePath, man.gameDataManager.FileNameWithExtension());
+        string backupFilenameWithPath = Path.Combine(basePath, man.gameDataManager.BackupFileNameWithExtension());
+        string tempFilenameWithPath = Path.Combine(basePath, tempFileName);
 
         if (File.Exists(filenameWithPath))
         {
@@ -167,11 +166,9 @@ public class PCGameDataEngine : MonoBehaviour, IGameDataEngine
         {
             File.Delete(backupFilenameWithPath);
         }
-        // This checks and deletes the bare temp name, which is relative to the working directory,
-        // not the temp path built above.
-        if (File.Exists(tempFileName))
+        if (File.Exists(tempFilenameWithPath))
         {
-            File.Delete(tempFileName);
+            File.Delete(tempFilenameWithPath);
         }
         this.isReady = true;
     }
@@ -201,9 +198,8 @@ public class PCGameDataEngine : MonoBehaviour, IGameDataEngine
                 {
                     if (man.gameDataManager.saveAsJson)
                     {
-                        // The JSON path reads the main file even when only the backup exists, and
-                        // ReadAllText throws if it is missing.
-                        man.gameDataManager.gameData = JsonUtility.FromJson<GameData>(File.ReadAllText(filenameWithPath));
+                        // The JSON path reads the main file when it exists, otherwise the backup.
+                        man.gameDataManager.gameData = File.Exists(filenameWithPath) ? JsonUtility.FromJson<GameData>(File.ReadAllText(filenameWithPath)) : null;
                         if (man.gameDataManager.gameData == null)
                         {
                             man.gameDataManager.gameData = JsonUtility.FromJson<GameData>(File.ReadAllText(backupFilenameWithPath));
@@ -263,7 +259,7 @@ public class PCGameDataEngine : MonoBehaviour, IGameDataEngine
     private bool TryToLoadByVersion(byte[] buffer, out GameData output)
     {
         // An empty buffer throws IndexOutOfRange here, and that escapes to the caller.
-        gamesaveVersion = buffer[0];
+        byte gamesaveVersion = buffer[0];
 
         if (acceptedSaveVersions.ArrayContains(gamesaveVersion))
         {
