@@ -321,9 +321,8 @@ public class PlatformButtonsManager : MonoBehaviour {
         {
             switch (platformUI)
             {
+                // Prompt sprites are pad icons, so the keyboard interface looks up the pad's elements too.
                 case PlatformType.KEYBOARD:
-                    elem = man.controlsManager.GetActionElementMapByAction(ControllerType.Keyboard, buttonIndex).elementIdentifierId;
-                    break;
                 case PlatformType.PS4:
                 case PlatformType.XBOXONE:
                 case PlatformType.SWITCH:
@@ -356,10 +355,12 @@ public class PlatformButtonsManager : MonoBehaviour {
     /// </summary>
     public Sprite GetSpriteForActionElem(int elem, bool isMenuArrow = false) {
         Sprite s = null;
-        if (platformUI.Equals(PlatformType.KEYBOARD)) {
-            platformUI = PlatformType.XBOXONE;
+        // The keyboard interface has no icons of its own: its prompts use the Xbox ones.
+        PlatformType platform = platformUI;
+        if (platform.Equals(PlatformType.KEYBOARD)) {
+            platform = PlatformType.XBOXONE;
         }
-        switch (platformUI) {
+        switch (platform) {
             case PlatformType.None:
                 break;
             case PlatformType.KEYBOARD:
