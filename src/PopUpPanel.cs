@@ -64,6 +64,11 @@ public class PopUpPanel : MonoBehaviour {
 	/// </summary>
 	public void TriggerAnimation()
 	{
+		if (animationIsPlaying)
+		{
+			triggerAnimation = !triggerAnimation;
+			return;
+		}
 		animationIsPlaying = true;
 		
 		//If the panel is up.
@@ -105,7 +110,7 @@ public class PopUpPanel : MonoBehaviour {
 	// Update is called once per frame
 	void Update()
 	{		
-		if (triggerAnimation)
+		if (triggerAnimation && !animationIsPlaying)
 		{
 			TriggerAnimation();
 			triggerAnimation = false;
