@@ -55,7 +55,7 @@ public class PreventNullUISelection : MonoBehaviour
         // calls in the same frame do not restart it.
         if (next != selectGO)
         {
-            if ((selectGO != null && EventSystem.current.currentSelectedGameObject != null && !EventSystem.current.currentSelectedGameObject.Equals(selectGO)) || EventSystem.current.currentSelectedGameObject == null)
+            if (EventSystem.current == null || (selectGO != null && EventSystem.current.currentSelectedGameObject != null && !EventSystem.current.currentSelectedGameObject.Equals(selectGO)) || EventSystem.current.currentSelectedGameObject == null)
             {
                 if (selectLater != null)
                 {
