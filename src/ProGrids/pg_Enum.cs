@@ -76,7 +76,7 @@ namespace ProGrids
 				case SnapUnit.Foot:
 					return .30480f;
 				case SnapUnit.Yard:
-					return 1.09361f;
+					return .9144f;
 				case SnapUnit.Parsec:
 					return 5;
 				default:
