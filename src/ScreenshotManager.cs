@@ -107,6 +107,7 @@ public class ScreenshotManager : MonoBehaviour
         RenderTexture.active = null;
         Destroy(rt);
         byte[] bytes = screenShot.EncodeToPNG();
+        Destroy(screenShot);
 
         string file = string.Format("{0}/Etherborn_{1}x{2}_{3}.png", folder, width, height,
             DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss"));
