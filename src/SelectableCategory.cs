@@ -144,9 +144,9 @@ IPointerUpHandler, IPointerDownHandler
 			if (!child.Equals (warningText)) {
 				Selectable comp = child.GetComponent<Selectable> ();
 				if (comp != null) {
-					// Interactable is toggled only when the component's enabled state differs from
+					// Interactable is toggled only when the component's interactable state differs from
 					// the wanted value.
-					if (comp.enabled != optionsAllowed) {
+					if (comp.interactable != optionsAllowed) {
 						comp.interactable = optionsAllowed;
 					}
 				}
@@ -165,17 +165,19 @@ IPointerUpHandler, IPointerDownHandler
 				man.menuManager.optionsComp.resetToDefaultGO.gameObject.SetActive(hasResetToDefaultsButton);
 			}
 		}
-		// A locked panel clears Up and Right on the go back button. newNavigation is a field, so
-		// values from an earlier call stay.
+		// A locked panel clears Up and Right on the go back button. newNavigation starts from the
+		// button's current navigation.
 		if (!optionsAllowed) {
+			newNavigation = man.controlsManager.GoBackButton.navigation;
 			newNavigation.selectOnUp = null;
 			newNavigation.selectOnRight = null;
 		} else {
-			newNavigation.selectOnRight = man.menuManager.optionsComp.resetToDefaultGO;
 			//Fix the go back button navigation:
 			man.menuManager.optionsComp.FixGoBackButtonNavigation();
+			newNavigation = man.controlsManager.GoBackButton.navigation;
+			newNavigation.selectOnRight = man.menuManager.optionsComp.resetToDefaultGO;
 		}
-		// Assigned last, after FixGoBackButtonNavigation, so this navigation replaces the one that
+		// Assigned last, after FixGoBackButtonNavigation, so this navigation builds on the one that
 		// call set.
 		man.controlsManager.GoBackButton.navigation = newNavigation;
 	}
