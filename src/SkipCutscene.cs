@@ -12,8 +12,8 @@ using Slate;
 public class SkipCutscene : MonoBehaviour
 {
     /// <summary>
-    /// simplePress skips while the button is down; longPress fills skipCircle and skips only after
-    /// buttonPressTime seconds of holding.
+    /// simplePress skips one section when the button is pressed; longPress fills skipCircle and, once
+    /// the button has been held buttonPressTime seconds, skips section after section while it stays held.
     /// </summary>
     public enum SkipType { simplePress, longPress }
     public SkipType skipType;
@@ -42,20 +42,26 @@ public class SkipCutscene : MonoBehaviour
     void IncreaseButtonPressTimer()
     {
         timer += Time.deltaTime;
-        skipCircle.fillAmount = timer / buttonPressTime;
-        skipText.color = Color.white;
+        if (skipCircle && skipText)
+        {
+            skipCircle.fillAmount = timer / buttonPressTime;
+            skipText.color = Color.white;
+        }
         if (timer >= buttonPressTime)
         {
-            skipCircle.fillAmount = 1;
+            if (skipCircle) skipCircle.fillAmount = 1;
             skip = true;
         }
     }
     void ResetButtonPressTimer()
     {
         timer = 0;
-        skipCircle.fillAmount = 0;
-        // Alpha 0 hides the prompt text without disabling it.
-        skipText.color = new Color(1, 1, 1, 0);
+        if (skipCircle && skipText)
+        {
+            skipCircle.fillAmount = 0;
+            // Alpha 0 hides the prompt text without disabling it.
+            skipText.color = new Color(1, 1, 1, 0);
+        }
         skip = false;
     }
 
@@ -92,7 +98,7 @@ public class SkipCutscene : MonoBehaviour
         {
             case SkipType.simplePress:
 
-                if (rewiredInput.GetButton("Jump"))
+                if (rewiredInput.GetButtonDown("Jump"))
                 {
                     skip = true;
                 }
@@ -118,15 +124,20 @@ public class SkipCutscene : MonoBehaviour
         }
 
 
-        // skip is not cleared here, so SkipCurrentSection is called every frame until the button
-        // is released; in longPress mode skip stays true until ResetButtonPressTimer runs.
+        // skip is cleared here, so a simple press skips one section; in longPress mode
+        // IncreaseButtonPressTimer sets it again each frame the button stays held past
+        // buttonPressTime.
         if (skip)
         {
+            skip = false;
             cutscene.SkipCurrentSection();
-            skipCircle.fillAmount = 0;
-            skipText.color = new Color(1, 1, 1, 0);
-            // Hides the panel's object on skip; nothing here shows it again.
-            skipCircle.gameObject.SetActive(false);
+            if (skipCircle && skipText)
+            {
+                skipCircle.fillAmount = 0;
+                skipText.color = new Color(1, 1, 1, 0);
+                // Hides the panel's object on skip; nothing here shows it again.
+                skipCircle.gameObject.SetActive(false);
+            }
         }
     }
 }

@@ -37,6 +37,7 @@ namespace Rewired
         public bool GetButton(int actionId) => State(actionId).pressed;
         public bool GetButton(string actionName) => GetButton(ReInput.ActionId(actionName));
         public bool GetButtonDown(int actionId) => State(actionId).down;
+        public bool GetButtonDown(string actionName) => GetButtonDown(ReInput.ActionId(actionName));
         public bool GetButtonUp(int actionId) => State(actionId).up;
         public bool GetButtonUp(string actionName) => GetButtonUp(ReInput.ActionId(actionName));
 
