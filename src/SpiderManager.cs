@@ -64,9 +64,9 @@ public class SpiderManager : MonoBehaviour
                 {
                     enemyState = 3;
                 }
-                // Checked after the contact test, so if still in range it moves to state 3,
-                // otherwise it drops back to 1.
-                if (height > 1.3f || distance > 0.2f)
+                // Checked after the contact test, so if in contact range it moves to state 3,
+                // and if it leaves chase range it drops back to 1.
+                if (height > 1.3f || distance > 4)
                 {
                     enemyState = 1;
                 }
