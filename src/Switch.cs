@@ -139,6 +139,7 @@ public class Switch : MonoBehaviour
 
 		if (translateTargets)
 		{
+			bool allArrived = true;
 
 			for (int i = 0; i < targets.Count; i++)
 			{
@@ -146,12 +147,17 @@ public class Switch : MonoBehaviour
                 {
                     TranslateTargets(i);
 
-                    //Stop translation when close to offset
-                    if ((targets[i].GO.transform.position - (targetsOriginalPositions[i] + targets[i].offset)).sqrMagnitude < 0.0001)
+                    //Stop translation when every target is close to its offset
+                    if ((targets[i].GO.transform.position - (targetsOriginalPositions[i] + targets[i].offset)).sqrMagnitude >= 0.0001)
                     {
-                        translateTargets = false;
+                        allArrived = false;
                     }
                 }
+			}
+
+			if (allArrived)
+			{
+				translateTargets = false;
 			}
 		}
 
