@@ -36,6 +36,7 @@ public class SwitchBasic : MonoBehaviour
     public Slate.Cutscene cutscene;
 
     Coroutine[] itemsCoroutines;
+    Coroutine switchOffCoroutine;
 
     [Header("DEBUG:")]
     public bool activateSwitch;
@@ -228,7 +229,7 @@ public class SwitchBasic : MonoBehaviour
         if (timer)
         {
             // The timed switch-off is stopped by CancelSwitchOff or by a new SwitchOff.
-            StartCoroutine(SwitchOff(false, timeOut));
+            switchOffCoroutine = StartCoroutine(SwitchOff(false, timeOut));
         }
     }
 
@@ -260,8 +261,25 @@ public class SwitchBasic : MonoBehaviour
         Vector3 finalPosition;
 
         // The direction is read from the state after the delay: on moves the target to original
-        // plus offset, anything else moves it back to the original position.
-        if (state == 1)
+        // plus offset (a world-coordinate target: its axis to worldCoordinate), anything else moves
+        // it back to the original position.
+        if (state == 1 && targets[i].action == SwitchManager.SwitchActionType.TranslateToWorldCoordinate)
+        {
+            finalPosition = startingPosition;
+            switch (targets[i].axis)
+            {
+                case EtherbornUtils.Axis.xAxis:
+                    finalPosition.x = targets[i].worldCoordinate;
+                    break;
+                case EtherbornUtils.Axis.yAxis:
+                    finalPosition.y = targets[i].worldCoordinate;
+                    break;
+                case EtherbornUtils.Axis.zAxis:
+                    finalPosition.z = targets[i].worldCoordinate;
+                    break;
+            }
+        }
+        else if (state == 1)
         {
             finalPosition = targetsInfo[i].originalPosition + targets[i].offset;
         }
@@ -373,9 +391,10 @@ public class SwitchBasic : MonoBehaviour
 
     public void CancelSwitchOff()
     {
-        if (timer)
+        if (timer && switchOffCoroutine != null)
         {
-            StopAllCoroutines();
+            StopCoroutine(switchOffCoroutine);
+            switchOffCoroutine = null;
         }
     }
 
