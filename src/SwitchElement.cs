@@ -450,6 +450,9 @@ public class SwitchElement : MonoBehaviour
         // value above 1 that bloom can pick up.
         Color tmpEmisstionColor = emissionCol * emissionPow;
 
+        if (baseMat == null)
+            return;
+
         baseMat.SetColor("_Color", baseCol);
         baseMat.SetColor("_EmissionColor", tmpEmisstionColor);
     }
@@ -1188,8 +1191,16 @@ public class SwitchElement : MonoBehaviour
     public void CancelSwitchOff()
     {
         // Stops every coroutine on this switch, including place and take animations and target
-        // moves, not only the timer. Their handle fields are not cleared.
+        // moves, not only the timer. Their handle fields are cleared afterwards.
         if (timer == true)
+        {
             StopAllCoroutines();
+            placingItem = false;
+            placingItemCoroutine = null;
+            takingItemCoroutine = null;
+            switchOffCoroutine = null;
+            for (int i = 0; i < itemsCoroutines.Length; i++)
+                itemsCoroutines[i] = null;
+        }
     }
 }
