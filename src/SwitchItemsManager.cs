@@ -294,12 +294,13 @@ public class SwitchItemsManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Runs only in Center mode with at least one collected item; otherwise it ends at once without
-    /// clearing spreadItems.
+    /// Runs only in Center mode with at least one collected item; otherwise it waits one frame and
+    /// clears spreadItems.
     /// </summary>
     IEnumerator SpreadItemsOut() {
         if (collectedItemPartsGO.Count > 0 && animationType.Equals(AnimationType.Center)) {
             itemsAreDisplayed = true;
+            GameObject[] parts = man.gameDataManager.playingGamePlus ? itemPartsPlus : itemParts;
 
             float t = 0f;
             Vector3 startingScale = Vector3.zero;
@@ -315,15 +316,15 @@ public class SwitchItemsManager : MonoBehaviour {
                 }
                     
                 //All collected items
-                for (int i = 0; i < itemParts.Length; i++) {
-                    if (itemParts[i].GetComponent<SwitchItemPart>().GetCollected()) {
+                for (int i = 0; i < parts.Length; i++) {
+                    if (parts[i].GetComponent<SwitchItemPart>().GetCollected()) {
                         // startingScale is read only on the first step, from the last collected
                         // item, and that scale is shared by all of them.
                         if (t == 0f) {
-                            startingScale = itemParts[i].transform.localScale;
+                            startingScale = parts[i].transform.localScale;
                         }
 
-                        itemParts[i].transform.localScale = Vector3.Lerp(startingScale, endScale, t);
+                        parts[i].transform.localScale = Vector3.Lerp(startingScale, endScale, t);
                     }
                 }
 
@@ -339,19 +340,23 @@ public class SwitchItemsManager : MonoBehaviour {
             }
 
             //All collected items
-            for (int i = 0; i < itemParts.Length; i++) {
-                if (itemParts[i].GetComponent<SwitchItemPart>().GetCollected()) {
-                    itemParts[i].transform.localScale = endScale;
+            for (int i = 0; i < parts.Length; i++) {
+                if (parts[i].GetComponent<SwitchItemPart>().GetCollected()) {
+                    parts[i].transform.localScale = endScale;
                 }
             }
 
             lerping = false;
+            spreadItems = null;
+        } else {
+            yield return null;
             spreadItems = null;
         }
     }
 
     IEnumerator CollectItemsIn() {
         if (animationType.Equals(AnimationType.Center)) {
+            GameObject[] parts = man.gameDataManager.playingGamePlus ? itemPartsPlus : itemParts;
             float t = 0f;
             Vector3 startingScale = new Vector3(followScale, followScale, followScale);
             Vector3 endScale = Vector3.zero;
@@ -367,15 +372,15 @@ public class SwitchItemsManager : MonoBehaviour {
                 }
 
                 //All collected items
-                for (int i = 0; i < itemParts.Length; i++) {
-                    if (itemParts[i].GetComponent<SwitchItemPart>().GetCollected()) {
+                for (int i = 0; i < parts.Length; i++) {
+                    if (parts[i].GetComponent<SwitchItemPart>().GetCollected()) {
                         // The scale at the first step is used as the start, so a collect that
                         // interrupts a spread shrinks from the current size.
                         if (t == 0f) {
-                            startingScale = itemParts[i].transform.localScale;
+                            startingScale = parts[i].transform.localScale;
                         }
 
-                        itemParts[i].transform.localScale = Vector3.Lerp(startingScale, endScale, t);
+                        parts[i].transform.localScale = Vector3.Lerp(startingScale, endScale, t);
                     }
                 }
 
@@ -391,9 +396,9 @@ public class SwitchItemsManager : MonoBehaviour {
             }
 
             //All collected items
-            for (int i = 0; i < itemParts.Length; i++) {
-                if (itemParts[i].GetComponent<SwitchItemPart>().GetCollected()) {
-                    itemParts[i].transform.localScale = endScale;
+            for (int i = 0; i < parts.Length; i++) {
+                if (parts[i].GetComponent<SwitchItemPart>().GetCollected()) {
+                    parts[i].transform.localScale = endScale;
                 }
             }
 
@@ -407,9 +412,7 @@ public class SwitchItemsManager : MonoBehaviour {
     IEnumerator TriggerVisualization(float waitTime) {
         userAskedForDisplay = true;
         spreadItems = StartCoroutine(SpreadItemsOut());
-        // Waits until SpreadItemsOut clears spreadItems; when SpreadItemsOut returns at once it
-        // never clears it, and this loop then waits until spreadItems is set to null somewhere
-        // else.
+        // Waits until SpreadItemsOut clears spreadItems.
         while (spreadItems != null)
             yield return null;
 
