@@ -650,7 +650,7 @@ public class SwitchManager : MonoBehaviour
 
 	/// <summary>
 	/// A negative delay skips this target in that direction completely. The slot in
-	/// targetsCoroutines is cleared only when the coroutine finishes normally, and
+	/// targetsCoroutines is cleared when the coroutine finishes or skips, and
 	/// GetTargetCoroutineIsRunning depends on that.
 	/// </summary>
 	IEnumerator LaunchActivate(int i, bool inverse = false)
@@ -660,7 +660,12 @@ public class SwitchManager : MonoBehaviour
 			delay = targets[i].delayOff;
 
 		if (delay < 0)
+		{
+			// Wait one frame so the slot is assigned before it is cleared.
+			yield return null;
+			targetsCoroutines[i] = null;
 			yield break;
+		}
 
 		yield return new WaitForSeconds(delay);
 		if (targets[i].GO != null)
@@ -698,7 +703,11 @@ public class SwitchManager : MonoBehaviour
 			delay = targets[i].delayOff;
 
 		if (delay < 0)
+		{
+			yield return null;
+			targetsCoroutines[i] = null;
 			yield break;
+		}
 
 		yield return new WaitForSeconds(delay);
 		if (targets[i].GO != null)
@@ -736,7 +745,11 @@ public class SwitchManager : MonoBehaviour
 			delay = targets[i].delayOff;
 
 		if (delay < 0)
+		{
+			yield return null;
+			targetsCoroutines[i] = null;
 			yield break;
+		}
 
 		yield return new WaitForSeconds(delay);
 
@@ -762,8 +775,8 @@ public class SwitchManager : MonoBehaviour
 		Vector3 finalPosition;
 		AnimationCurve curve;
 		// The direction comes from the current state, not from the inverse flag. Turning on moves
-		// to original + offset. Turning off moves back by the offset from wherever the target is
-		// now. For example, original (0,0,0) with offset (0,2,0) goes to (0,2,0), then back to
+		// to original + offset. Turning off moves back to the original position from wherever the
+		// target is now. For example, original (0,0,0) with offset (0,2,0) goes to (0,2,0), then back to
 		// (0,0,0).
 		if (state == 1)
 		{
@@ -772,7 +785,7 @@ public class SwitchManager : MonoBehaviour
 		}
 		else
 		{
-			finalPosition = targets[i].GO.transform.position - targets[i].offset;
+			finalPosition = targetsInfo[i].originalPosition;
 			curve = translationCurveOff;
 		}
 
@@ -818,7 +831,11 @@ public class SwitchManager : MonoBehaviour
 			delay = targets[i].delayOff;
 
 		if (delay < 0)
+		{
+			yield return null;
+			targetsCoroutines[i] = null;
 			yield break;
+		}
 
 		yield return new WaitForSeconds(delay);
 
@@ -897,7 +914,11 @@ public class SwitchManager : MonoBehaviour
 			delay = targets[i].delayOff;
 
 		if (delay < 0)
+		{
+			yield return null;
+			targetsCoroutines[i] = null;
 			yield break;
+		}
 
 		yield return new WaitForSeconds(delay);
 
@@ -991,7 +1012,11 @@ public class SwitchManager : MonoBehaviour
 			delay = targets[i].delayOff;
 
 		if (delay < 0)
+		{
+			yield return null;
+			targetsCoroutines[i] = null;
 			yield break;
+		}
 
 		yield return new WaitForSeconds(delay);
 
@@ -1024,7 +1049,11 @@ public class SwitchManager : MonoBehaviour
 			delay = targets[i].delayOff;
 
 		if (delay < 0)
+		{
+			yield return null;
+			targetsCoroutines[i] = null;
 			yield break;
+		}
 
 		yield return new WaitForSeconds(delay);
 
@@ -1052,8 +1081,10 @@ public class SwitchManager : MonoBehaviour
 		yield return new WaitForSeconds(deactivationDelay);
 
 		// This stops every coroutine on this component, including target moves still in progress,
-		// before the switches are cleared.
+		// before the switches are cleared. The stopped target moves cannot clear their slots.
 		StopAllCoroutines();
+		for (int i = 0; i < targetsCoroutines.Length; i++)
+			targetsCoroutines[i] = null;
 
 		// Deactivate all switches
 		for (int i = 0; i < activatedSwitches.Count; i++)
@@ -1087,7 +1118,7 @@ public class SwitchManager : MonoBehaviour
 
 	/// <summary>
 	/// A slot counts as running until its coroutine sets it back to null. Coroutines stopped from
-	/// outside, or ended early by a negative delay, do not clear their slot.
+	/// outside do not clear their slot.
 	/// </summary>
 	public bool GetTargetCoroutineIsRunning()
 	{
