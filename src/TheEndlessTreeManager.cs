@@ -306,9 +306,9 @@ public class TheEndlessTreeManager : MonoBehaviour {
 
             int breakpoint = (int)branches[i].unlocksAfterLevel;
 
-            // Only indices below Count - 1 are checked. With 6 roads, branches unlocking after
-            // indices 0 to 4 are handled and the last entry is never read.
-            if (breakpoint < levelsOpen.Count - 1) {
+            // Only indices below Count are checked. With 6 roads, branches unlocking after
+            // indices 0 to 5 are handled.
+            if (breakpoint < levelsOpen.Count) {
 
                 bool breakInBranch = levelsOpen[(int)branches[i].unlocksAfterLevel];
 
@@ -345,7 +345,9 @@ public class TheEndlessTreeManager : MonoBehaviour {
                     }
                     else {
                         // Hide blocking branch
-                        branches[i].branchGO.SetActive(false);
+                        if (branches[i].branchGO != null) {
+                            branches[i].branchGO.SetActive(false);
+                        }
                     }
                 }
             }
