@@ -35,8 +35,8 @@ public class Trayectoria : MonoBehaviour
             t = 0;
         }
 
-        // This uses the fixed step inside Update, so the speed follows the physics rate, not the
+        // This uses the frame time inside Update, so the speed follows real time, not the
         // frame rate.
-        t += i * speed * Time.fixedDeltaTime;
+        t += i * speed * Time.deltaTime;
     }
 }
