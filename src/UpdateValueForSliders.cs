@@ -44,7 +44,7 @@ public class UpdateValueForSliders : MonoBehaviour, ICancelHandler, ISelectHandl
     /// <param name="eventData"> Information about the event. </param>
     void ISelectHandler.OnSelect(BaseEventData eventData)
     {
-        // With triggerChangeValue set, highlighting the entry steps the slider forward once before
+        // With triggerChangeValue set, highlighting the entry steps the slider once, in the direction set by next, before
         // it is marked selected.
         if (triggerChangeValue)
         {
@@ -107,7 +107,7 @@ public class UpdateValueForSliders : MonoBehaviour, ICancelHandler, ISelectHandl
     /// </summary>
     private void Submit()
     {
-        myGameOption.ChangeValue(true);
+        myGameOption.ChangeValue(next);
     }
 
     void IPointerUpHandler.OnPointerUp(PointerEventData eventData)
