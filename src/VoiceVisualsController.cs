@@ -41,7 +41,7 @@ public class VoiceVisualsController : MonoBehaviour
     {
         originalVoiceLightIntensity = voiceLight.intensity;
         // The base emission is read from the first renderer, so voiceRenderers must not be empty.
-        originalVoiceEmissionColor = voiceRenderers[0].material.color;
+        originalVoiceEmissionColor = voiceRenderers[0].material.GetColor("_EmissionColor");
     }
 
     // Update is called once per frame

@@ -51,6 +51,7 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
         public void SetColor(int nameID, Color value) => colors[nameID] = value;
         private Color GetColor(int nameID) => colors.TryGetValue(nameID, out Color c) ? c : default;
+        public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
 
         public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
         public void SetVector(int nameID, Vector4 value) => vectors[nameID] = value;
