@@ -13,7 +13,7 @@ public class WaterSplashes : MonoBehaviour {
 			particles[i] = transform.GetChild(i);
 		}
 		
-		for (int i = 0; i < particles.Length-1; i++) {
+		for (int i = 0; i < particles.Length; i++) {
 			// Separate delays keep the splashes from starting in step.
 			float rand = Random.Range(minDelay, maxDelay); 
 			particles[i].GetComponent<ParticleSystem>().startDelay = rand;
