@@ -15,6 +15,7 @@ public class DOF_Stack_Target : MonoBehaviour
             // Falls back to the player when no focus target is assigned.
             focusTarget = man.player.transform;
         }
+		if (m_Volume != null) { RuntimeUtilities.DestroyVolume(m_Volume, true, false); }
 		m_DepthOfField = ScriptableObject.CreateInstance<DepthOfField>();
 		m_DepthOfField.enabled.Override(true);
 		m_DepthOfField.focusDistance.Override(Vector3.Distance(transform.position, focusTarget.position));
