@@ -75,7 +75,7 @@ public class CameraVolume :  MonoBehaviour
         {
             // Returns to set 0 only when this volume's set is still active, so overlapping volumes
             // entered later are kept.
-            if (returnToSetZeroOnExit && cam.GetCameraVolume() == targetCameraVolume)
+            if (returnToSetZeroOnExit && cam != null && cam.GetCameraVolume() == targetCameraVolume)
             {
                 cam.SetCameraVolume(0);
             }
