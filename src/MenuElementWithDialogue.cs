@@ -43,5 +43,6 @@ public class MenuElementWithDialogue : OnSelectPointerClear, IPointerEnterHandle
 	/// </summary>
 	protected override void OnDisable() {
 		HidePanel();
+		base.OnDisable();
 	}
 }
