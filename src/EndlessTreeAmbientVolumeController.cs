@@ -8,10 +8,9 @@ public class EndlessTreeAmbientVolumeController : MonoBehaviour
 
     #region Attributes & Constants
     /// <summary>
-    /// This is static, so every instance shares one event, and the last Start to run decides which
-    /// emitter it comes from.
+    /// This controller's own emitter event, set in Start.
     /// </summary>
-    private static FMOD.Studio.EventInstance musicEvent;
+    private FMOD.Studio.EventInstance musicEvent;
 
     private const float BOTTOM_LIMIT = 10f;
     private const float TOP_LIMIT = 160f;
