@@ -39,7 +39,7 @@ public class EBDialoguePanel : MonoBehaviour
     void OnEnable()
     {
         // Saved so that closing the dialog hands focus back to the control that opened it.
-        if(EventSystem.current.currentSelectedGameObject != null)
+        if(EventSystem.current != null && EventSystem.current.currentSelectedGameObject != null)
         {
             lastSelected = EventSystem.current.currentSelectedGameObject.GetComponent<Selectable>();
         }
