@@ -84,10 +84,13 @@ public class AudioTests : LevelBoot
         Playing("event:/Voice/Catalan/cat_story01Birth01");
     }
 
-    [Fact]
-    public void HoldingJumpASecondSkipsTheMemoryCutsceneThatTheCutsceneManagerDoesNotSkip()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void HoldingJumpASecondSkipsTheMemoryCutsceneThatTheCutsceneManagerDoesNotSkip(bool withPanel)
     {
         Play();
+        if (!withPanel) Object.FindObjectOfType<Slate.PlayCutsceneOnTrigger>().cutscene.GetComponent<SkipCutscene>().skipPanel = null;
         HoldUntil(KeyCode.W, () => man.player.transform.position.z >= 5f);
         HoldUntil(KeyCode.D, () => man.player.transform.position.x >= 27f);
         HoldUntil(KeyCode.S, () => man.cutsceneManager.GetPlayingCutscene() != null);

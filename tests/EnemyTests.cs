@@ -100,4 +100,21 @@ public class EnemyTests : LevelBoot
         RunUntil(() => !man.playerManager.States.isDisabledByEnemy, 5);
         Assert.False(man.playerManager.States.isDead);
     }
+
+    [Fact]
+    public void AnEnemyWithOnePatrolPointStandsOnIt()
+    {
+        PlayLevel(LevelsManager.SceneNames.Level05TheLongingOfTheStones);
+        Transform point = new GameObject("Lone Point").transform;
+        point.position = new Vector3(-12f, 0f, 12f);
+        GameObject enemy = new GameObject("Lone Enemy");
+        enemy.AddComponent<Danger>();
+        MeshRenderer body = new GameObject("Body").AddComponent<MeshRenderer>();
+        body.sharedMaterial = new Material(Shader.Find("Standard"));
+        body.transform.SetParent(enemy.transform, false);
+        enemy.AddComponent<Rigidbody>().useGravity = false;
+        enemy.AddComponent<EnemyManager>().patrolPoints = new[] { point };
+        EngineLoop.Run(5);
+        Assert.Equal(point.position, enemy.transform.position);
+    }
 }

@@ -21,6 +21,15 @@ public class HubTests : LevelBoot
     }
 
     [Fact]
+    public void APortalWithoutItsBurstStillLoadsItsLevel()
+    {
+        PlayLevel(LevelsManager.SceneNames.Level00TheEndlessTree);
+        foreach (EnteringPortalTrigger portal in Object.FindObjectsOfType<EnteringPortalTrigger>()) portal.burstIntoParticles = false;
+        HoldUntil(KeyCode.W, () => man.playerManager.States.isEnteringPortal);
+        RunUntil(() => Scene == (int)LevelsManager.SceneNames.Level02ShapesOfAMemory && man.playerManager != null, 60);
+    }
+
+    [Fact]
     public void TheBranchCutsceneAfterALevelTakesItsBlockerAway()
     {
         PlayLevel(LevelsManager.SceneNames.Level02ShapesOfAMemory);

@@ -74,6 +74,23 @@ public class LevelTests : LevelBoot
     }
 
     [Fact]
+    public void ASystemTargetSkippedByANegativeDelayStillLetsTheSystemSave()
+    {
+        NewGame();
+        RunUntil(() => man.playerManager.States.isGrounded && !man.cutsceneManager.GetAStoryCutsceneIsPlaying());
+        SwitchManager system = man.currentSceneSetup.levelSwitchManagers[0];
+        SwitchManager.Target end = system.targets[0];
+        end.delayOn = -1f;
+        system.targets[0] = end;
+        LevelGameState level = man.gameDataManager.gameData.levelGameStates[3];
+
+        WalkTo(5f);
+        InputDevices.Press(KeyCode.E);
+        RunUntil(() => system.GetState() == 1, 5);
+        RunUntil(() => level.switchesSystems[0].switchElements[0] == 0, 5);
+    }
+
+    [Fact]
     public void DyingInPoisonReturnsThePlayerToTheLastCheckpoint()
     {
         NewGame();

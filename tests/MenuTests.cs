@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The menus around the levels: the hub's levels panel in the pause menu, the main menu left idle or in use, and
@@ -60,5 +61,18 @@ public class MenuTests : LevelBoot
         MainMenuManager menu = Object.FindObjectOfType<MainMenuManager>();
         for (int i = 0; i < 27; i++) Key(i % 2 == 0 ? KeyCode.DownArrow : KeyCode.UpArrow, 90);
         Assert.True(menu != null);
+    }
+
+    [Fact]
+    public void ASelectionAskedForWithoutAnEventSystemWaitsForOne()
+    {
+        RunToMainMenu();
+        EventSystem events = EventSystem.current;
+        Selectable target = man.mainMenuManager.optionsButtonSelectable;
+        events.enabled = false;
+        man.preventNullUISelection.SelectWhenAllowed(target);
+        events.enabled = true;
+        EngineLoop.Run(3);
+        Assert.Equal(target.gameObject, EventSystem.current.currentSelectedGameObject);
     }
 }

@@ -1,5 +1,6 @@
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>Saving and loading the progress through GameDataManager, PlatformManager's queue and the PC engine.</summary>
@@ -63,6 +64,21 @@ public class SavingTests : Boot
     }
 
     [Fact]
+    public void AJsonSaveWhoseMainFileIsGoneComesBackFromTheBackup()
+    {
+        SaveProgress(5, true);
+        man.gameDataManager.gameData.currentScene = 6;
+        man.gameDataManager.Save();
+        RunUntil(() => File.Exists(SaveFile("gameData_b.json")));
+        EngineLoop.Run(10);
+        File.Delete(SaveFile("gameData.json"));
+
+        RestartAndLoad(true);
+
+        Assert.Equal(5, man.gameDataManager.gameData.currentScene);
+    }
+
+    [Fact]
     public void ASaveInTheOlderLayoutWithoutAVersionByteIsStillRead()
     {
         RunToMainMenu();
@@ -86,5 +102,31 @@ public class SavingTests : Boot
         Assert.Equal(5, data.currentScene);
         Assert.True(data.finishedGame);
         Assert.Equal(7, data.lastPlayedLevel);
+
+        data.currentScene = 6;
+        man.gameDataManager.Save();
+        EngineLoop.Run(30);
+        Restart();
+        RunToMainMenu();
+        Assert.Equal(6, man.gameDataManager.gameData.currentScene);
+    }
+
+    [Fact]
+    public void ALevelSavedWithoutItsMiddleStoryFlagsStillFinishesLoading()
+    {
+        RunToMainMenu();
+        GameData data = man.gameDataManager.gameData;
+        int scene = (int)LevelsManager.SceneNames.Level01Birth;
+        data.currentScene = data.higherSceneVisited = scene;
+        data.yellowRoomSeenStoryCutscenes[0] = true;
+        data.levelGameStates[scene].initialized = true;
+        data.levelGameStates[scene].seenCutscenes.AddRange(new[] { true, true, true });
+        man.gameDataManager.Save();
+        RunUntil(() => File.Exists(SaveFile(man.gameDataManager.FileNameWithExtension())) && !File.Exists(SaveFile(PCGameDataEngine.tempFileName)));
+        EngineLoop.Run(10);
+        RestartAndLoad(false);
+
+        Key(KeyCode.Return);
+        RunUntil(() => SceneManager.GetActiveScene().buildIndex == scene && !LevelsManager.loadingScene && !man.gameDataManager.loadingLevelGameState, 20);
     }
 }
