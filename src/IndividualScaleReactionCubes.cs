@@ -507,10 +507,7 @@ public class IndividualScaleReactionCubes : MonoBehaviour
         switch (distanceType)
         {
             case DistanceType.Real:     // does calculation according to real player center, considered gravity,  center of array object
-                Vector3 temp1 = man.player.transform.position;
-                Vector3 temp2 = man.playerManager.GetNormal() * playerCenter.y;
-                Vector3 temp3 = man.player.transform.localScale;
-                d = temp1 + (temp2 * temp3.y) - obj.position;
+                d = man.player.transform.position + (man.playerManager.GetNormal() * playerCenter.y * man.player.transform.localScale.y) - obj.position;
                 break;
             case DistanceType.Projected: // calculates distance without taking gravity into account
                 // For Projected, the offset is the two coordinates across the volume's up axis, so
@@ -519,49 +516,19 @@ public class IndividualScaleReactionCubes : MonoBehaviour
                 d = Vector2.zero; // set initial vector2 to zero
 
                 // every closest axis gets own distance calculation, z excluded for all
-                Vector3 temp4 = EtherbornUtils.ClosestCardinalAxis(transform.up);
+                Vector3 gravAxis = EtherbornUtils.ClosestCardinalAxis(transform.up);
 
-                if (temp4 == Vector3.right || temp4 == -Vector3.right)     // x = 1, fill y and z
+                if (gravAxis == Vector3.right || gravAxis == -Vector3.right)     // x = 1, fill y and z
                 {
-                    Vector3 temp5 = man.player.transform.position;
-                    float temp6 = temp5.y;
-                    Vector3 temp7 = obj.position;
-                    float temp8 = temp6 - temp7.y;
-
-                    Vector3 temp9 = man.player.transform.position;
-                    float temp10 = temp9.z;
-                    Vector3 temp11 = obj.position;
-                    float temp12 = temp10 - temp11.z;
-
-                    d = new Vector2(temp8, temp12);
+                    d = new Vector2((man.player.transform.position.y - obj.position.y), (man.player.transform.position.z - obj.position.z));
                 }
-                else if (temp4 == Vector3.up || temp4 == -Vector3.up)      // y = 1, fill x and z
+                else if (gravAxis == Vector3.up || gravAxis == -Vector3.up)      // y = 1, fill x and z
                 {
-                    Vector3 temp5 = man.player.transform.position;
-                    float temp6 = temp5.x;
-                    Vector3 temp7 = obj.position;
-                    float temp8 = temp6 - temp7.x;
-
-                    Vector3 temp9 = man.player.transform.position;
-                    float temp10 = temp9.z;
-                    Vector3 temp11 = obj.position;
-                    float temp12 = temp10 - temp11.z;
-
-                    d = new Vector2(temp8, temp12);
+                    d = new Vector2((man.player.transform.position.x - obj.position.x), (man.player.transform.position.z - obj.position.z));
                 }
-                else if (temp4 == Vector3.forward || temp4 == -Vector3.forward) // z = 1, fill x and y
+                else if (gravAxis == Vector3.forward || gravAxis == -Vector3.forward) // z = 1, fill x and y
                 {
-                    Vector3 temp5 = man.player.transform.position;
-                    float temp6 = temp5.x;
-                    Vector3 temp7 = obj.position;
-                    float temp8 = temp6 - temp7.x;
-
-                    Vector3 temp9 = man.player.transform.position;
-                    float temp10 = temp9.y;
-                    Vector3 temp11 = obj.position;
-                    float temp12 = temp10 - temp11.y;
-
-                    d = new Vector2(temp8, temp12);
+                    d = new Vector2((man.player.transform.position.x - obj.position.x), (man.player.transform.position.y - obj.position.y));
                 }
                 break;
             default:    // calculates same way as real player center
