@@ -182,8 +182,7 @@ public class PlayerSoundsManager : MonoBehaviour
         switch (GetCurrentFloorType())
         {
             case FloorSound.FloorType.Ground:
-                PlayerManager.PlayerStates states = playerMan.States;
-                if (states.isSprinting && !landing)
+                if (playerMan.States.isSprinting && !landing)
                 {
                     eventPath = man.fmodEventsManager.player.stepRunGround;
                 }
@@ -197,8 +196,7 @@ public class PlayerSoundsManager : MonoBehaviour
                 }
                 break;
             case FloorSound.FloorType.Water:
-                PlayerManager.PlayerStates states2 = playerMan.States;
-                if (states2.isSprinting && !landing)
+                if (playerMan.States.isSprinting && !landing)
                 {
                     eventPath = man.fmodEventsManager.player.stepRunWater;
                 }
@@ -212,8 +210,7 @@ public class PlayerSoundsManager : MonoBehaviour
                 }
                 break;
             case FloorSound.FloorType.Stone:
-                PlayerManager.PlayerStates states3 = playerMan.States;
-                if (states3.isSprinting && !landing)
+                if (playerMan.States.isSprinting && !landing)
                 {
                     eventPath = man.fmodEventsManager.player.stepRunStone;
                 }
@@ -227,8 +224,7 @@ public class PlayerSoundsManager : MonoBehaviour
                 }
                 break;
             case FloorSound.FloorType.Wood:
-                PlayerManager.PlayerStates states4 = playerMan.States;
-                if (states4.isSprinting && !landing)
+                if (playerMan.States.isSprinting && !landing)
                 {
                     eventPath = man.fmodEventsManager.player.stepRunWood;
                 }
@@ -242,8 +238,7 @@ public class PlayerSoundsManager : MonoBehaviour
                 }
                 break;
             case FloorSound.FloorType.Dirt:
-                PlayerManager.PlayerStates states5 = playerMan.States;
-                if (states5.isSprinting && !landing)
+                if (playerMan.States.isSprinting && !landing)
                 {
                     eventPath = man.fmodEventsManager.player.stepRunDirt;
                 }
@@ -257,8 +252,7 @@ public class PlayerSoundsManager : MonoBehaviour
                 }
                 break;
             case FloorSound.FloorType.TilesBig:
-                PlayerManager.PlayerStates states6 = playerMan.States;
-                if (states6.isSprinting && !landing)
+                if (playerMan.States.isSprinting && !landing)
                 {
                     eventPath = man.fmodEventsManager.player.stepRunTilesBig;
                 }
@@ -272,8 +266,7 @@ public class PlayerSoundsManager : MonoBehaviour
                 }
                 break;
             case FloorSound.FloorType.TilesSmall:
-                PlayerManager.PlayerStates states7 = playerMan.States;
-                if (states7.isSprinting && !landing)
+                if (playerMan.States.isSprinting && !landing)
                 {
                     eventPath = man.fmodEventsManager.player.stepRunTilesSmall;
                 }
@@ -287,8 +280,7 @@ public class PlayerSoundsManager : MonoBehaviour
                 }
                 break;
             case FloorSound.FloorType.Glass:
-                PlayerManager.PlayerStates states8 = playerMan.States;
-                if (states8.isSprinting && !landing)
+                if (playerMan.States.isSprinting && !landing)
                 {
                     eventPath = man.fmodEventsManager.player.stepRunGlass;
                 }
@@ -302,8 +294,7 @@ public class PlayerSoundsManager : MonoBehaviour
                 }
                 break;
             case FloorSound.FloorType.Mud:
-                PlayerManager.PlayerStates states9 = playerMan.States;
-                if (states9.isSprinting && !landing)
+                if (playerMan.States.isSprinting && !landing)
                 {
                     eventPath = man.fmodEventsManager.player.stepRunMud;
                 }
@@ -317,8 +308,7 @@ public class PlayerSoundsManager : MonoBehaviour
                 }
                 break;
             case FloorSound.FloorType.Grass:
-                PlayerManager.PlayerStates states10 = playerMan.States;
-                if (states10.isSprinting && !landing)
+                if (playerMan.States.isSprinting && !landing)
                 {
                     eventPath = man.fmodEventsManager.player.stepRunGrass;
                 }
@@ -332,8 +322,7 @@ public class PlayerSoundsManager : MonoBehaviour
                 }
                 break;
             case FloorSound.FloorType.PolishedStone:
-                PlayerManager.PlayerStates states11 = playerMan.States;
-                if (states11.isSprinting && !landing)
+                if (playerMan.States.isSprinting && !landing)
                 {
                     eventPath = man.fmodEventsManager.player.stepRunPolishedStone;
                 }
@@ -347,8 +336,7 @@ public class PlayerSoundsManager : MonoBehaviour
                 }
                 break;
             case FloorSound.FloorType.Switch:
-                PlayerManager.PlayerStates states12 = playerMan.States;
-                if (states12.isSprinting && !landing)
+                if (playerMan.States.isSprinting && !landing)
                 {
                     eventPath = man.fmodEventsManager.player.stepRunSwitch;
                 }
@@ -362,8 +350,7 @@ public class PlayerSoundsManager : MonoBehaviour
                 }
                 break;
             case FloorSound.FloorType.Cube:
-                PlayerManager.PlayerStates states13 = playerMan.States;
-                if (states13.isSprinting && !landing)
+                if (playerMan.States.isSprinting && !landing)
                 {
                     eventPath = man.fmodEventsManager.player.stepRunCube;
                 }
@@ -377,8 +364,7 @@ public class PlayerSoundsManager : MonoBehaviour
                 }
                 break;
             case FloorSound.FloorType.Metal:
-                PlayerManager.PlayerStates states14 = playerMan.States;
-                if (states14.isSprinting && !landing)
+                if (playerMan.States.isSprinting && !landing)
                 {
                     eventPath = man.fmodEventsManager.player.stepRunMetal;
                 }
