@@ -435,15 +435,15 @@ public class CutsceneManager : MonoBehaviour
             if (man.currentSceneSetup != null)
             {
                 //if the cutscene is a story cutscene
-                for (int km = 0; km < man.currentSceneSetup.storyCutscenes.Length; km++)
+                for (int storyIndex = 0; storyIndex < man.currentSceneSetup.storyCutscenes.Length; storyIndex++)
                 {
-                    if (currentCutscene.Equals(man.currentSceneSetup.storyCutscenes[km]))
+                    if (currentCutscene.Equals(man.currentSceneSetup.storyCutscenes[storyIndex]))
                     {
                         aStoryCutsceneIsPlaying = true;
 
                         if(man.currentSceneSetup.forcedUnskippableStoryCutscenes != null && man.currentSceneSetup.forcedUnskippableStoryCutscenes.Length > 0)
                         {
-                            if (man.currentSceneSetup.forcedUnskippableStoryCutscenes[km])
+                            if (man.currentSceneSetup.forcedUnskippableStoryCutscenes[storyIndex])
                             {
                                 forceUnskipCurrentStoryCutscene = true;
                             }
@@ -456,9 +456,9 @@ public class CutsceneManager : MonoBehaviour
                 //else if the cutscene is a switch cutscene
                 if (!aStoryCutsceneIsPlaying)
                 {
-                    for (int sr = 0; sr < man.currentSceneSetup.switchCutscenes.Length; sr++)
+                    for (int switchIndex = 0; switchIndex < man.currentSceneSetup.switchCutscenes.Length; switchIndex++)
                     {
-                        if (currentCutscene.Equals(man.currentSceneSetup.switchCutscenes[sr]))
+                        if (currentCutscene.Equals(man.currentSceneSetup.switchCutscenes[switchIndex]))
                         {
                             aSwitchCutsceneIsPlaying = true;
                             break;

@@ -368,11 +368,10 @@ public class EndingMusicController : MonoBehaviour
             return;
         }
 
-        // This local hides the float field of the same name. Matching is exact and case-sensitive,
-        // and an empty markerName never matches.
-        string paramValue = (string)param.name;
+        // Matching is exact and case-sensitive, and an empty markerName never matches.
+        string markerReached = (string)param.name;
 
-        if (!cutsceneAlreadyTriggered && !string.IsNullOrEmpty(markerName) && paramValue.Equals(markerName))
+        if (!cutsceneAlreadyTriggered && !string.IsNullOrEmpty(markerName) && markerReached.Equals(markerName))
         {
             PlayCutscene();
         }

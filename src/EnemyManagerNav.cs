@@ -494,9 +494,9 @@ public partial class EnemyManagerNav : MonoBehaviour {
     private bool IsPlayerInDangerZone() {
         // Squared distances avoid a square root. This test uses the player's centre with a strict
         // less-than comparison.
-        float sql = (man.playerManager.GetCenter() - this.transform.position).sqrMagnitude;
+        float sqrDistanceToPlayer = (man.playerManager.GetCenter() - this.transform.position).sqrMagnitude;
 
-        if (sql < this.dangerRadius * this.dangerRadius) {
+        if (sqrDistanceToPlayer < this.dangerRadius * this.dangerRadius) {
             return true;
         } else {
             return false;
@@ -672,9 +672,9 @@ public partial class EnemyManagerNav : MonoBehaviour {
         // The retreat goal is re-planned every 5 frames. Speed is fast while inside the danger
         // radius and slower outside it.
         if (this.count == 0) {
-            float sqlr = (man.playerManager.GetCenter() - this.transform.position).sqrMagnitude;
+            float sqrDistanceToPlayer = (man.playerManager.GetCenter() - this.transform.position).sqrMagnitude;
 
-            if (sqlr < this.dangerRadius * this.dangerRadius) {
+            if (sqrDistanceToPlayer < this.dangerRadius * this.dangerRadius) {
                 this.agent.speed = this.retreatSpeed;
                 this.agent.acceleration = this.originalAcceleration;
             } else {
@@ -725,12 +725,12 @@ public partial class EnemyManagerNav : MonoBehaviour {
             float closestDistance = -1f;
 
             for (int i = 0; i < this.patrolPoints.Length; i++) {
-                float sql = (this.transform.position - this.patrolPoints[i].position).sqrMagnitude;
+                float sqrDistanceToPoint = (this.transform.position - this.patrolPoints[i].position).sqrMagnitude;
 
                 // The value -1 marks that nothing has been found yet. Squared distances are never
                 // negative, so the first point always wins the first comparison.
-                if (closestDistance.Equals(-1f) || sql < closestDistance) {
-                    closestDistance = sql;
+                if (closestDistance.Equals(-1f) || sqrDistanceToPoint < closestDistance) {
+                    closestDistance = sqrDistanceToPoint;
                     closestPoint = i;
                 }
             }

@@ -112,11 +112,11 @@ public class FreeDebugCamera : MonoBehaviour
 
         transform.localRotation = xRotation * yRotation;
 
-        Quaternion qj = Quaternion.AngleAxis(rotationAbsolute.x, transform.InverseTransformDirection(Vector3.up));
-        transform.localRotation = transform.localRotation * qj;
+        Quaternion yawRotation = Quaternion.AngleAxis(rotationAbsolute.x, transform.InverseTransformDirection(Vector3.up));
+        transform.localRotation = transform.localRotation * yawRotation;
 
-        Quaternion qj2 = Quaternion.AngleAxis(rotationZ, transform.forward);
-        transform.localRotation = qj2 * transform.localRotation;
+        Quaternion rollRotation = Quaternion.AngleAxis(rotationZ, transform.forward);
+        transform.localRotation = rollRotation * transform.localRotation;
     }
 
     public void SetCameraMovementInput(float h, float v)
