@@ -1353,7 +1353,6 @@ public class OptionsManager : MonoBehaviour
             else
             {
                 controlScheme = (int)controlSchemeIndex;
-                controlScheme = (int)controlSchemeIndex;
                 optionsDictionary.serializableDictionary[CONTROL_SCHEME_KEY] = controlScheme.ToString();
             }
 

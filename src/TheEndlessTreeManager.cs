@@ -325,7 +325,7 @@ public class TheEndlessTreeManager : MonoBehaviour {
                 int higherLevelVisited = man.gameDataManager.GetHigherLevelVisited();
 
                 // Play the scene if the last game level is the same as the actual one and it has been finished
-                if (!breakInBranch && higherLevelReached == (int)breakpoint && man.gameDataManager.gameData.levelGameStates[higherLevelVisited].finishedLevel) {
+                if (!breakInBranch && higherLevelReached == breakpoint && man.gameDataManager.gameData.levelGameStates[higherLevelVisited].finishedLevel) {
                     // Check player variables to make sure they are properly set
                     GlobalManagers.CheckPlayerVariables(false);
 
