@@ -69,7 +69,7 @@ public class CameraManager : MonoBehaviour {
 		// assign this on scenes other than pixelcoinmap
 		// kinda hardcoded
 
-		if (cameraGO == null || man.levelsManager.GetActiveSceneIndex().Equals(9) == false)
+		if (cameraGO == null || man.levelsManager.GetActiveSceneIndex().Equals((int)LevelsManager.SceneNames.LevelXTheYellowRoom) == false)
 		{
 			AssignCam();
 		}
@@ -88,7 +88,7 @@ public class CameraManager : MonoBehaviour {
 					if (camMainMenuCamera == null)
 					{
 						// MainMenuCamera is only looked up on scene index 2.
-						if (man.levelsManager.GetActiveSceneIndex().Equals(2))
+						if (man.levelsManager.GetActiveSceneIndex().Equals((int)LevelsManager.SceneNames.MainMenu))
 						{
 							camMainMenuCamera = cam.GetComponent<MainMenuCamera>();
 						}
@@ -162,7 +162,7 @@ public class CameraManager : MonoBehaviour {
 		// per-frame lookup every frame until a camera and one of its controller components exist.
 		while (cam == null || (cameraMovementComponent == null && camMainMenuCamera == null))
 		{
-			if (activeScene.Equals(-1) || activeScene.Equals(0) || activeScene.Equals(1) || activeScene.Equals(10) || activeScene.Equals(11))
+			if (activeScene.Equals(-1) || activeScene.Equals((int)LevelsManager.SceneNames.GlobalScene) || activeScene.Equals((int)LevelsManager.SceneNames.SplashScreen) || activeScene.Equals((int)LevelsManager.SceneNames.LevelXEnding) || activeScene.Equals((int)LevelsManager.SceneNames.LevelXCredits))
 			{
 				yield break;
 			}

@@ -323,7 +323,7 @@ public class ControlsManager : MonoBehaviour
     private void SetEnabledMaps()
     {
         man.inputManager.SetDebugControls(false);
-        if (man.levelsManager.GetActiveSceneIndex().Equals(2) || man.levelsManager.GetActiveSceneIndex().Equals(11) || man.menuManager.IsInPause)
+        if (man.levelsManager.GetActiveSceneIndex().Equals((int)LevelsManager.SceneNames.MainMenu) || man.levelsManager.GetActiveSceneIndex().Equals((int)LevelsManager.SceneNames.LevelXCredits) || man.menuManager.IsInPause)
         {
             man.inputManager.SetMenuControlsOnly();
         }

@@ -584,8 +584,8 @@ public class CutsceneManager : MonoBehaviour
             //attract mode
             if (skipAttractMode)
             {
-                // Attract mode loads level index 1 instead of stopping the cutscene.
-                man.levelsManager.LoadLevelFunction(1);
+                // Attract mode loads the splash screen (scene index 1) instead of stopping the cutscene.
+                man.levelsManager.LoadLevelFunction((int)LevelsManager.SceneNames.SplashScreen);
             }
         }
     }

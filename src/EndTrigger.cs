@@ -38,10 +38,10 @@ public class EndTrigger : MonoBehaviour
     {
         // Scene indexes 3 and 4 keep their saved state; any other already-initialized level is
         // reset before loading.
-        bool loadGameState = ((int)nextLevel).Equals(3) || ((int)nextLevel).Equals(4);
+        bool loadGameState = nextLevel == LevelsManager.SceneNames.Level01Birth || nextLevel == LevelsManager.SceneNames.Level00TheEndlessTree;
 
         // Index 0 is excluded from the reset.
-        if (((int)nextLevel) > 0 && man.gameDataManager.gameData.levelGameStates[(int)nextLevel].initialized
+        if (nextLevel > LevelsManager.SceneNames.GlobalScene && man.gameDataManager.gameData.levelGameStates[(int)nextLevel].initialized
             && !loadGameState)
         {
             man.gameDataManager.gameData.ResetLevelGameState((int)nextLevel);
@@ -62,15 +62,15 @@ public class EndTrigger : MonoBehaviour
 
         // The offset of the active scene past index 4 is used as the key for the yellow room
         // check.
-        int activeSceneDifference = man.levelsManager.GetActiveSceneIndex() - 4;
+        int activeSceneDifference = man.levelsManager.GetActiveSceneIndex() - YellowRoomManager.LEVELINDEXCORRECTION;
         int nextLevelNumber = (int)nextLevel; 
 
         // Going back to the endless tree from a scene after index 4 redirects once to scene 9
         // until its yellow room is seen, except when the level was started from the editor.
-        if (nextLevel == LevelsManager.SceneNames.Level00TheEndlessTree && man.levelsManager.GetActiveSceneIndex() > 4 
+        if (nextLevel == LevelsManager.SceneNames.Level00TheEndlessTree && man.levelsManager.GetActiveSceneIndex() > (int)LevelsManager.SceneNames.Level00TheEndlessTree 
             && !man.gameDataManager.gameData.YellowRoomHasBeenSeen(activeSceneDifference) && !man.levelsManager.StartedLevelFromEditor)
         {
-            nextLevelNumber = 9;
+            nextLevelNumber = (int)LevelsManager.SceneNames.LevelXTheYellowRoom;
             loadGameState = false;
         }
 

@@ -102,6 +102,6 @@ public class EndingManager : SlateCrossReferenceController
     {
         // Scene index 11 is passed as the target, so reordering the build scene list changes where
         // this leads.
-        man.levelsManager.EndSceneTrigger(11, toCreditsFadeType, false, man.levelsManager.GetActiveSceneIndex(), endWaitTime);
+        man.levelsManager.EndSceneTrigger((int)LevelsManager.SceneNames.LevelXCredits, toCreditsFadeType, false, man.levelsManager.GetActiveSceneIndex(), endWaitTime);
     }
 }

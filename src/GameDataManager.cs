@@ -110,7 +110,7 @@ public partial class GameDataManager : MonoBehaviour
     {
         // Scene index 9 is excluded, so a cutscene stopping there records nothing and does not
         // save.
-        if (!man.levelsManager.GetActiveSceneIndex().Equals(9))
+        if (!man.levelsManager.GetActiveSceneIndex().Equals((int)LevelsManager.SceneNames.LevelXTheYellowRoom))
         {
             if (man.currentSceneSetup.initialCutscene != null && obj.name.Equals(man.currentSceneSetup.initialCutscene.name))
             {
@@ -607,14 +607,14 @@ public partial class GameDataManager : MonoBehaviour
         {
             // With saving off, only scenes 3 and 4 set LevelConfigurationIsReady back to true. Any
             // other scene leaves it false.
-            if (man.levelsManager.GetActiveSceneIndex().Equals(3)) // Always initialize level...
+            if (man.levelsManager.GetActiveSceneIndex().Equals((int)LevelsManager.SceneNames.Level01Birth)) // Always initialize level...
             {
                 if (asyncop == null)
                 {
                     asyncop = StartCoroutine(LoadLevelStateFunc());
                 }
             }
-            else if (man.levelsManager.GetActiveSceneIndex().Equals(4))
+            else if (man.levelsManager.GetActiveSceneIndex().Equals((int)LevelsManager.SceneNames.Level00TheEndlessTree))
             {
                 DisableMiddleStoryCutscenes();
                 man.levelsManager.SetLoadingScene(false);
@@ -660,7 +660,7 @@ public partial class GameDataManager : MonoBehaviour
                 // that scene does not hang here.
                 while ((man.currentSceneSetup == null ||
                         (man.currentSceneSetup != null && man.currentSceneSetup.levelItemsManager == null)) &&
-                       !man.levelsManager.GetActiveSceneIndex().Equals(9))
+                       !man.levelsManager.GetActiveSceneIndex().Equals((int)LevelsManager.SceneNames.LevelXTheYellowRoom))
                 {
                     yield return null;
                 }
@@ -670,10 +670,10 @@ public partial class GameDataManager : MonoBehaviour
                     man.currentSceneSetup.levelItemsManager.PrepareItems();
                 }
             }
-            else if (man.levelsManager.GetActiveSceneIndex() >= 3 &&
+            else if (man.levelsManager.GetActiveSceneIndex() >= (int)LevelsManager.SceneNames.Level01Birth &&
                      man.levelsManager.IsInPlayableScene(man.levelsManager.GetActiveSceneIndex()))
             {
-                if (man.levelsManager.GetActiveSceneIndex() != 4)
+                if (man.levelsManager.GetActiveSceneIndex() != (int)LevelsManager.SceneNames.Level00TheEndlessTree)
                 {
                     if (man.currentSceneSetup.playInitialCutscene && man.currentSceneSetup.initialCutscene != null)
                     {
@@ -693,8 +693,8 @@ public partial class GameDataManager : MonoBehaviour
 
                 while ((man.currentSceneSetup == null ||
                         (man.currentSceneSetup != null && man.currentSceneSetup.levelItemsManager == null)) &&
-                       (!man.levelsManager.GetActiveSceneIndex().Equals(9) &&
-                        !man.levelsManager.GetActiveSceneIndex().Equals(4)))
+                       (!man.levelsManager.GetActiveSceneIndex().Equals((int)LevelsManager.SceneNames.LevelXTheYellowRoom) &&
+                        !man.levelsManager.GetActiveSceneIndex().Equals((int)LevelsManager.SceneNames.Level00TheEndlessTree)))
                 {
                     yield return null;
                 }
@@ -811,7 +811,7 @@ public partial class GameDataManager : MonoBehaviour
 
                 man.cameraManager.PrepareCamera();
 
-                if (man.levelsManager.GetActiveSceneIndex() != 4)
+                if (man.levelsManager.GetActiveSceneIndex() != (int)LevelsManager.SceneNames.Level00TheEndlessTree)
                 {
                     ContinueFromLastSpawnPoint(false);
                 }
@@ -872,22 +872,22 @@ public partial class GameDataManager : MonoBehaviour
             int overworldSpawner = 0;
             switch (sceneIndex)
             {
-                case 5:
+                case (int)LevelsManager.SceneNames.Level02ShapesOfAMemory:
                     overworldSpawner = GameObject.FindObjectOfType<TheEndlessTreeManager>().level02SpawnPoint
                         .spawnNumber;
                     break;
 
-                case 6:
+                case (int)LevelsManager.SceneNames.Level03DesertOfTheMind:
                     overworldSpawner = GameObject.FindObjectOfType<TheEndlessTreeManager>().level03SpawnPoint
                         .spawnNumber;
                     break;
 
-                case 7:
+                case (int)LevelsManager.SceneNames.Level04StructuredThoughts:
                     overworldSpawner = GameObject.FindObjectOfType<TheEndlessTreeManager>().level04SpawnPoint
                         .spawnNumber;
                     break;
 
-                case 8:
+                case (int)LevelsManager.SceneNames.Level05TheLongingOfTheStones:
                     overworldSpawner = GameObject.FindObjectOfType<TheEndlessTreeManager>().level05SpawnPoint
                         .spawnNumber;
                     break;
@@ -900,7 +900,7 @@ public partial class GameDataManager : MonoBehaviour
             // The saved checkpoint overrides the overworld spawner when coming back from scene 4,
             // or from scene 2 without having just finished the game. A finished-game flag is
             // consumed once, here.
-            if (sceneIndex.Equals(4) || (man.levelsManager.comesFromSceneIndex.Equals(2) && !gameData.JustFinishedGame()))
+            if (sceneIndex.Equals((int)LevelsManager.SceneNames.Level00TheEndlessTree) || (man.levelsManager.comesFromSceneIndex.Equals((int)LevelsManager.SceneNames.MainMenu) && !gameData.JustFinishedGame()))
             {
                 overworldSpawner = GetLastSafeSpawner(true);
             }

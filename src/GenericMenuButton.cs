@@ -32,7 +32,7 @@ public class GenericMenuButton : MonoBehaviour, IPointerEnterHandler, ISubmitHan
     {
         // Scene index 2 is opened from "Options Button"; other scenes are opened from "Options
         // PauseButton". Both are found by object name.
-        if(man.levelsManager.GetActiveSceneIndex() == 2)
+        if(man.levelsManager.GetActiveSceneIndex() == (int)LevelsManager.SceneNames.MainMenu)
         {
             man.menuManager.ShowOptions(false);
             EventSystem.current.SetSelectedGameObject(GameObject.Find("Options Button"));

@@ -62,7 +62,7 @@ public class GlobalManagers : MonoBehaviour
     public static void CheckPlayerVariables(bool forceUpdate = false)
     {
         // Scene index 10 is allowed even when it is not a playable scene.
-        if (man.levelsManager.IsInPlayableScene() || forceUpdate || man.levelsManager.GetActiveSceneIndex().Equals(10))
+        if (man.levelsManager.IsInPlayableScene() || forceUpdate || man.levelsManager.GetActiveSceneIndex().Equals((int)LevelsManager.SceneNames.LevelXEnding))
         {
 
             // The cached player is kept unless it is null or forceUpdate is true. The components

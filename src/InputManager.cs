@@ -267,7 +267,7 @@ public class InputManager : MonoBehaviour {
     /// gets gameplay-only maps.
     /// </summary>
     private void OnSceneIsLoadedFunction(Scene scene, LoadSceneMode loadMode) {
-        if (man.levelsManager.WeAreInOrBeforeMainMenu() || scene.buildIndex.Equals(11)) {
+        if (man.levelsManager.WeAreInOrBeforeMainMenu() || scene.buildIndex.Equals((int)LevelsManager.SceneNames.LevelXCredits)) {
             SetMenuControlsOnly();
         }
         else {

@@ -455,7 +455,7 @@ public class LevelsManager : MonoBehaviour
 
             man.cutsceneManager.SetPlayingCutscene(null);
             #region --  LOAD LEVEL STATE
-            if (activeScene > 2)
+            if (activeScene > (int)SceneNames.MainMenu)
             {
                 if(!man.gameDataManager.doNotSave && alwaysSave && !saved
                     || hasToloadLevelGameState)
@@ -910,7 +910,7 @@ public class LevelsManager : MonoBehaviour
 
                 man.levelsManager.PreLoadScene(levelIndex, man.levelsManager.comesFromSceneIndex);
 
-                if (levelIndex > 0)
+                if (levelIndex > (int)SceneNames.GlobalScene)
                 {
                     man.levelsManager.FadeScreenToColor(c, false);
                     waiting = true;

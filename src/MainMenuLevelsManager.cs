@@ -45,7 +45,7 @@ public class MainMenuLevelsManager : MonoBehaviour {
 		asyncOp = SceneManager.LoadSceneAsync(levelIndex);																			// load a new scene asynchronously
 		asyncOp.allowSceneActivation = false;																						// deactivate it as soon as its done loading
 
-		if (levelIndex == 2) fadeColor = Color.black;
+		if (levelIndex == (int)LevelsManager.SceneNames.MainMenu) fadeColor = Color.black;
 		
 		StartCoroutine(FadeScreenToColor(fadeColor, 0));																			// fade out, and finish fading on the first frame for the newly loaded scene
 

@@ -216,7 +216,7 @@ public class MainMenuManager : MonoBehaviour {
 			if (man.gameDataManager.doNotSave) {																						// if "not doing any saving" due to playing game plus,
 				if (!man.gameDataManager.playingGamePlus) {																				// if NOT playing game plus, just start a new game, and load the first scene after the keep playing screen
 					man.gameDataManager.InitializeGameData();																			// reset the game data, initialize it, and start a new game, going back to the first scene
-					man.levelsManager.UnloadActiveSceneAndLoadScene(9, man.levelsManager.GetActiveSceneIndex(), false, false);
+					man.levelsManager.UnloadActiveSceneAndLoadScene((int)LevelsManager.SceneNames.LevelXTheYellowRoom, man.levelsManager.GetActiveSceneIndex(), false, false);
 				}
 				else man.inputManager.SetMenuControls(true);
 			}
@@ -224,7 +224,7 @@ public class MainMenuManager : MonoBehaviour {
 				// A saved scene of 3 or -1 with the first cutscene unseen goes to scene 9 first.
 				if (man.gameDataManager.GetSavedScene() == 3 || man.gameDataManager.GetSavedScene() == -1) {							// if we're going to start at the start of the scene, OR move to a new "game plus" state,
 					if (!man.gameDataManager.gameData.GetSeenYellowRoomCutscene(0)) {													// if we haven't seen the cutscene,
-						man.levelsManager.UnloadActiveSceneAndLoadScene(9, man.levelsManager.GetActiveSceneIndex(), true, false);		// just load continue/new scene since 0 is the starting scene
+						man.levelsManager.UnloadActiveSceneAndLoadScene((int)LevelsManager.SceneNames.LevelXTheYellowRoom, man.levelsManager.GetActiveSceneIndex(), true, false);		// just load continue/new scene since 0 is the starting scene
 						return;
 					}
 				}

@@ -185,7 +185,7 @@ public class MenuManager : MonoBehaviour
 
                 // Scene 4 is the only scene whose pause menu shows the levels button, so only
                 // there is its interactable state refreshed on return.
-                if (!v && man.levelsManager.GetActiveSceneIndex() == 4)
+                if (!v && man.levelsManager.GetActiveSceneIndex() == (int)LevelsManager.SceneNames.Level00TheEndlessTree)
                 {
                     SetButtonInteractableStateOnCutscene(levelsPanelButton.gameObject);
                 }
@@ -299,11 +299,11 @@ public class MenuManager : MonoBehaviour
                 bool isOverworldActive = false;
                 // Pausing in a scene with index above 4, except index 9, shows the overworld
                 // object; only scene 4 shows the levels button.
-                isOverworldActive = man.levelsManager.GetActiveSceneIndex() > 4;
-                isOverworldActive = isOverworldActive && !(man.levelsManager.GetActiveSceneIndex() == 9);
+                isOverworldActive = man.levelsManager.GetActiveSceneIndex() > (int)LevelsManager.SceneNames.Level00TheEndlessTree;
+                isOverworldActive = isOverworldActive && !(man.levelsManager.GetActiveSceneIndex() == (int)LevelsManager.SceneNames.LevelXTheYellowRoom);
                 overworldGameObject.SetActive(isOverworldActive);
 
-                levelsPanelButton.gameObject.SetActive(man.levelsManager.GetActiveSceneIndex() == 4);
+                levelsPanelButton.gameObject.SetActive(man.levelsManager.GetActiveSceneIndex() == (int)LevelsManager.SceneNames.Level00TheEndlessTree);
 
                 // If the pause panel is already open when this runs, it is closed and selection
                 // goes back to selectedGameObject; otherwise it opens and that button gets focus.
@@ -321,7 +321,7 @@ public class MenuManager : MonoBehaviour
                     selectedGameObject.GetComponent<Selectable>().Select();
                 }
 
-                if (man.levelsManager.GetActiveSceneIndex() == 4)
+                if (man.levelsManager.GetActiveSceneIndex() == (int)LevelsManager.SceneNames.Level00TheEndlessTree)
                 {
                     // If a story cutscene is playing, disable the interactable mode while keeping the visual appearance of non-interactable button
                     SetButtonInteractableStateOnCutscene(levelsPanelButton.gameObject);
@@ -446,7 +446,7 @@ public class MenuManager : MonoBehaviour
             pausePanel.SetActive(!visible);
             pauseOutlineGameObject.SetActive(!visible);
 
-            if (!visible && man.levelsManager.GetActiveSceneIndex() == 4)
+            if (!visible && man.levelsManager.GetActiveSceneIndex() == (int)LevelsManager.SceneNames.Level00TheEndlessTree)
             {
                 SetButtonInteractableStateOnCutscene(levelsPanelButton.gameObject);
             }
@@ -546,7 +546,7 @@ public class MenuManager : MonoBehaviour
                 man.menuManager.ShowOptions(false);
             }
 
-            man.levelsManager.UnloadActiveSceneAndLoadScene(2, man.levelsManager.GetActiveSceneIndex(), false, false);
+            man.levelsManager.UnloadActiveSceneAndLoadScene((int)LevelsManager.SceneNames.MainMenu, man.levelsManager.GetActiveSceneIndex(), false, false);
 
             man.cutsceneManager.ManageCutsceneMode(false);
 
@@ -559,12 +559,12 @@ public class MenuManager : MonoBehaviour
         if (!LevelsManager.loadingScene)
         {
             // The current level's state is reset only when the active scene index is above 0.
-            if (man.levelsManager.GetActiveSceneIndex() > 0)
+            if (man.levelsManager.GetActiveSceneIndex() > (int)LevelsManager.SceneNames.GlobalScene)
             {
                 man.gameDataManager.gameData.ResetLevelGameState(man.levelsManager.GetCurrentLevel());
             }
 
-            man.levelsManager.UnloadActiveSceneAndLoadScene(4, man.levelsManager.GetActiveSceneIndex(), true, false);
+            man.levelsManager.UnloadActiveSceneAndLoadScene((int)LevelsManager.SceneNames.Level00TheEndlessTree, man.levelsManager.GetActiveSceneIndex(), true, false);
             man.cutsceneManager.ManageCutsceneMode(false);
 
             FadePauseBackground(false, 0.55f);

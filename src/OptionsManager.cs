@@ -1573,7 +1573,7 @@ public class OptionsManager : MonoBehaviour
         {
             activeFont = koreanFont;
         }
-        else if (man.levelsManager.GetActiveSceneIndex().Equals(1))
+        else if (man.levelsManager.GetActiveSceneIndex().Equals((int)LevelsManager.SceneNames.SplashScreen))
         {
             activeFont = splashscreenFont;
         }

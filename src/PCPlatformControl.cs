@@ -31,7 +31,7 @@ public class PCPlatformControl : MonoBehaviour, IPlatformControl
 
         
         // Scene index 11 is always given menu controls.
-        if (man.menuManager.IsInPause || man.levelsManager.WeAreInOrBeforeMainMenu() || man.levelsManager.GetActiveSceneIndex().Equals(11))
+        if (man.menuManager.IsInPause || man.levelsManager.WeAreInOrBeforeMainMenu() || man.levelsManager.GetActiveSceneIndex().Equals((int)LevelsManager.SceneNames.LevelXCredits))
         {
             man.inputManager.SetMenuControlsOnly();
         }

@@ -152,7 +152,7 @@ public class SplashScreenManager : MonoBehaviour {
         // This runs on every frame after the last message, so the scene load is requested again
         // each frame until this object goes away.
         if (allMessagesSeen || skipAllSplashScreen) {
-            man.levelsManager.UnloadActiveSceneAndLoadScene(2, man.levelsManager.GetActiveSceneIndex(), false, false);
+            man.levelsManager.UnloadActiveSceneAndLoadScene((int)LevelsManager.SceneNames.MainMenu, man.levelsManager.GetActiveSceneIndex(), false, false);
         }
     }
 
