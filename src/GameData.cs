@@ -269,7 +269,7 @@ public class GameData
         int higherFinishedScene = -1;
         if (man.gameDataManager.playingGamePlus)
         {
-            for (int i = 12; i < levelGameStates.Count; i++)
+            for (int i = LevelsManager.FIRST_PLUS_LEVEL_INDEX; i < levelGameStates.Count; i++)
             {
                 if (levelGameStates[i].finishedLevel)
                 {
@@ -282,12 +282,12 @@ public class GameData
             // If no replay level is finished, -1 is kept.
             if (higherFinishedScene != -1)
             {
-                higherFinishedScene -= 12;
+                higherFinishedScene -= LevelsManager.FIRST_PLUS_LEVEL_INDEX;
             }
         }
         else
         {
-            for (int i = 0; i < 12; i++)
+            for (int i = 0; i < LevelsManager.FIRST_PLUS_LEVEL_INDEX; i++)
             {
                 if (levelGameStates[i].finishedLevel)
                 {

@@ -583,7 +583,7 @@ public partial class GameDataManager : MonoBehaviour
             // Replay-mode levels are stored 12 entries after the normal ones. For example, scene 5
             // in the replay mode maps to level 17. The same +12 offset is used in
             // GetHigherLevelVisited, SetLastPlayedLevel and ReinitializeScene.
-            return gameData.currentScenePlus + 12;
+            return gameData.currentScenePlus + LevelsManager.FIRST_PLUS_LEVEL_INDEX;
         }
         else
         {
@@ -1075,7 +1075,7 @@ public partial class GameDataManager : MonoBehaviour
     {
         if (playingGamePlus)
         {
-            return gameData.higherSceneVisitedPlus + 12;
+            return gameData.higherSceneVisitedPlus + LevelsManager.FIRST_PLUS_LEVEL_INDEX;
         }
         else
         {
@@ -1157,7 +1157,7 @@ public partial class GameDataManager : MonoBehaviour
     {
         if (playingGamePlus)
         {
-            gameData.lastPlayedLevelPlus = comesFromSceneIndex + 12;
+            gameData.lastPlayedLevelPlus = comesFromSceneIndex + LevelsManager.FIRST_PLUS_LEVEL_INDEX;
         }
         else
         {
@@ -1175,7 +1175,7 @@ public partial class GameDataManager : MonoBehaviour
         int reinitialize = scene;
         if (playingGamePlus)
         {
-            reinitialize += 12;
+            reinitialize += LevelsManager.FIRST_PLUS_LEVEL_INDEX;
         }
         
         return gameData.ReinitializeLevel(reinitialize);
