@@ -356,11 +356,11 @@ public class OptionsManager : MonoBehaviour
         // using voice indices 1 and 2.
         if (sysLanguage == (int)LocalizationManager.TextLanguage.Spanish)
         {
-            optionsDictionary.serializableDictionary[LANGUAGE_VOICE_KEY] = 1.ToString();
+            optionsDictionary.serializableDictionary[LANGUAGE_VOICE_KEY] = ((int)LocalizationManager.VoiceLanguage.Spanish).ToString();
         }
         else if (sysLanguage == (int)LocalizationManager.TextLanguage.Catalan)
         {
-            optionsDictionary.serializableDictionary[LANGUAGE_VOICE_KEY] = 2.ToString();
+            optionsDictionary.serializableDictionary[LANGUAGE_VOICE_KEY] = ((int)LocalizationManager.VoiceLanguage.Catalan).ToString();
         }
         else
         {            
