@@ -69,7 +69,7 @@ public class GameData
 
             // Five story slots per run. SetSeenYellowRoomCutscene throws for an index outside
             // 0..4.
-            InitializeYellowRoomCutscenes(5);
+            InitializeYellowRoomCutscenes(YellowRoomManager.STORYCUTSCENES);
 
 
             // Twice the build level count: the first half is for normal runs and the second half
