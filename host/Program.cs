@@ -137,7 +137,7 @@ namespace Host
             Physics.queriesHitTriggers = false;
             BuildScenes.Register();
             SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("Scene loaded: " + scene.buildIndex + " " + scene.name);
-            SceneManager.LoadScene(0);
+            SceneManager.LoadScene((int)LevelsManager.SceneNames.GlobalScene);
         }
     }
 }

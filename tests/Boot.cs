@@ -65,7 +65,7 @@ public abstract class Boot : IDisposable
 
     /// <summary>Runs until the main menu is up, the save is read and the screen has faded in, as a player would wait.</summary>
     protected static void RunToMainMenu()
-        => RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2 && man.gameDataManager.loadedFile
+        => RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.MainMenu && man.gameDataManager.loadedFile
                           && !man.levelsManager.startScene && !man.levelsManager.IsFading());
 
     public void Dispose()

@@ -34,7 +34,7 @@ public abstract class LevelBoot : Boot
     protected void PlayLevel(LevelsManager.SceneNames level)
     {
         RunToMainMenu();
-        man.levelsManager.UnloadActiveSceneAndLoadScene((int)level, 2);
+        man.levelsManager.UnloadActiveSceneAndLoadScene((int)level, (int)LevelsManager.SceneNames.MainMenu);
         RunUntil(() => Scene == (int)level && man.playerManager != null && !LevelsManager.loadingScene, 60);
         RunUntil(() => man.playerManager.States.isGrounded && !man.cutsceneManager.GetAStoryCutsceneIsPlaying() && !man.levelsManager.IsFading());
     }

@@ -59,7 +59,7 @@ public class LevelTests : LevelBoot
     {
         NewGame();
         RunUntil(() => man.playerManager.States.isGrounded && !man.cutsceneManager.GetAStoryCutsceneIsPlaying());
-        LevelGameState level = man.gameDataManager.gameData.levelGameStates[3];
+        LevelGameState level = man.gameDataManager.gameData.levelGameStates[(int)LevelsManager.SceneNames.Level01Birth];
 
         WalkTo(5f);
         Assert.True(level.levelItemsCaught[0]);
@@ -69,7 +69,7 @@ public class LevelTests : LevelBoot
 
         WalkTo(8f);
         RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.Level00TheEndlessTree && man.playerManager != null, 60);
-        Assert.True(man.gameDataManager.gameData.levelGameStates[3].finishedLevel);
+        Assert.True(man.gameDataManager.gameData.levelGameStates[(int)LevelsManager.SceneNames.Level01Birth].finishedLevel);
         RunUntil(() => Steamworks.SteamUserStats.GetAchievement("ACH_LEVEL_01", out bool achieved) && achieved, 10);
     }
 
@@ -82,7 +82,7 @@ public class LevelTests : LevelBoot
         SwitchManager.Target end = system.targets[0];
         end.delayOn = -1f;
         system.targets[0] = end;
-        LevelGameState level = man.gameDataManager.gameData.levelGameStates[3];
+        LevelGameState level = man.gameDataManager.gameData.levelGameStates[(int)LevelsManager.SceneNames.Level01Birth];
 
         WalkTo(5f);
         InputDevices.Press(KeyCode.E);
@@ -96,7 +96,7 @@ public class LevelTests : LevelBoot
         NewGame();
         RunUntil(() => man.playerManager.States.isGrounded && !man.cutsceneManager.GetAStoryCutsceneIsPlaying());
         WalkTo(2f);
-        Assert.Equal(1, man.gameDataManager.gameData.levelGameStates[3].lastSafeSpawner);
+        Assert.Equal(1, man.gameDataManager.gameData.levelGameStates[(int)LevelsManager.SceneNames.Level01Birth].lastSafeSpawner);
         RunUntil(() => PCGameDataEngine.TheresGamedataSaveFile(), 5);
 
         // The poison water shakes the camera until the player dies.

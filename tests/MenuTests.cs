@@ -46,7 +46,7 @@ public class MenuTests : LevelBoot
     [Fact]
     public void TheMainMenusLevelsManagerFadesItsFaderOutAndItsAudioIn()
     {
-        RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2);
+        RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.MainMenu);
         EngineLoop.Run(1);
         MainMenuLevelsManager levels = Object.FindObjectOfType<MainMenuLevelsManager>();
         Assert.Equal(2, levels.loadedLevelIndex);

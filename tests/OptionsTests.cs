@@ -144,7 +144,7 @@ public class OptionsTests : Boot
         Assert.Equal("Dialog Yes", Selected());
         Key(KeyCode.Return);
 
-        RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2 && Selected() == "Start Game Button", 20);
+        RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.MainMenu && Selected() == "Start Game Button", 20);
         Assert.True(man.gameDataManager.gameData.currentScene < 3);
 
         Restart();

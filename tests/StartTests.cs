@@ -10,7 +10,7 @@ public class StartTests : Boot
     [Fact]
     public void TheGameStartsAtTheMainMenuAndItsButtonsAnswerTheKeys()
     {
-        RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2 && Selected() != null);
+        RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)LevelsManager.SceneNames.MainMenu && Selected() != null);
         Assert.Equal("Start Game Button", Selected());
 
         InputDevices.Press(KeyCode.DownArrow);
