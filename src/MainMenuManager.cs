@@ -95,7 +95,7 @@ public class MainMenuManager : MonoBehaviour {
 		#region Assign text of New game/Continue game
 		// Continue is offered only when saving, the data is initialized and the saved scene is
 		// beyond index 2.
-		if (!man.gameDataManager.doNotSave && man.gameDataManager.gameData.initialized && man.gameDataManager.gameData.currentScene > 2) {
+		if (!man.gameDataManager.doNotSave && man.gameDataManager.gameData.initialized && man.gameDataManager.gameData.currentScene > (int)LevelsManager.SceneNames.MainMenu) {
 			gameButton.SetActive(true);
 			newGameText.ChangeVisibleValue(CONTINUE_GAME);
 		}
@@ -111,7 +111,7 @@ public class MainMenuManager : MonoBehaviour {
 			gamePlusButton.SetActive(true);
 			newGamePlusText.ChangeVisibleValue(NEW_GAME);
 		}
-		else if (!man.gameDataManager.doNotSave && man.gameDataManager.gameData.currentScenePlus > 2 && man.gameDataManager.gameData.finishedGame) {
+		else if (!man.gameDataManager.doNotSave && man.gameDataManager.gameData.currentScenePlus > (int)LevelsManager.SceneNames.MainMenu && man.gameDataManager.gameData.finishedGame) {
 			gamePlusButton.SetActive(true);
 			newGamePlusText.ChangeVisibleValue(CONTINUE_GAME);
 		}
@@ -222,7 +222,7 @@ public class MainMenuManager : MonoBehaviour {
 			}
 			else {																														// otherwise, if doing saving,
 				// A saved scene of 3 or -1 with the first cutscene unseen goes to scene 9 first.
-				if (man.gameDataManager.GetSavedScene() == 3 || man.gameDataManager.GetSavedScene() == -1) {							// if we're going to start at the start of the scene, OR move to a new "game plus" state,
+				if (man.gameDataManager.GetSavedScene() == (int)LevelsManager.SceneNames.Level01Birth || man.gameDataManager.GetSavedScene() == -1) {							// if we're going to start at the start of the scene, OR move to a new "game plus" state,
 					if (!man.gameDataManager.gameData.GetSeenYellowRoomCutscene(0)) {													// if we haven't seen the cutscene,
 						man.levelsManager.UnloadActiveSceneAndLoadScene((int)LevelsManager.SceneNames.LevelXTheYellowRoom, man.levelsManager.GetActiveSceneIndex(), true, false);		// just load continue/new scene since 0 is the starting scene
 						return;
