@@ -117,13 +117,9 @@ public class SavingTests : Boot
         RunToMainMenu();
         GameData data = man.gameDataManager.gameData;
         int scene = (int)LevelsManager.SceneNames.Level01Birth;
-        data.currentScene = data.higherSceneVisited = scene;
         data.yellowRoomSeenStoryCutscenes[0] = true;
-        data.levelGameStates[scene].initialized = true;
         data.levelGameStates[scene].seenCutscenes.AddRange(new[] { true, true, true });
-        man.gameDataManager.Save();
-        RunUntil(() => File.Exists(SaveFile(man.gameDataManager.FileNameWithExtension())) && !File.Exists(SaveFile(PCGameDataEngine.tempFileName)));
-        EngineLoop.Run(10);
+        SaveProgress(scene, false);
         RestartAndLoad(false);
 
         Key(KeyCode.Return);

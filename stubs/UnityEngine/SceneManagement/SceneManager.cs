@@ -19,7 +19,7 @@ namespace UnityEngine.SceneManagement
 
         public int handle => sceneHandle;
         public string name => Data?.Name;
-        public string path => Data == null ? "" : "Assets/Scenes/" + Data.Name + ".unity";
+        public string path => Data == null ? "" : SceneManager.ScenePath(Data.Name);
         public int buildIndex => Data?.BuildIndex ?? -1;
         public bool isLoaded => Data != null && Data.Loaded;
 
@@ -251,8 +251,9 @@ namespace UnityEngine.SceneManagement
             sceneUnloaded = null;
         }
 
-        internal static string BuildScenePath(int buildIndex)
-            => buildScenes.TryGetValue(buildIndex, out var scene) ? "Assets/Scenes/" + scene.name + ".unity" : "";
+        internal static string ScenePath(string name) => "Assets/Scenes/" + name + ".unity";
+
+        internal static string BuildScenePath(int buildIndex) => buildScenes.TryGetValue(buildIndex, out var scene) ? ScenePath(scene.name) : "";
     }
 
     public static class SceneUtility
